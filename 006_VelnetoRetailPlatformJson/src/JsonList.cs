@@ -11,6 +11,7 @@ namespace Velneto.RetailPlatform.Json
 
         public JsonList()
         {
+            Level = 0;
         }
 
         internal JsonList(IJsonNode parent)

@@ -25,7 +25,7 @@ namespace Velneto.RetailPlatform.Json
 		protected const string _REGEX_DOUBLE_QUOTE_PATTERN = @"\\""";
 		protected const string _REGEX_UNESCAPE_U4_PATTERN = @"\\u[0-9a-fA-F]{4}";
 		protected const string _REGEX_UNESCAPE_U8_PATTERN = @"\\U[0-9a-fA-F]{8}";
-		protected const string _REGEX_ESCAPE_CONTROL_PATTERN = @"\[^\\/bfnrtu]";
+		protected const string _REGEX_ESCAPE_CONTROL_PATTERN = @"(?<!\\)\\(?![\\/bfnrtu""])";
 		protected const string _REGEX_SOLIDUS_ESCAPE_PATTERN = @"(?<!\\)/";
 		protected const string _REGEX_DOUBLE_QUOTE_ESCAPE_PATTERN = @"(?<!\\)""";
 
