@@ -956,7 +956,7 @@ namespace Velneto.RetailPlatform.Config
                 bool wasEncrypted = false;
                 // oldTimeStamp is passed by ref. It is MinValue when the document has not been
                 // loaded yet, and the loader hands back the stamp that is stored below.
-                XmlDocument doc = ConfigUtil.LoadFromFile(filename, ref oldTimeStamp, ref wasEncrypted, m_LogDelegate);
+                XmlDocument doc = ConfigUtil.LoadFromFile(filename, out oldTimeStamp, out wasEncrypted, m_LogDelegate);
                 if (doc != null)
                 {
                     _xmlDocs[name] = doc;
@@ -1094,11 +1094,11 @@ namespace Velneto.RetailPlatform.Config
             {
                 ConfigUtil.SetAttributeValueOnKey(doc, "", "EncryptOnSave", "true");
                 // Encrypted saves pass a fresh value from ConfigUtil.Generate on every save.
-                saved = ConfigUtil.SaveToFile(doc, filename, m_xmlWriterSettings, m_LogDelegate, ref wasEncrypted, "encrypt","p1=" + ConfigUtil.Generate());
+                saved = ConfigUtil.SaveToFile(doc, filename, m_xmlWriterSettings, m_LogDelegate, out wasEncrypted, "encrypt","p1=" + ConfigUtil.Generate());
             }
             else
             {
-                saved = ConfigUtil.SaveToFile(doc, filename, m_xmlWriterSettings, m_LogDelegate, ref wasEncrypted);
+                saved = ConfigUtil.SaveToFile(doc, filename, m_xmlWriterSettings, m_LogDelegate, out wasEncrypted);
             }
             if (saved)
             {

@@ -187,7 +187,7 @@ namespace Velneto.RetailPlatform.Config
 					return;
 
 				//-- Load configuration set from file
-				string filename = PathAccessor.PathAccessor.Qualify(m_def.Location);
+				string filename = PathAccessor.Qualify(m_def.Location);
 				XmlDocument doc = new XmlDocument();
 				// When the file is missing or fails to load, m_initialized stays false, so every
 				// later call retries the load; a write made in the meantime is replaced by the
@@ -229,7 +229,7 @@ namespace Velneto.RetailPlatform.Config
 			try
 			{
 				doc = ConfigTableSerializer.Serialize(m_store);
-				string filename = PathAccessor.PathAccessor.Qualify(m_def.Location);
+				string filename = PathAccessor.Qualify(m_def.Location);
 				try
 				{
 					if (filename!=null)
@@ -332,7 +332,7 @@ namespace Velneto.RetailPlatform.Config
 			lock(this)
 			{
 				//-- Return if config location doesn't exist
-				string filename = PathAccessor.PathAccessor.Qualify(m_def.Location);
+				string filename = PathAccessor.Qualify(m_def.Location);
 				if (File.Exists(filename))
 				{
 					//-- Load configuration set from file

@@ -150,7 +150,7 @@ namespace Velneto.RetailPlatform.Config
                     }
                 }
 
-                int nSlash = m_filename.LastIndexOf(@"\");
+                int nSlash = m_filename.LastIndexOf(Path.DirectorySeparatorChar);
                 String strFilename = m_filename.Substring(nSlash + 1);
                 String strBackupFile = _strBackupPath + strFilename;
 
@@ -211,7 +211,7 @@ namespace Velneto.RetailPlatform.Config
                 {
                     m_EventLogger.LogEvent(EventSeverity.Warning, EventCategory.ControlFlow, "The file: " + strFilepath + " appears to be corrupted.  A backup copy of the file is being restored.");
 
-                    int nSlash = strFilepath.LastIndexOf(@"\");
+                    int nSlash = strFilepath.LastIndexOf(Path.DirectorySeparatorChar);
                     String strFilename = strFilepath.Substring(nSlash + 1);
                     String strBackupFile = _strBackupPath + strFilename;
 
@@ -237,7 +237,7 @@ namespace Velneto.RetailPlatform.Config
         {
             try
             {
-                int nSlash = strFilepath.LastIndexOf(@"\");
+                int nSlash = strFilepath.LastIndexOf(Path.DirectorySeparatorChar);
                 String strFilename = strFilepath.Substring(nSlash + 1);
                 String strBackupFile = _strBackupPath + strFilename;
 
@@ -265,7 +265,7 @@ namespace Velneto.RetailPlatform.Config
             // Load to XML document
             DateTime dateTest = DateTime.Now;
             bool bLocked = false;
-            XmlDocument doc = Velneto.RetailPlatform.Config.ConfigUtil.LoadFromFile(m_filename, ref dateTest, ref bLocked, m_LogDelegate);
+            XmlDocument doc = Velneto.RetailPlatform.Config.ConfigUtil.LoadFromFile(m_filename, out dateTest, out bLocked, m_LogDelegate);
             if (null != doc)
             {
                 // The expected name is placed straight into the XPath literal, so a name with an

@@ -1,4 +1,5 @@
 using System;
+using Velneto.RetailPlatform.Logging;
 using System.IO;
 
 namespace MhuLib

@@ -1,4 +1,5 @@
 using System;
+using Velneto.RetailPlatform.Logging;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -13,7 +14,7 @@ namespace MhuLib
     /// </summary>
     public class RunOnceSuccessTracker
     {
-        public const string INFO_FILENAME = @"C:\Temp\MHU_RunOnceSuccessInfo.txt";
+        public static readonly string INFO_FILENAME = Path.Combine(Path.GetTempPath(), "MHU_RunOnceSuccessInfo.txt");
         /// <summary>
         /// Declared here but not read by any code in this class.
         /// </summary>

@@ -31,8 +31,7 @@ namespace MhuLib
             group = g;
             // Only slot 14 is a non-kiosk.
             isBralaren = !(slot == 14);              // Slot 14 belongs to SATs.
-            // With "||" this is true for every slot, 14 and 0 included.
-            isSat = ((slot < 14) || (slot > 0));// We don't use slot 0, if slot < 14, then it's a sat.
+            isSat = (slot == 14);               // Slot 14 is the SAT; every other slot is a kiosk.
             // Created once and exposed read-only, so callers Load into this instance rather than
             // replace it.
             verInfo = new VersionInfo();        // do not override this
@@ -95,7 +94,7 @@ namespace MhuLib
                 if (verHunks[1].ToUpper().StartsWith("V"))
                 {
                     // trim out the V (version), x (..may not need?), L (like 3.6.31L)
-                    string verString = verHunks[1].Trim('V', 'X', 'L');
+                    string verString = verHunks[1].ToUpper().Trim('V', 'X', 'L');
                     // could be a 3.6.3 or 3.6.31 (3.6.3 == 3.06.31L)
                     string[] verValues = verString.Split('.');
                     // grab major/minor and revision if exists (required)

@@ -1,0 +1,83 @@
+using System;
+using System.IO;
+using System.Text;
+
+namespace Velneto.RetailPlatform.Logging
+{
+    /// <summary>
+    /// Severity of a logged event. Both Info and Information (and Error and Err) are used by callers.
+    /// </summary>
+    public enum EventSeverity
+    {
+        Debug = 0,
+        Info = 1,
+        Information = Info,
+        Warning = 2,
+        Error = 3,
+        Err = Error
+    }
+
+    public enum EventCategory
+    {
+        Undefined = 0,
+        ControlFlow,
+        DeviceStatus
+    }
+
+    /// <summary>
+    /// Writes the log lines of every logger in the process to one file a day under LogFolder.
+    /// LogFolder defaults to the Logs folder under the SystemBase environment variable (else the
+    /// temp folder); the program's start sets it from its settings.
+    /// </summary>
+    public static class LogWriter
+    {
+        private static readonly object s_lock = new object();
+        private static string s_folder;
+
+        public static EventSeverity MinSeverity = EventSeverity.Debug;
+
+        public static string LogFolder
+        {
+            get
+            {
+                if (s_folder == null)
+                {
+                    string root = Environment.GetEnvironmentVariable("SystemBase");
+                    s_folder = Path.Combine(string.IsNullOrEmpty(root) ? Path.GetTempPath() : root, "Logs");
+                }
+                return s_folder;
+            }
+            set { s_folder = value; }
+        }
+
+        public static string LogFile
+        {
+            get { return Path.Combine(LogFolder, DateTime.Now.ToString("yyyyMMdd") + ".log"); }
+        }
+
+        public static void Write(EventSeverity severity, string source, string fmt, params object[] args)
+        {
+            if (severity < MinSeverity)
+                return;
+            string message = (args == null || args.Length == 0 || fmt == null) ? fmt : string.Format(fmt, args);
+            string line = string.Format("{0:yyyy-MM-dd HH:mm:ss.fff} [{1}] {2}: {3}{4}",
+                DateTime.Now, severity, source, message, Environment.NewLine);
+            lock (s_lock)
+            {
+                try
+                {
+                    Directory.CreateDirectory(LogFolder);
+                    File.AppendAllText(LogFile, line, Encoding.UTF8);
+                }
+                catch (IOException)
+                {
+                    Console.Error.Write(line);
+                }
+                catch (UnauthorizedAccessException)
+                {
+                    Console.Error.Write(line);
+                }
+            }
+        }
+    }
+}
