@@ -376,6 +376,15 @@ namespace NorveRex.Caching
             return FindByObj(obj);
         }
 
+        /// <summary>
+        /// The record of the object with this id, loading the object as Get does; null when it is
+        /// not found.
+        /// </summary>
+        public IObjectRecord GetRecord2(string id)
+        {
+            return Get(id) == null ? null : FindById(id);
+        }
+
         public DateTime LastModified(string id)
         {
             return LastModified(id, null);
