@@ -1,7 +1,5 @@
 using System.Windows.Forms;
-using Velneto.RetailPlatform.ConfigUtil;
 using Velneto.RetailPlatform.DeviceManager;
-using Velneto.RetailPlatform.LoggingHelper;
 using Velneto.RetailPlatform.Media;
 using Microsoft.ApplicationBlocks.UIProcess;
 using Velneto.RetailPlatform.Gui.WinForm;

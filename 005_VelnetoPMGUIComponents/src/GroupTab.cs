@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using Velneto.RetailPlatform.Gui.WinForm;
 using System.Drawing.Text;
-using GUIComponents.Properties;
+using Velneto.PM.GUIComponents.Properties;
 using Velneto.RetailPlatform.Media;
 
 namespace Velneto.PM.GUIComponents

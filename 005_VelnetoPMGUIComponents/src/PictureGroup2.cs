@@ -6,15 +6,9 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using Velneto.RetailPlatform.Media;
 using Velneto.RetailPlatform.Device;
-using Velneto.RetailPlatform.Imaging;
-using Velneto.RetailPlatform.PathAccessor;
 using Velneto.RetailPlatform.DeviceManager;
-using Velneto.RetailPlatform.LoggingHelper;
 using Velneto.RetailPlatform.Gui.WinForm;
-using Velneto.PM.Common.Session;
-using Velneto.PM.CMSSupport;
 using Velneto.PM.AppObjects;
-using Velneto.PM.MediaRemoval;
 
 #endregion
 

@@ -4,8 +4,6 @@ using System.Drawing;
 using System.IO;
 
 using Velneto.RetailPlatform.Gui.WinForm;
-using Velneto.RetailPlatform.Diagnostics;
-using Velneto.PM.MediaRemoval;
 using Velneto.RetailPlatform.Media;
 namespace Velneto.PM.GUIComponents
 {
@@ -1100,6 +1098,7 @@ namespace Velneto.PM.GUIComponents
                 transparentLabelProduct.Visible = !_videoMode;
                 transparentLabelRotate.Visible = !_videoMode;
                 imageButtonQuantityUp.Visible = !_videoMode;
+                imageButtonQuantityDown.Visible = !_videoMode;
                 textFieldQuantity.Visible = !_videoMode;
 
                 if (_minimizedSelection)

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using Velneto.RetailPlatform.Device;
-using Velneto.RetailPlatform.LoggingHelper;
 using Velneto.RetailPlatform.Media;
 using Velneto.RetailPlatform.Gui.WinForm;
 using System.Drawing;

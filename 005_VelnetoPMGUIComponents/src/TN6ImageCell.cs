@@ -7,7 +7,6 @@ using Velneto.RetailPlatform.Media;
 using Velneto.RetailPlatform.Gui.WinForm;
 using Velneto.RetailPlatform.Device;
 using Velneto.PM.AppObjects;
-using Velneto.PM.CMSSupport;
 using Microsoft.ApplicationBlocks.UIProcess;
 using Velneto.RetailPlatform.Imaging.ImageObjects;
 
@@ -1388,11 +1387,9 @@ namespace Velneto.PM.GUIComponents
         {
             textFieldQuantity.Text = _quantity.ToString();
             imageButtonQuantityDown.Enabled = ((_quantity > 0) && (_selectable));
-            // Two conditions enable the up button. The first is a quantity below a real maximum.
-            // The second is no maximum (-1) together with a selectable cell. Because of the
-            // operator grouping, Selectable is only checked in the unlimited case.
+            // Up is enabled on a selectable cell while below the maximum, or with no maximum (-1).
             imageButtonQuantityUp.Enabled =
-                ((_quantity < _maximumQuantity) || ((_maximumQuantity == -1) && (_selectable)));
+                ((_quantity < _maximumQuantity) || (_maximumQuantity == -1)) && (_selectable);
 
             if (_quantity > 0)
             {

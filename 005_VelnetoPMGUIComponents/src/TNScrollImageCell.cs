@@ -675,6 +675,28 @@ namespace Velneto.PM.GUIComponents
 
         #region IBatchSelectionImageCell Members
 
+        // This cell has no edits button, product label or warning glyph: those members do
+        // nothing, as on TNScrollImageCellSimple.
+        public string EditsButtonDatabaseKey { set { } }
+        public string EditsButtonLabelDatabaseKey { set { } }
+        public bool EditsButtonVisible { set { } }
+        public string ProductInfo { set { } }
+        public bool WarningVisible { set { } }
+        public bool UseAlternateProductText { get { return false; } set { } }
+        public string AlternateProductText { get { return ""; } set { } }
+
+        public bool Expanded
+        {
+            get { return _expanded; }
+            set
+            {
+                if (_expanded == value)
+                    return;
+                _expanded = value;
+                ExpandedStateChanged();
+            }
+        }
+
         /// <summary>
         /// Gets or sets the quantity.
         /// </summary>

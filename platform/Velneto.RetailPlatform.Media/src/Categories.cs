@@ -9,7 +9,7 @@ namespace Velneto.RetailPlatform.Media
         Label, LabelTitle, FormLabel, ListHeader, TableColumnHead, TableField, TabSubTitle,
         Header, Heading, HeadingLarge, HeadingMedium, LargeTextMessage, GenericParagraph,
         InstructionText, InstructionalText, Instructions, SignInInstructions,
-        Button, Buttons, buttonDefault, ButtonText, ButtonCaption, ButtonLabel, ButtonSmall, SmallButton,
+        Button, Button2, Buttons, buttonDefault, ButtonText, ButtonCaption, ButtonLabel, ButtonSmall, SmallButton,
         ButtonPlatform, ButtonPlatformLabel, FontButtonText, MajorPushButton, AreaButton, SetupScreenButton,
         NavigationButtonFont, Navigation, ActionTextActive, ActionTextDisabled,
         Setup, SetupInputField, FontFormHealthChecks, PrinterItemFont,

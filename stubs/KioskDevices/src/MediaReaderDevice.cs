@@ -1,0 +1,81 @@
+// Stand-in for the kiosk's media reader hardware (USB, CD-ROM and camera-card readers and their
+// media detection), which cannot be had here: it always reports an OK status, and InsertMedia
+// plays the part of a medium being put into a watched reader.
+using Velneto.RetailPlatform.Device;
+
+namespace KioskDevices
+{
+    /// <summary>
+    /// A media reader with media detection. While detection runs, InsertMedia raises
+    /// MediaDetectedEvent.
+    /// </summary>
+    public class MediaReaderDevice : DeviceBase, IMediaDetectionDevice, IMediaDetectEvents
+    {
+        private readonly object _lock = new object();
+        private bool _detecting;
+        private string _watchedDevices = string.Empty;
+
+        public event MediaDetectedEventHandler MediaDetectedEvent;
+
+        /// <summary>True between StartMediaDetection and StopMediaDetection.</summary>
+        public bool Detecting
+        {
+            get { lock (_lock) { return _detecting; } }
+        }
+
+        /// <summary>The comma-separated reader names given to the last StartMediaDetection.</summary>
+        public string WatchedDevices
+        {
+            get { lock (_lock) { return _watchedDevices; } }
+        }
+
+        protected override bool DoInitDevice()
+        {
+            _deviceHealthy = true;
+            _errorCode = DeviceStatusCode.OK;
+            _eventLogger.LogInfo("Media reader stand-in {0} ready", _deviceName);
+            return true;
+        }
+
+        public void StartMediaDetection(object context, string devices)
+        {
+            lock (_lock)
+            {
+                _detecting = true;
+                _watchedDevices = devices ?? string.Empty;
+            }
+            _eventLogger.LogInfo("Media detection started on '{0}'", devices);
+        }
+
+        public void StopMediaDetection()
+        {
+            lock (_lock)
+            {
+                _detecting = false;
+            }
+            _eventLogger.LogInfo("Media detection stopped");
+        }
+
+        /// <summary>
+        /// Tells the device that a medium was inserted: raises MediaDetectedEvent when detection is
+        /// running and returns whether it did.
+        /// </summary>
+        public bool InsertMedia()
+        {
+            MediaDetectedEventHandler handler;
+            lock (_lock)
+            {
+                if (!_detecting)
+                {
+                    return false;
+                }
+                handler = MediaDetectedEvent;
+            }
+            if (handler != null)
+            {
+                handler();
+            }
+            return true;
+        }
+    }
+}
