@@ -174,7 +174,12 @@ namespace ResetDL2100Printer
                     // This fails when there is no parent console, for example when the tool is
                     // launched from a shortcut. In that case the line is simply not written, and
                     // the exit code still carries the result.
-                    if (AttachConsole(ATTACH_PARENT_PROCESS))
+                    // Off Windows the process already writes to its parent's console.
+                    if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                    {
+                        Console.WriteLine(sExitStatus);
+                    }
+                    else if (AttachConsole(ATTACH_PARENT_PROCESS))
                     {
                         Console.WriteLine(sExitStatus);
                         FreeConsole();
@@ -586,7 +591,7 @@ namespace ResetDL2100Printer
 
             try
             {
-                string sPrinterConfigLoc = Path.Combine(PRIVATE_CONFIG_LOC, DL2100PRINTER);
+                string sPrinterConfigLoc = ConfigUtil.PathCombine(PRIVATE_CONFIG_LOC, DL2100PRINTER);
                 // With no printer key, or a connection type other than USB or ETHERNET, the empty
                 // string is returned. The constructor reports that as NoNetworkDL2100.
                 if (Velneto.RetailPlatform.Config.Cfg.KeyExists(sPrinterConfigLoc))
@@ -599,8 +604,8 @@ namespace ResetDL2100Printer
                     }
                     if (sConnectType.CompareTo(ETHERNET) == 0)
                     {
-                        sPrinterConfigLoc = Path.Combine(sPrinterConfigLoc, CONNECTION_TYPES);
-                        sIPAddress = Cfg.GetString(Path.Combine(sPrinterConfigLoc, ETHERNET), "LastKnownIP");
+                        sPrinterConfigLoc = ConfigUtil.PathCombine(sPrinterConfigLoc, CONNECTION_TYPES);
+                        sIPAddress = Cfg.GetString(ConfigUtil.PathCombine(sPrinterConfigLoc, ETHERNET), "LastKnownIP");
                     }
                 }
             }
