@@ -27,13 +27,13 @@ namespace Velneto.RetailPlatform.ObjectServices
         /// Copy constructor, makes a copy of the object and does not copy any references
         /// to the original.
         /// </summary>
-        public ObjRefDictionary(ObjRefDictionary<TKey, ObjRef<TObject>> orig)
+        public ObjRefDictionary(ObjRefDictionary<TKey, TObject> orig)
         {
             // Each non-null value gets its own ObjRef from the source's values, so the copy shares
             // no ObjRef with it.
             if (orig != null)
             {
-                foreach (var p in orig)
+                foreach (var p in orig.mDictionary)
                 {
                     mDictionary.Add(p.Key, (p.Value != null) ? new ObjRef<TObject>(p.Value) : null);
                 }

@@ -94,6 +94,21 @@ namespace Velneto.Tests.Caching
         }
 
         [Fact]
+        public void ObjRefDictionaryCopiesItsOwnKindWithoutSharingEntries()
+        {
+            Album album = new Album { Title = "a" };
+            ObjRefDictionary<string, Album> original = new ObjRefDictionary<string, Album>();
+            original.Add("cover", album);
+
+            ObjRefDictionary<string, Album> copy = new ObjRefDictionary<string, Album>(original);
+            copy.Remove("cover");
+
+            Assert.Same(album, new ObjRefDictionary<string, Album>(original)["cover"]);
+            Assert.True(original.ContainsKey("cover"));
+            Assert.Equal(0, copy.Count);
+        }
+
+        [Fact]
         public void NamedCacheKeepsRemovesAndClearsItems()
         {
             using (Settings())
