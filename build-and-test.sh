@@ -7,7 +7,7 @@ export MONO_IOMAP=all
 dotnet build Kiosk.slnx -nologo -v:q
 cd tests/bin/Debug
 set +e
-mono xunit.console.exe Velneto.Tests.dll -noshadow -parallel none -xml ../../TestResults.xml
+timeout 1800 mono xunit.console.exe Velneto.Tests.dll -noshadow -parallel none -xml ../../TestResults.xml
 rc=$?
 python3 - <<'PY'
 import xml.etree.ElementTree as ET

@@ -125,31 +125,4 @@ namespace Velneto.RetailPlatform.Device
             }
         }
     }
-
-    /// <summary>
-    /// Event logging for devices: LogEvent on a LoggingHelper writes the line at its severity,
-    /// marked with its category.
-    /// </summary>
-    public static class DeviceLoggingExtensions
-    {
-        public static void LogEvent(this LoggingHelper log, EventSeverity severity, EventCategory category, string fmt, params object[] args)
-        {
-            string message = "[" + category + "] " + ((args == null || args.Length == 0) ? fmt : string.Format(fmt, args));
-            switch (severity)
-            {
-                case EventSeverity.Error:
-                    log.LogErr("{0}", message);
-                    break;
-                case EventSeverity.Warning:
-                    log.LogWarn("{0}", message);
-                    break;
-                case EventSeverity.Info:
-                    log.LogInfo("{0}", message);
-                    break;
-                default:
-                    log.LogDebug("{0}", message);
-                    break;
-            }
-        }
-    }
 }

@@ -31,6 +31,11 @@ namespace Velneto.RetailPlatform.Logging
         public void LogDebug(string fmt, params object[] args) { LogWriter.Write(EventSeverity.Debug, m_component, fmt, args); }
         public void LogConcern(string fmt, params object[] args) { LogWriter.Write(EventSeverity.Warning, m_component, "CONCERN: " + fmt, args); }
 
+        public void LogEvent(EventSeverity severity, EventCategory category, string fmt, params object[] args)
+        {
+            LogWriter.Write(severity, m_component + "(" + category + ")", fmt, args);
+        }
+
         public void LogException(Exception ex)
         {
             LogWriter.Write(EventSeverity.Error, m_component, "{0}", ex);
