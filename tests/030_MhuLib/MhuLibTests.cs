@@ -1,5 +1,7 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using MhuLib;
 using Xunit;
 
@@ -22,6 +24,29 @@ namespace Velneto.Tests.MhuLib
 
                 Assert.True(FileCopier.CopyFiles(src, dst));
                 Assert.Equal("new", File.ReadAllText(Path.Combine(dst, "a.txt")));
+            }
+        }
+
+        [Fact]
+        public void CopyFilesRetriesAFileThatCannotBeWrittenThenReportsFailure()
+        {
+            FieldInfo wait = typeof(FileCopier).GetField("RETRY_WAIT", BindingFlags.NonPublic | BindingFlags.Static);
+            object saved = wait.GetValue(null);
+            using (TestConfig t = new TestConfig().File("src/a.txt", "new").File("dst/a.txt", "old"))
+            {
+                // An immutable destination refuses every write, even root's.
+                Process.Start("chattr", "+i " + t.PathOf("dst/a.txt")).WaitForExit();
+                wait.SetValue(null, 1);
+                try
+                {
+                    Assert.False(FileCopier.CopyFiles(t.PathOf("src"), t.PathOf("dst")));
+                    Assert.Equal("old", File.ReadAllText(t.PathOf("dst/a.txt")));
+                }
+                finally
+                {
+                    wait.SetValue(null, saved);
+                    Process.Start("chattr", "-i " + t.PathOf("dst/a.txt")).WaitForExit();
+                }
             }
         }
 
