@@ -36,7 +36,6 @@ namespace Velneto.RetailPlatform.Config
 
         public ConfigSetManager(string containerFile)
         {
-            ContainerFile = containerFile;
             if (!File.Exists(containerFile))
             {
                 m_log.LogErr("Config-set container file not found: {0}", containerFile);
@@ -59,8 +58,6 @@ namespace Velneto.RetailPlatform.Config
                 };
             }
         }
-
-        public string ContainerFile { get; private set; }
 
         public string GetFolder(string token)
         {

@@ -1,5 +1,4 @@
 using System;
-using Velneto.RetailPlatform.Logging;
 
 namespace Velneto.PM.OrderManagementSupport
 {
@@ -25,17 +24,12 @@ namespace Velneto.PM.OrderManagementSupport
     }
 
     /// <summary>
-    /// Holds the order management state for the header button. It is Idle until the order
-    /// processing reports another state through SetState; every change raises StateChange, on the
-    /// caller's thread.
+    /// The order management state for the header button. No order processing runs in this
+    /// program, so it stays Idle and StateChange is not raised.
     /// </summary>
     public class OmButtonMonitor
     {
         private static readonly OmButtonMonitor s_instance = new OmButtonMonitor();
-
-        private readonly object _lock = new object();
-        private readonly LoggingHelper _log = new LoggingHelper("OmButtonMonitor");
-        private OmSystemState _currentState = OmSystemState.Idle;
 
         public event EventHandler StateChange;
 
@@ -50,26 +44,7 @@ namespace Velneto.PM.OrderManagementSupport
 
         public OmSystemState CurrentState
         {
-            get { lock (_lock) { return _currentState; } }
-        }
-
-        /// <summary>Sets the state; raises StateChange when it differs from the current one.</summary>
-        public void SetState(OmSystemState state)
-        {
-            lock (_lock)
-            {
-                if (_currentState == state)
-                {
-                    return;
-                }
-                _currentState = state;
-            }
-            _log.LogInfo("Order management state: {0}", state);
-            EventHandler handler = StateChange;
-            if (handler != null)
-            {
-                handler(this, EventArgs.Empty);
-            }
+            get { return OmSystemState.Idle; }
         }
     }
 }

@@ -52,11 +52,9 @@ namespace Microsoft.ApplicationBlocks.UIProcess
 
         public KioskFormContainer(ViewSettings[] viewSettings, Navigator navigator) : this()
         {
-            ViewSettings = viewSettings;
             Navigator = navigator;
         }
 
-        public ViewSettings[] ViewSettings { get; private set; }
         public Navigator Navigator { get; private set; }
 
         public IView GetActiveView()

@@ -34,8 +34,6 @@ namespace Velneto.RetailPlatform.Logging
         private static readonly object s_lock = new object();
         private static string s_folder;
 
-        public static EventSeverity MinSeverity = EventSeverity.Debug;
-
         public static string LogFolder
         {
             get
@@ -57,8 +55,6 @@ namespace Velneto.RetailPlatform.Logging
 
         public static void Write(EventSeverity severity, string source, string fmt, params object[] args)
         {
-            if (severity < MinSeverity)
-                return;
             string message = (args == null || args.Length == 0 || fmt == null) ? fmt : string.Format(fmt, args);
             string line = string.Format("{0:yyyy-MM-dd HH:mm:ss.fff} [{1}] {2}: {3}{4}",
                 DateTime.Now, severity, source, message, Environment.NewLine);

@@ -13,21 +13,8 @@ namespace KioskDevices
     {
         private readonly object _lock = new object();
         private bool _detecting;
-        private string _watchedDevices = string.Empty;
 
         public event MediaDetectedEventHandler MediaDetectedEvent;
-
-        /// <summary>True between StartMediaDetection and StopMediaDetection.</summary>
-        public bool Detecting
-        {
-            get { lock (_lock) { return _detecting; } }
-        }
-
-        /// <summary>The comma-separated reader names given to the last StartMediaDetection.</summary>
-        public string WatchedDevices
-        {
-            get { lock (_lock) { return _watchedDevices; } }
-        }
 
         protected override bool DoInitDevice()
         {
@@ -42,7 +29,6 @@ namespace KioskDevices
             lock (_lock)
             {
                 _detecting = true;
-                _watchedDevices = devices ?? string.Empty;
             }
             _eventLogger.LogInfo("Media detection started on '{0}'", devices);
         }

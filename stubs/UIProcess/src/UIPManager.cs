@@ -33,7 +33,6 @@ namespace Microsoft.ApplicationBlocks.UIProcess
 
         public Guid TaskId { get; private set; }
         public string CurrentView { get; set; }
-        public string NavigateValue { get; set; }
 
         public object this[string key]
         {
@@ -85,7 +84,6 @@ namespace Microsoft.ApplicationBlocks.UIProcess
             if (next == null)
                 throw new InvalidOperationException("No way from " + CurrentState.CurrentView + " with navigate value " + navigateValue);
             string previous = CurrentState.CurrentView;
-            CurrentState.NavigateValue = navigateValue;
             CurrentState.CurrentView = next;
             ViewManager.ActivateView(previous, next, this);
         }
