@@ -47,7 +47,7 @@ namespace Velneto.Tests.Gui
                 "<view name=\"second\" type=\"" + string.Format(Views, "ActionView") + "\" controller=\"plain\"/>" +
                 "<view name=\"setupmain\" type=\"" + string.Format(Views, "FirstView") + "\" controller=\"setup\"/>" +
                 "<view name=\"s1\" type=\"" + string.Format(Views, "ActionView") + "\" controller=\"setup\"/>" +
-                "<view name=\"s2\" type=\"" + string.Format(Views, "FirstView") + "\" controller=\"setup\"/></views>" +
+                "<view name=\"s2\" type=\"" + string.Format(Bralaren, "SetupKioskFormPanelBase") + "\" controller=\"setup\"/></views>" +
                 "<controllers><controller name=\"plain\" type=\"" + string.Format(Kiosk, "KioskFormController") + "\"/>" +
                 "<controller name=\"setup\" type=\"" + string.Format(Bralaren, "SetupKioskFormController") + "\"/></controllers>" +
                 "<navigationGraph name=\"Plain\" startView=\"first\" viewManager=\"kiosk\" navigator=\"kiosk\">" +
@@ -145,6 +145,28 @@ namespace Velneto.Tests.Gui
                     Assert.Equal(new object[] { "setupmain" }, history.ToArray());
                     Active(task).HandlePrevious();
                     Assert.Equal("setupmain", Active(task).ViewName);
+                }
+                finally
+                {
+                    Container(task).Close();
+                }
+            }
+        }
+
+        [Fact]
+        public void SetupPanelViewReachedByNavigationHasItsNodeName()
+        {
+            using (Graphs())
+            {
+                Guid task = UIPManager.StartNavigationTask("Setup");
+                try
+                {
+                    ((KioskFormController)Active(task).Controller).Navigate("next");
+                    ((KioskFormController)Active(task).Controller).Navigate("next");
+
+                    Assert.IsType<SetupKioskFormPanelBase>(Active(task));
+                    Assert.Equal("s2", Active(task).ViewName);
+                    Assert.Equal("s2", Active(task).ViewSettings.Name);
                 }
                 finally
                 {

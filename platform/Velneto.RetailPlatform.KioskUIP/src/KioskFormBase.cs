@@ -28,7 +28,7 @@ namespace Microsoft.ApplicationBlocks.UIProcess
             }
         }
 
-        public ViewSettings ViewSettings { get; private set; }
+        public ViewSettings ViewSettings { get; internal set; }
 
         public virtual string ViewName
         {

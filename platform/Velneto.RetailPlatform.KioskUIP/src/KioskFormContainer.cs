@@ -183,6 +183,7 @@ namespace Microsoft.ApplicationBlocks.UIProcess
             }
             ViewSettings settings = navigator.NavigationGraph.GetView(view);
             KioskFormBase form = (KioskFormBase)settings.CreateView();
+            form.ViewSettings = settings;
             form.Controller = settings.CreateController(navigator);
             ViewChange change = form.InitializeKioskFormView();
             if (change == ViewChange.Current || change == ViewChange.Proceed)
