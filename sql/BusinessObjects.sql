@@ -24,6 +24,13 @@ CREATE TABLE IF NOT EXISTS CategoryItemXRef (
     itemname TEXT
 );
 
+-- The input types that the activity report lists per input category.
+INSERT OR IGNORE INTO CategoryItemXRef (id, CategoryName, itemname) VALUES
+    (1, 'RPT_CDINPUTTYPE', 'PictureCD'), (2, 'RPT_CDINPUTTYPE', 'DataCD'),
+    (3, 'RPT_DIGITALCAMERACARDINPUTTYPE', 'CompactFlash'), (4, 'RPT_DIGITALCAMERACARDINPUTTYPE', 'SecureDigital'),
+    (5, 'RPT_PHOTOINPUTTYPE', 'Print'), (6, 'RPT_FILMSCANNERINPUTDEVICE', 'Film35mm'),
+    (7, 'RPT_APEX_EDITOP', 'Crop'), (8, 'RPT_APEX_EDITOP', 'RedEye');
+
 -- Activity report counters (BRALAREN_*), one row per key.
 CREATE TABLE IF NOT EXISTS BRALAREN_SheetCount (
     thermalTypeValue TEXT, maxPageWidth INT, maxPageHeight INT, minPageWidth INT, minPageHeight INT,

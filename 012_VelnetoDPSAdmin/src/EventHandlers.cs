@@ -1,7 +1,5 @@
 namespace Velneto.DPS.Admin
 {
-	public delegate void FormRemoveUserSelectHandler_D(FormRemoveUserSelect.SelectCodes selection);
-	public delegate void FormModifyUserSelectHandler_D(FormModifyUserSelect.SelectCodes selection);
 	public delegate void FormSelectAdminFunctionHandler_D(FormSelectAdminFunction.ActionCodes code);
 	public delegate void FormAdditionalFunctionsHandler_D(FormAdditionalFunctions.ActionCodes code);
 	public delegate void FormSetupPasswordHandler_D(bool existingPassword);
@@ -12,11 +10,8 @@ namespace Velneto.DPS.Admin
 	public delegate void FormSetupUpdateHandler_D();
 	public delegate void FormSetupServicesHandler_D();
 	public delegate void FormSetupDateTimeHandler_D();
-	public delegate void FormPrinterTestHandler_D(FormPrinterTest.ActionCodes test);
-	public delegate void FormAccessPinHandler_D(FormAccessPin.ActionCodes code);
 	public delegate void FormActivityDateHandler_D();
 	public delegate void FormCheckExistingUpdateHandler_D();
-	public delegate void FormModifyUserCategoryHandler_D(FormModifyUserCategory.ActionCodes code);
 	public delegate void FormRemoteUpdateHandler_D();
 	public delegate void FormSetupOutputProfilesHandler_D();
 	public delegate void FormUploadDebugLogsHandler_D();
@@ -55,10 +50,6 @@ namespace Velneto.DPS.Admin
 	public delegate void FormDellSoftwareRestoreHandler_D();
 	public delegate void FormUpgradeRecoveryHandler_D();
 	public delegate void FormScrubDiagnosticHandler_D();
-	/// <summary>
-	/// Unlike the other delegates here, this follows the sender and event-args pattern.
-	/// </summary>
-	public delegate void DiagnosticHandler_D(object sender,DiagnosticEventArgs e);
 
 	// event handler for subfunction d/w resize
 	public delegate void SubFunctionResizedHandler(bool bHide);

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using Velneto.RetailPlatform.Logging;
 using Microsoft.ApplicationBlocks.UIProcess;
 using Velneto.RetailPlatform.Gui.WinForm;
-using Velneto.RetailPlatform.Device.PackageDefinition;
 using Velneto.RetailPlatform.Device;
 
 using System.ComponentModel;

@@ -3,7 +3,6 @@ using Velneto.PM.Common.Session;
 using Velneto.DPS.ManageOrders;
 using Velneto.RetailPlatform.Device;
 using Velneto.RetailPlatform.Logging;
-using Velneto.RetailPlatform.AlarmHelper;
 using Velneto.DPS.AppObjects;
 using Velneto.PM.AppObjects;
 

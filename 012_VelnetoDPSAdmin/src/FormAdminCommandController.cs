@@ -1,8 +1,6 @@
 using System.Diagnostics;
 using Velneto.RetailPlatform.Logging;
 using Microsoft.ApplicationBlocks.UIProcess;
-using ConfigHelper = Velneto.RetailPlatform.ConfigUtil.ConfigHelper;
-using Interop.EKCRETAILCRIBSERVICELib;
 
 namespace Velneto.DPS.Admin
 {

@@ -35,6 +35,12 @@ namespace Velneto.DPS.Admin
         long numcribordersreturned = 0;
         bool restartready = false;
 
+        public FormBackupSystemController(Navigator navigator)
+            : base(navigator)
+        {
+            m_log = new LoggingHelper("FormBackupSystemController");
+        }
+
         #region Button Navigator Methods
 
         /// <summary>

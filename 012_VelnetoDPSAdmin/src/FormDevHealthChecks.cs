@@ -12,16 +12,14 @@ using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using Microsoft.ApplicationBlocks.UIProcess;
 
-using EventHandlerAttribute = Microsoft.ApplicationBlocks.UIProcess.EventHandlerAttribute;
 
 using Velneto.RetailPlatform.Network;
-using Velneto.RetailPlatform.AppObjects;
 using Velneto.RetailPlatform.Config;
 using Velneto.RetailPlatform.Gui.WinForm;
 using Velneto.RetailPlatform.Media;
 using Velneto.PM.Views.MainScreen;
 using Velneto.PM.Printing;
-using Velneto.PM.EnablerManager;
+using Velneto.PM.EnablerManagement;
 using Velneto.DPS.AppObjects;
 using Velneto.PM.DiskDrives;
 

@@ -5,11 +5,9 @@ using Microsoft.ApplicationBlocks.UIProcess;
 using Velneto.RetailPlatform.Config;
 using Velneto.RetailPlatform.Logging;
 
-using Velneto.PM.Views.InstallPictureDVDMusic;
 using Velneto.PM.GUIComponents;
 using Velneto.PM.AppObjects;
 
-using FormInstallDVDMusic;
 
 namespace Velneto.DPS.Admin
 {

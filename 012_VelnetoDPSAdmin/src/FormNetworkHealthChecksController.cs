@@ -8,21 +8,17 @@ using System.Security.Principal;
 
 using System.Diagnostics;
 
-using Velneto.PM.KioskPing;
 using Velneto.PM.AppObjects;
 using Velneto.PM.GUIComponents;
-using Velneto.PM.General;
 using Velneto.PM.General.Utilities;
 using Velneto.PM.EnablerManagement;
 
 using Velneto.RetailPlatform.Logging;
-using Velneto.RetailPlatform.TransactionalRequestDispatcherService;
 using Velneto.RetailPlatform.SlotBroker;
 using Velneto.RetailPlatform.Config;
 using Velneto.RetailPlatform.ConfigMonitor;
 
 using Microsoft.ApplicationBlocks.UIProcess;
-using FormNetworkHealthChecks;
 
 
 namespace Velneto.DPS.Admin

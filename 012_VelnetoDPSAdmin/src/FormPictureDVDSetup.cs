@@ -5,11 +5,10 @@ using System.Drawing;
 using Velneto.RetailPlatform.Gui.WinForm;
 using Microsoft.ApplicationBlocks.UIProcess;
 
-using Velneto.PM.SaveLoadSettingsMgr;
+using Velneto.PM.SaveLoadSettings;
 using Velneto.RetailPlatform.Logging;
 using Velneto.RetailPlatform.Media;
 using Velneto.RetailPlatform.MultiheadHelper;
-using Velneto.RetailPlatform.ConfigSetInterfaces;
 
 namespace Velneto.DPS.Admin
 {

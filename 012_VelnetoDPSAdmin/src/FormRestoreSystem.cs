@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using Microsoft.ApplicationBlocks.UIProcess;
 
 using Velneto.RetailPlatform.Network;
-using Velneto.RetailPlatform.PathAccessor;
 using Velneto.RetailPlatform.Logging;
 using Velneto.RetailPlatform.BusinessObjects;
 using Velneto.RetailPlatform.Gui.WinForm;

@@ -29,8 +29,8 @@ namespace Velneto.DPS.Admin
 
         #region Local Private Fields
 
-        private Velneto.PM.Views.SetupCustomOutputProfiles.FormSetupCustomOutputProfiles.IController MyController =>
-            Controller as Velneto.PM.Views.SetupCustomOutputProfiles.FormSetupCustomOutputProfiles.IController;
+        private IController MyController =>
+            Controller as IController;
         #endregion
         
         #region Constructors, Destructor

@@ -93,7 +93,7 @@ namespace Velneto.DPS.Admin
                     {
                         // MyCDROM is read again here; if it returns an empty string the path
                         // starts with a colon and Start fails.
-                        fileName = MyCDROM + ":\\" + fileInfo.CommandName;
+                        fileName = System.IO.Path.Combine(MyCDROM, fileInfo.CommandName);
                         m_log.LogInfo("Launching: {0} ...", fileName);
 
                         if (fileInfo.PleaseWaitEnabled)
@@ -159,7 +159,7 @@ namespace Velneto.DPS.Admin
                     cdDrive.InitDevice();
                     // Only the first character is kept, the drive letter; any failure yields an
                     // empty string.
-                    retString = cdDrive.InputDrives.Substring(0, 1);
+                    retString = cdDrive.InputDrives.Split(',')[0];
                 }
                 catch (Exception)
                 {
@@ -189,7 +189,7 @@ namespace Velneto.DPS.Admin
                             for (int i = 0; i < _list.Count; i++)
                             {
                                 ViewUGInfo info = (ViewUGInfo)_list[i];
-                                String path = cdDriveLetter + ":\\" + info.CommandName;
+                                String path = System.IO.Path.Combine(cdDriveLetter, info.CommandName);
                                 // Verify the base path.
                                 if (System.IO.File.Exists(path))
                                     return info;

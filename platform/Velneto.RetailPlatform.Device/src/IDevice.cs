@@ -24,6 +24,17 @@ namespace Velneto.RetailPlatform.Device
     public delegate void MediaDetectedEventHandler();
 
     /// <summary>
+    /// A device that captures files from removable media, such as a CD drive.
+    /// </summary>
+    public interface IFileCaptureDevice : IDevice
+    {
+        bool InitDevice();
+
+        /// <summary>The drives the device reads from, first one first.</summary>
+        string InputDrives { get; }
+    }
+
+    /// <summary>
     /// A device that watches reader devices for inserted media.
     /// </summary>
     public interface IMediaDetectionDevice : IDevice

@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using Velneto.RetailPlatform.Media;
 
 namespace Microsoft.ApplicationBlocks.UIProcess
 {
@@ -16,6 +17,7 @@ namespace Microsoft.ApplicationBlocks.UIProcess
             ClientSize = new System.Drawing.Size(1024, 768);
             ButtonPlatformVisible = true;
             MessageVisible = true;
+            ActionEnabled = true;
         }
 
         public KioskFormBase(ViewSettings viewSettings) : this()
@@ -38,11 +40,18 @@ namespace Microsoft.ApplicationBlocks.UIProcess
         /// <summary>The view's controller, given by the view manager.</summary>
         public object Controller { get; set; }
 
+        /// <summary>The navigator of the view's controller.</summary>
+        public Navigator Navigator
+        {
+            get { ControllerBase controller = Controller as ControllerBase; return controller != null ? controller.Navigator : null; }
+        }
+
         public bool DebugMode { get; set; }
         public bool ButtonPlatformVisible { get; set; }
         public bool MessageVisible { get; set; }
         public string AudioKey { get; set; }
         public string MessageTextKey { get; set; }
+        public string MessageText { get; set; }
         public string ScreenTitleTextKey { get; set; }
 
         public virtual bool PreviousVisible { get { return true; } }
@@ -51,7 +60,7 @@ namespace Microsoft.ApplicationBlocks.UIProcess
         public virtual bool StartOverVisible { get { return true; } }
         public virtual string StartOverTextKey { get { return "KioskFormBase.StartOver"; } }
         public virtual string StartOverBtnKey { get { return "KioskFormBase.StartOverButton"; } }
-        public virtual bool ActionEnabled { get { return true; } }
+        public virtual bool ActionEnabled { get; set; }
 
         /// <summary>Called before the view is shown; its answer tells the container whether to show it.</summary>
         public virtual ViewChange InitializeKioskFormView()
@@ -67,6 +76,14 @@ namespace Microsoft.ApplicationBlocks.UIProcess
         protected virtual bool VerifyPrevious()
         {
             return true;
+        }
+
+        /// <summary>Plays the view's audio prompt: the sound file that AudioKey names.</summary>
+        public void PlayAudio()
+        {
+            string file = string.IsNullOrEmpty(AudioKey) ? null : MediaSupport.Instance.GetMultiMedia(AudioKey);
+            if (file != null && System.IO.File.Exists(file))
+                new System.Media.SoundPlayer(file).Play();
         }
 
         public virtual void HandlePrevious()

@@ -5,7 +5,8 @@ namespace Microsoft.ApplicationBlocks.UIProcess
     /// <summary>
     /// The base of kiosk controllers. The navigator keeps the views shown in a Stack in
     /// State["history"], the current one on top; Previous goes back to the one below it,
-    /// start-over empties it and returns to the task's start view, and an idle timeout starts over.
+    /// start-over empties it and returns to the task's start view, the action goes on to "continue" and
+    /// an idle timeout starts over.
     /// </summary>
     public class KioskFormController : ControllerBase, IKioskStartOverHandler
     {
@@ -39,8 +40,10 @@ namespace Microsoft.ApplicationBlocks.UIProcess
             return true;
         }
 
+        /// <summary>Goes on to the node that the current node's "continue" leads to.</summary>
         public virtual void HandleAction()
         {
+            Navigate("continue");
         }
 
         public virtual void HandleTimeout()

@@ -1,6 +1,7 @@
 // Stand-in for the kiosk's media reader hardware (USB, CD-ROM and camera-card readers and their
 // media detection), which cannot be had here: it always reports an OK status, and InsertMedia
 // plays the part of a medium being put into a watched reader.
+using Velneto.RetailPlatform.Config;
 using Velneto.RetailPlatform.Device;
 
 namespace KioskDevices
@@ -9,12 +10,18 @@ namespace KioskDevices
     /// A media reader with media detection. While detection runs, InsertMedia raises
     /// MediaDetectedEvent.
     /// </summary>
-    public class MediaReaderDevice : DeviceBase, IMediaDetectionDevice, IMediaDetectEvents
+    public class MediaReaderDevice : DeviceBase, IMediaDetectionDevice, IMediaDetectEvents, IFileCaptureDevice
     {
         private readonly object _lock = new object();
         private bool _detecting;
 
         public event MediaDetectedEventHandler MediaDetectedEvent;
+
+        /// <summary>The folders that stand for the reader's drives (setting InputDrives, comma-separated).</summary>
+        public string InputDrives
+        {
+            get { return PathAccessor.Qualify(Cfg.GetString(PrivateConfigurationKey, "InputDrives", "")); }
+        }
 
         protected override bool DoInitDevice()
         {

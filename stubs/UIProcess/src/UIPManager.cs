@@ -5,9 +5,10 @@ using System.Windows.Forms;
 
 namespace Microsoft.ApplicationBlocks.UIProcess
 {
-    /// <summary>A task's identity as a caller may hand it to StartNavigationTask.</summary>
+    /// <summary>A task as a caller may hand it to StartNavigationTask: told its id when it is created.</summary>
     public interface ITask
     {
+        void Create(Guid taskId);
     }
 
     public interface IView
@@ -136,6 +137,8 @@ namespace Microsoft.ApplicationBlocks.UIProcess
             Navigator navigator = (Navigator)Activator.CreateInstance(Type.GetType(graph.NavigatorType, true), graph.Name);
             navigator.NavigationGraph = graph;
             navigator.CurrentState = new State(Guid.NewGuid());
+            if (task != null)
+                task.Create(navigator.CurrentState.TaskId);
             navigator.ViewManager = (IViewManager)Activator.CreateInstance(Type.GetType(graph.ViewManagerType, true), new object[] { graph.Nodes });
             navigator.StartTask();
             return navigator.CurrentState.TaskId;
