@@ -3,7 +3,6 @@ using System.ServiceModel;
 using System.ServiceModel.Channels;
 using Velneto.RetailPlatform.Instrumentation;
 using Velneto.RetailPlatform.Config;
-using Velneto.RetailPlatform.ConfigUtil;
 
 namespace TorvaDor
 {

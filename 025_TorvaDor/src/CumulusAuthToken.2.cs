@@ -183,8 +183,9 @@ namespace TorvaDor
                 cache = new TokenCacheHelper();
                 if (cache != null)
                 {
+                    // Tokens are stored without their '=' padding, so the value is looked up without it.
                     // A miss returns null, which callers treat as "not a token".
-                    authToken = cache.Get(tokenValue);
+                    authToken = cache.Get(tokenValue.TrimEnd('='));
                     if (authToken == null)
                     {
                         Log.LogWarn("GetAuthToken - Token Not Found!");

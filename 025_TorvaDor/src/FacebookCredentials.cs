@@ -155,7 +155,7 @@ namespace TorvaDor
             try
             {
                 WebClient client = new WebClient();
-                string url = string.Format("https://graph.facebook.com/me?access_token={0}", AccessToken);
+                string url = string.Format("{0}/me?access_token={1}", ConfigurationManager.AppSettings["FacebookGraphUrl"] ?? "https://graph.facebook.com", AccessToken);
 
 
                 Uri uri = new Uri(url);

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using Microsoft.ApplicationServer.Caching;
+using Velneto.RetailPlatform.Config;
 using Velneto.RetailPlatform.Instrumentation;
 using Velneto.RetailPlatform.ObjectServices;
 
