@@ -594,7 +594,7 @@ namespace RpBiometricIDServiceImpl
                 }
                 catch (Exception ex)
                 {
-                    Log.LogException(ex, "RpBiometricIDServiceImpl.CreateBiometricIDImage({0},{1},{2},{3})",
+                    Log.LogException(ex, "RpBiometricIDServiceImpl.CreateBiometricIDImage({0},{1},{2})",
                         (store == null) ? "null" : store.GetType().ToString(), ageBracketIndex, resourceId);
                     BiometricIDImplFault.Throw(
                         BiometricIDErrorClass.INTERNAL_ERROR,
@@ -737,7 +737,7 @@ namespace RpBiometricIDServiceImpl
             }
             catch (Exception ex)
             {
-                Log.LogException(ex, "RpBiometricIDServiceImpl.UpdateBiometricIDImage({0},{1},{2},{3})",
+                Log.LogException(ex, "RpBiometricIDServiceImpl.UpdateBiometricIDImage({0},{1},{2})",
                     (store == null) ? "null" : store.GetType().ToString(), ageBracketIndex, resourceId);
                 BiometricIDImplFault.Throw(
                     BiometricIDErrorClass.INTERNAL_ERROR,

@@ -27,24 +27,33 @@ namespace RESTUploadService
 
     /// <summary>
     /// Sends a WebFaultException&lt;UploadServiceResponse&gt; as WCF does on Windows: its status
-    /// code, with the detail as the XML body.
+    /// code, with the detail as the XML body; any other error as an empty 500 reply (Mono's own
+    /// fault reply for a web endpoint throws and ends the process).
     /// </summary>
     public class WebFaultErrorHandler : IErrorHandler, IServiceBehavior
     {
         public bool HandleError(Exception error)
         {
-            return error is WebFaultException<UploadServiceResponse>;
+            return true;
         }
 
         public void ProvideFault(Exception error, MessageVersion version, ref Message fault)
         {
             WebFaultException<UploadServiceResponse> web = error as WebFaultException<UploadServiceResponse>;
+            HttpResponseMessageProperty http = new HttpResponseMessageProperty();
             if (web == null)
-                return;
-            fault = Message.CreateMessage(version, null, web.Detail, new DataContractSerializer(typeof(UploadServiceResponse)));
-            fault.Properties[WebBodyFormatMessageProperty.Name] = new WebBodyFormatMessageProperty(WebContentFormat.Xml);
-            HttpResponseMessageProperty http = new HttpResponseMessageProperty { StatusCode = web.StatusCode };
-            http.Headers[HttpResponseHeader.ContentType] = "application/xml; charset=utf-8";
+            {
+                fault = Message.CreateMessage(version, (string)null);
+                http.StatusCode = HttpStatusCode.InternalServerError;
+                http.SuppressEntityBody = true;
+            }
+            else
+            {
+                fault = Message.CreateMessage(version, null, web.Detail, new DataContractSerializer(typeof(UploadServiceResponse)));
+                fault.Properties[WebBodyFormatMessageProperty.Name] = new WebBodyFormatMessageProperty(WebContentFormat.Xml);
+                http.StatusCode = web.StatusCode;
+                http.Headers[HttpResponseHeader.ContentType] = "application/xml; charset=utf-8";
+            }
             fault.Properties[HttpResponseMessageProperty.Name] = http;
         }
 

@@ -231,6 +231,7 @@ namespace TorvaDor
                 // allowed requests stay open for the operation.
                 if (ret != null)
                 {
+                    RefusedRequestInvoker.Refuse();
                     request.Close();
                 }
             }

@@ -33,6 +33,8 @@ namespace TorvaDor
         public void ApplyDispatchBehavior(ServiceEndpoint serviceEndpoint, EndpointDispatcher endpointDispatcher)
         {
             endpointDispatcher.DispatchRuntime.MessageInspectors.Add(new CumulusMessageInspector());
+            foreach (DispatchOperation operation in endpointDispatcher.DispatchRuntime.Operations)
+                operation.Invoker = new RefusedRequestInvoker(operation.Invoker);
         }
 
         public void Validate(ServiceEndpoint serviceEndpoint)

@@ -6,6 +6,7 @@ using System.ServiceModel.Description;
 using System.ServiceModel.Web;
 using System.Threading;
 using RESTUploadService;
+using RpBiometricIDServiceImpl;
 using RpUploadServiceImplRef.Types;
 using TorvaDor;
 using Velneto.RetailPlatform.Config;
@@ -25,7 +26,12 @@ namespace WebServicesHost
             rest.AddServiceEndpoint(typeof(IRESTUploadService), webBinding, "").Behaviors.Add(new CumulusMessageInspectorBehavior());
             rest.Description.Behaviors.Add(new WebFaultErrorHandler());
             rest.Open();
-            return new ServiceHostBase[] { rest };
+
+            ServiceHost bio = new ServiceHost(typeof(BiometricIDServiceImpl), new Uri(baseAddress + "BiometricIDService"));
+            BasicHttpBinding soapBinding = new BasicHttpBinding { MaxReceivedMessageSize = 16 * 1024 * 1024 };
+            bio.AddServiceEndpoint(typeof(IBiometricIDServiceImpl), soapBinding, "").Behaviors.Add(new CumulusMessageInspectorBehavior());
+            bio.Open();
+            return new ServiceHostBase[] { rest, bio };
         }
 
         /// <summary>
