@@ -77,6 +77,7 @@ namespace RESTUploadService
         UploadServiceResponse Upload(string replaceId, long sizeInBytes, string checksum, Stream stream);
 
         [FaultContract(typeof(UploadServiceResponse))]
+        [OperationContract]
         [WebInvoke(Method = "POST",
             UriTemplate = "webcopy?replace={replaceId}&urlToCopy={urlToCopy}")]
         UploadServiceResponse WebCopy(string replaceId, string urlToCopy);

@@ -46,9 +46,6 @@ namespace Velneto.Tests.RESTUpload
             BaseAddress = "http://127.0.0.1:" + FreePort() + "/";
             m_hosts = WebServicesHost.ServiceHosts.Open(BaseAddress);
             m_uploadAddress = uploadAddress;
-            // System.Web replaces the configuration system on its first use (the gate asks it
-            // for roles), which drops app settings changed before.
-            try { System.Web.Security.Roles.GetRolesForUser("none"); } catch (Exception) { }
         }
 
         private readonly string m_uploadAddress;
@@ -61,9 +58,19 @@ namespace Velneto.Tests.RESTUpload
             SetAppSetting("ShouldValidateClient", validateClient ? "true" : "false");
         }
 
+        private static bool s_warm;
+
         /// <summary>Changes an app setting of this process (the collection is read-only once loaded).</summary>
         public static void SetAppSetting(string key, string value)
         {
+            if (!s_warm)
+            {
+                // Under Mono the first use of System.Web (the gate asks it for roles) and of
+                // System.Net reloads the configuration, which drops app settings changed before.
+                s_warm = true;
+                try { System.Web.Security.Roles.GetRolesForUser("none"); } catch (Exception) { }
+                try { WebRequest.Create("http://127.0.0.1:1/").GetResponse(); } catch (Exception) { }
+            }
             NameValueCollection settings = ConfigurationManager.AppSettings;
             typeof(NameObjectCollectionBase).GetProperty("IsReadOnly", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(settings, false);
             settings.Set(key, value);
@@ -136,6 +143,32 @@ namespace Velneto.Tests.RESTUpload
             ProductEdits resource = (ProductEdits)new ObjectStore(false).Get(id);
             string file = ((FileImageSource)resource.Source.Source).OriginalFileName;
             Assert.Equal(data, File.ReadAllBytes(file));
+        }
+
+        [Fact]
+        public void AWebPageIsCopiedIntoStorage()
+        {
+            using (HttpListener source = new HttpListener())
+            {
+                source.Prefixes.Add("http://127.0.0.1:18392/");
+                source.Start();
+                System.Threading.ThreadPool.QueueUserWorkItem(_ =>
+                {
+                    HttpListenerContext ctx = source.GetContext();
+                    ctx.Response.ContentType = "image/png";
+                    ctx.Response.OutputStream.Write(new byte[] { 7, 8, 9 }, 0, 3);
+                    ctx.Response.Close();
+                });
+                m_services.AppSettings();
+                WebClient client = new WebClient();
+                client.Headers[HttpRequestHeader.Authorization] = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes("kioskapp:kiosk-secret"));
+                client.Headers[HttpRequestHeader.ContentType] = "text/plain";
+                string body = client.UploadString(m_services.BaseAddress + "RESTUploadService/webcopy?replace=&urlToCopy=" +
+                    Uri.EscapeDataString("http://127.0.0.1:18392/photo.png"), "");
+                string id = body.Substring(body.IndexOf("<a:Id>") + 6).Split('<')[0];
+                ProductEdits resource = (ProductEdits)new ObjectStore(false).Get(id);
+                Assert.Equal(new byte[] { 7, 8, 9 }, File.ReadAllBytes(((FileImageSource)resource.Source.Source).OriginalFileName));
+            }
         }
 
         [Fact]
