@@ -1335,8 +1335,8 @@ namespace Velneto.RetailPlatform.RpUserCommentHelper
 
         /// <summary>
         /// The metadata value is a string of space-separated decimal byte values. The first 8 bytes
-        /// select the decoding, and the whole array is then decoded, header included, which is why
-        /// the caller strips 8 characters afterwards. Fewer than 8 bytes throws
+        /// select the decoding; the header always comes out as 8 characters, which is why the
+        /// caller strips 8 characters afterwards. Fewer than 8 bytes throws
         /// IndexOutOfRangeException. A JIS header throws NotSupportedException.
         /// </summary>
         private string ConvertUserCommentByteArrayStringToString(string userCommentByteArrayString)
@@ -1378,8 +1378,9 @@ namespace Velneto.RetailPlatform.RpUserCommentHelper
                 case CharacterCode.JIS:
                     throw new NotSupportedException();
                 case CharacterCode.UNICODE:
+                    // The header stays 8 characters, as the caller cuts 8; only the text is UTF-16.
                     var encodingUnicode = new System.Text.UnicodeEncoding();
-                    result = encodingUnicode.GetString(userCommentByteArray);
+                    result = Encoding.ASCII.GetString(userCommentByteArray, 0, 8) + encodingUnicode.GetString(userCommentByteArray, 8, userCommentByteArray.Length - 8);
                     break;
                 case CharacterCode.UNDEFINED:
                     // With an undefined or unknown header, the raw space-separated number string
