@@ -28,11 +28,11 @@ namespace PKUpload
 			this._configuration = new XmlDocument();
 			this._configuration.XmlResolver = null;
 			// A relative name that does not exist under the current directory is looked up next to
-			// the assembly. CodeBase is a file URI, so its prefix is stripped to get a path.
+			// the assembly. CodeBase is a file URI, so its local path is taken.
 			if (!File.Exists(configFilename))
 			{
 				String filename = Path.GetFileName(configFilename);
-				String directory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase.Replace(@"file:///", ""));
+				String directory = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath);
 				configFilename = directory + Path.DirectorySeparatorChar + filename;
 			}
 			try

@@ -26,6 +26,9 @@ namespace PKUpload
 		#endregion
 
 		#region Public Methods
+		/// <summary>The order's generic info; the 1.3 upload sends its video URLs.</summary>
+		public EKCGENERICINFOLib.IEKCGenericInfo GenericInfo;
+
 		public String ID
 		{
 			get { return _id; }
@@ -144,8 +147,8 @@ namespace PKUpload
 				req = new PartWebRequest(((UploadWSDL_1_3.UploadInfo)uploadInfo).Url, PartWebRequest.RequestType.POST);
 				req.AddBodyPart("UploadID", "text/plain", ((UploadWSDL_1_3.UploadInfo)uploadInfo).ID.ToString());
 				// Only version 1.3 also sends the desktop and mobile video URLs. They are read
-				// through the COM IEKCGenericInfo interface of the returned UploadInfo.
-				EKCGENERICINFOLib.IEKCGenericInfo gi = uploadInfo as EKCGENERICINFOLib.IEKCGenericInfo;
+				// from the caller's generic info.
+				EKCGENERICINFOLib.IEKCGenericInfo gi = GenericInfo;
 				desktopUrl = gi.GetValue("DesktopUrl").ToString();
 				mobileUrl = gi.GetValue("MobileUrl").ToString();
 				req.AddBodyPart("FullSizeVideoUrl", "text/plain", desktopUrl);

@@ -243,7 +243,7 @@ namespace SymeRia
                     }
 
                     object VideoTemplates = null;
-                    VideoTemplates = gi.GetValue("TemplateID");
+                    VideoTemplates = gi.GetValue("VideoPhotobookTemplateID");
                     if (VideoTemplates != null)
                     {
                         template = VideoTemplates.ToString();                  
@@ -272,7 +272,7 @@ namespace SymeRia
                     // Authorize
                     Velneto.CALBELOR.UploadPhotobookEngine.UploadPhotobookEngine upe = new Velneto.CALBELOR.UploadPhotobookEngine.UploadPhotobookEngine(this._url, this._email, this._password);
                     authToken = "";
-                    if (upe.Authenticate(this._url, this._email, this._password, out authToken) == false)
+                    if (upe.Authenticate(this._url + "/api/auth", this._email, this._password, out authToken) == false)
                     {
                         m_EventLogger.LogErr("Video Photobook - Authentication failure to Mediak Web Service");
                         return false;
@@ -370,7 +370,7 @@ namespace SymeRia
                     }
 
                     // add vars to the genericinfo to pass the callback data
-                    gi.SetValue("DeskTopUrl", deskUrl);
+                    gi.SetValue("DesktopUrl", deskUrl);
                     gi.SetValue("MobileUrl", mobUrl);
 
                     //upload the thumb images

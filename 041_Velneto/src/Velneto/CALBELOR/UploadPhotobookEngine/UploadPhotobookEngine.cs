@@ -282,9 +282,9 @@ namespace Velneto.CALBELOR.UploadPhotobookEngine
               // Must equal the exact byte count written below, the header bytes plus the file plus
               // the trailer. Any mismatch makes the request fail.
               req.ContentLength = postBuffer.Length + buffer.Length + postEndBuffer.Length;
-              System.Reflection.Assembly a = System.Reflection.Assembly.GetEntryAssembly();
-              // GetEntryAssembly can be null when the code is hosted by unmanaged COM. The
-              // exception that follows counts as a failed upload.
+              System.Reflection.Assembly a = System.Reflection.Assembly.GetEntryAssembly() ?? System.Reflection.Assembly.GetExecutingAssembly();
+              // GetEntryAssembly is null when the code is hosted by unmanaged COM; this assembly
+              // names the agent then.
               req.UserAgent = a.GetName().Name + " " + a.GetName().Version.ToString();
               req.Headers.Add("X-Token", token);
               req.KeepAlive = true;
