@@ -166,7 +166,7 @@ namespace Velneto.RetailPlatform.HubAndSpokeDevice
         {
             get
             {
-                return Cfg.GetString(@"DeviceManagerValues\RBM Name", 
+                return Cfg.GetString(@"DeviceManagerValues", "RBM Name", 
                     _deviceName);  
             }
         }

@@ -1,9 +1,7 @@
 using EPXCDALARMAUTHORINGLib;
 using Velneto.RetailPlatform.Config;
-using Velneto.RetailPlatform.ConfigUtil;
 using Velneto.RetailPlatform.Device;
 using Velneto.RetailPlatform.Logging;
-using Velneto.RetailPlatform.LoggingHelper;
 using System;
 
 namespace Velneto.RetailPlatform.CDAutoLoaderDevice
