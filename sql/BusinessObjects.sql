@@ -1,21 +1,63 @@
 -- The kiosk's order database (SQLite), created by Velneto.RetailPlatform.BusinessObjects in a new
--- database file. A business object "X" is one row of table X, "XCollection" the rows of X; a child
--- collection "YCollection" of a row of X holds the rows of Y whose column Xid is that row's id.
+-- database file. A business object "X" is one row of table X (its key column is Xid),
+-- "XCollection" the rows of X; a child collection "YCollection" of a row of table X holds the
+-- rows of Y whose column Xid is that row's key.
 
 CREATE TABLE IF NOT EXISTS [Order] (
-    id INTEGER PRIMARY KEY,
+    orderid INTEGER PRIMARY KEY,
     status INT,
     completiontime DATETIME,
-    customerid INT
+    customerid TEXT,
+    revenue DECIMAL
 );
 
 CREATE TABLE IF NOT EXISTS Customer (
-    id INTEGER PRIMARY KEY
+    customerid TEXT PRIMARY KEY,
+    firstName TEXT, lastName TEXT, phone1 TEXT, phone2 TEXT, email TEXT,
+    address1 TEXT, address2 TEXT, city TEXT, stateProvince TEXT, postalCode TEXT
 );
 
+-- Money (revenue) is kept in cents.
 CREATE TABLE IF NOT EXISTS Product (
-    id INTEGER PRIMARY KEY,
-    orderid INT
+    productid INTEGER PRIMARY KEY,
+    orderid INT,
+    fulfilledproductidentifier TEXT,
+    factoryid TEXT,
+    numberofcopies INT,
+    MultiPageGroupNumber INT,
+    revenue INT,
+    hasBorder BIT,
+    mediasurface INT
+);
+
+CREATE TABLE IF NOT EXISTS ProductAttribute (
+    productattributeid INTEGER PRIMARY KEY, productid INT, attributeName TEXT, attributeValue TEXT
+);
+
+CREATE TABLE IF NOT EXISTS Modifier (
+    modifierid INTEGER PRIMARY KEY, productid INT, modifieritemname TEXT
+);
+
+CREATE TABLE IF NOT EXISTS BackPrintLine (
+    backprintlineid INTEGER PRIMARY KEY, productid INT, Line TEXT
+);
+
+CREATE TABLE IF NOT EXISTS ImageNode (
+    imagenodeid INTEGER PRIMARY KEY, productid INT, filename TEXT
+);
+
+-- The products the kiosk offers; page sizes in inches.
+CREATE TABLE IF NOT EXISTS ProductInfo (
+    productinfoid INTEGER PRIMARY KEY,
+    ProductIdentifier TEXT, PageWidth DOUBLE, PageHeight DOUBLE, BOFactoryID TEXT, ExportFileFormat TEXT
+);
+
+CREATE TABLE IF NOT EXISTS ProductDestinationProperty (
+    productdestinationpropertyid INTEGER PRIMARY KEY, Destination TEXT, PropertyName TEXT, PropertyValue TEXT
+);
+
+CREATE TABLE IF NOT EXISTS OutgoingProductMap (
+    outgoingproductmapid INTEGER PRIMARY KEY, Destination TEXT, ProductIdentifier TEXT, ExternalProductName TEXT, tier TEXT
 );
 
 CREATE TABLE IF NOT EXISTS CategoryItemXRef (

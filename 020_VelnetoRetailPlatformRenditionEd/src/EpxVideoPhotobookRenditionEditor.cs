@@ -76,7 +76,7 @@ namespace Velneto.RetailPlatform.RenditionEditors
             // Get the rendition to edit.
             //
             IEpxNetworkOutputOrderRendition rendition = null;
-            int nHResult = GetRendition(pRendition, ref rendition);
+            int nHResult = GetRendition(pRendition, out rendition);
             if (nHResult != S_OK)
             {
                 // The error has already been logged by GetRendition()
@@ -128,7 +128,7 @@ namespace Velneto.RetailPlatform.RenditionEditors
             // Get the rendition to edit.
             //
             IEpxNetworkOutputOrderRendition rendition = null;
-            int nHResult = GetRendition(pRendition, ref rendition);
+            int nHResult = GetRendition(pRendition, out rendition);
             if (nHResult != S_OK)
             {
                 // The error has already been logged by GetRendition()
@@ -221,8 +221,8 @@ namespace Velneto.RetailPlatform.RenditionEditors
                 rendition,
                 strExtendedOrderType,
                 nTotalSize,
-                ref sFilenames,
-                ref cosOrder,
+                out sFilenames,
+                out cosOrder,
                 bDoNotGeneratePrintTicket);
 
             if (nHResult != S_OK)

@@ -6,7 +6,7 @@ namespace Velneto.RetailPlatform.BusinessObjects
 {
     /// <summary>
     /// Gives business objects by name: "XCollection" is the collection of table (or view) X,
-    /// any other name is one row of table X, picked by id or by key fields.
+    /// any other name is one row of table X, picked by id (its key column Xid) or by key fields.
     /// </summary>
     public class BOFactory : IBOFactory
     {
@@ -35,12 +35,12 @@ namespace Velneto.RetailPlatform.BusinessObjects
 
         public object GetBO(string name, int id)
         {
-            return GetBO(name, new string[] { "id" }, new object[] { id }, true);
+            return GetBO(name, new string[] { name + "id" }, new object[] { id }, true);
         }
 
         public object GetBO(string name, int id, bool readOnly)
         {
-            return GetBO(name, new string[] { "id" }, new object[] { id }, readOnly);
+            return GetBO(name, new string[] { name + "id" }, new object[] { id }, readOnly);
         }
 
         /// <summary>A collection filtered on the key fields (none: all rows), or the first row that matches them (null if none).</summary>
@@ -84,16 +84,17 @@ namespace Velneto.RetailPlatform.BusinessObjects
             }
         }
 
+        /// <summary>The key: column Xid of a row of table X.</summary>
         public object Id
         {
-            get { return this["id"]; }
+            get { return this[m_table + "id"]; }
         }
 
         public object GetChild(string name)
         {
             if (name.EndsWith("Collection", StringComparison.Ordinal))
                 return new BOCollection(m_db, name.Substring(0, name.Length - "Collection".Length), "[" + m_table + "id] = @p0", new object[] { Id });
-            return First(m_db, name, "[id] = @p0", new object[] { this[name + "id"] });
+            return First(m_db, name, "[" + name + "id] = @p0", new object[] { this[name + "id"] });
         }
 
         public void Dispose()
@@ -168,10 +169,12 @@ namespace Velneto.RetailPlatform.BusinessObjects
             foreach (object id in ids)
             {
                 foreach (string table in m_db.TablesWithColumn("productid"))
-                    m_db.Execute("DELETE FROM [" + table + "] WHERE productid IN (SELECT id FROM [Product] WHERE orderid = @p0)", id);
+                {
+                    if (table != "Product")
+                        m_db.Execute("DELETE FROM [" + table + "] WHERE productid IN (SELECT productid FROM [Product] WHERE orderid = @p0)", id);
+                }
                 foreach (string table in m_db.TablesWithColumn("orderid"))
                     m_db.Execute("DELETE FROM [" + table + "] WHERE orderid = @p0", id);
-                m_db.Execute("DELETE FROM [Order] WHERE id = @p0", id);
             }
         }
 

@@ -11,7 +11,7 @@ namespace Velneto.RetailPlatform.BusinessObjects
         /// <summary>A column's value; null for a missing column or a database NULL.</summary>
         object this[string column] { get; }
         object Id { get; }
-        /// <summary>"XCollection": the rows of table X that point at this row; "X": the row this one points at.</summary>
+        /// <summary>"XCollection": the rows of table X whose column Yid holds this row's key (this row in table Y); "X": the row whose key this row's column Xid holds.</summary>
         object GetChild(string name);
     }
 
