@@ -27,7 +27,8 @@ CREATE TABLE IF NOT EXISTS Product (
     MultiPageGroupNumber INT,
     revenue INT,
     hasBorder BIT,
-    mediasurface INT
+    mediasurface INT,
+    BundleGroupId INT
 );
 
 CREATE TABLE IF NOT EXISTS ProductAttribute (
@@ -43,13 +44,26 @@ CREATE TABLE IF NOT EXISTS BackPrintLine (
 );
 
 CREATE TABLE IF NOT EXISTS ImageNode (
-    imagenodeid INTEGER PRIMARY KEY, productid INT, filename TEXT
+    imagenodeid INTEGER PRIMARY KEY, productid INT, filename TEXT,
+    roix DOUBLE, roiy DOUBLE, roiwidth DOUBLE, roiheight DOUBLE
 );
 
--- The products the kiosk offers; page sizes in inches.
+-- The products the kiosk offers; page sizes in inches, Price per copy, MinResolution the
+-- fewest image pixels per inch a print needs. A bundle's BOFactoryID is BundleSpec.
 CREATE TABLE IF NOT EXISTS ProductInfo (
     productinfoid INTEGER PRIMARY KEY,
-    ProductIdentifier TEXT, PageWidth DOUBLE, PageHeight DOUBLE, BOFactoryID TEXT, ExportFileFormat TEXT
+    ProductIdentifier TEXT, Name TEXT, UPC TEXT, Price DECIMAL, MinResolution INT,
+    PageWidth DOUBLE, PageHeight DOUBLE, BOFactoryID TEXT, ExportFileFormat TEXT
+);
+
+CREATE TABLE IF NOT EXISTS ProductBundle (
+    productbundleid INTEGER PRIMARY KEY, BundleName TEXT, Destination TEXT, ProductIdentifier TEXT, BundleGroupId INT
+);
+
+-- The panels of each layout of a multi-panel product (inches).
+CREATE TABLE IF NOT EXISTS MultiPanelLayout (
+    multipanellayoutid INTEGER PRIMARY KEY, MultiPanelProductIdentifier TEXT, LayoutName TEXT, PanelProductIdentifier TEXT,
+    PanelPrintWidth DOUBLE, PanelPrintHeight DOUBLE, TrimAmount DOUBLE, PanelXOffset DOUBLE, PanelYOffset DOUBLE
 );
 
 CREATE TABLE IF NOT EXISTS ProductDestinationProperty (

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Velneto.RetailPlatform.BusinessObjects;
 using Velneto.RetailPlatform.Imaging.ImageObjects;
 using Velneto.RetailPlatform.Imaging.Transforms;
-using Velneto.RetailPlatform.LoggingHelper;
 using Velneto.RetailPlatform.ShoppingCart;
 using Velneto.RetailPlatform.ShoppingCart.Conversion;
 using Debug = System.Diagnostics.Debug;

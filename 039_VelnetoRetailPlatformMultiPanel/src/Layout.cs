@@ -92,13 +92,13 @@ namespace Velneto.RetailPlatform.MultiPanel
                                     pxoffset = p.PanelXOffset;
                                     pyoffset = p.PanelYOffset;
 
-                                    Panel panel = new Panel(panelProductIdentifier:pageProductId,
+                                    Panel panel = new Panel(productIdentifier:pageProductId,
                                         productDestination: ProductDestinationTag,
-                                        panelWidth: pprintWidth,
-                                        panelHeight: pprintHeight,
-                                        trimAmount: trimAmount,
-                                        playoutXOffset: pxoffset, 
-                                        playoutYOffset: pyoffset);
+                                        printWidth: pprintWidth,
+                                        printHeight: pprintHeight,
+                                        printTrimAmount: trimAmount,
+                                        panelXOffset: pxoffset, 
+                                        panelYOffset: pyoffset);
                                     mPanels.Add(panel);
                                 }
                             }
@@ -245,8 +245,8 @@ namespace Velneto.RetailPlatform.MultiPanel
             if (check.ConversionCancelled)
             {
                 // An earlier non-default error is kept; only an unset error becomes cancelled.
-                if (LastErr == default(ConversionErrorType)) LastErr = ConversionErrorType.cancelled;
-                err = ConversionErrorType.cancelled;
+                if (LastErr == default(ConversionErrorType)) LastErr = ConversionErrorType.ConversionCancelled;
+                err = ConversionErrorType.ConversionCancelled;
                 return null;
             }
 
@@ -275,7 +275,7 @@ namespace Velneto.RetailPlatform.MultiPanel
                         err = LastErr = ConversionErrorType.notReadyToProcess;
                         return null;
                     }
-                    if (err != ConversionErrorType.NoError)
+                    if (err != ConversionErrorType.None)
                     {
                         LastErr = err;
                         return null;
@@ -331,8 +331,8 @@ namespace Velneto.RetailPlatform.MultiPanel
         {
             if (check.ConversionCancelled)
             {
-                if (LastErr == default(ConversionErrorType)) LastErr = ConversionErrorType.cancelled;
-                err = ConversionErrorType.cancelled;
+                if (LastErr == default(ConversionErrorType)) LastErr = ConversionErrorType.ConversionCancelled;
+                err = ConversionErrorType.ConversionCancelled;
                 return null;
             }
 
@@ -352,7 +352,7 @@ namespace Velneto.RetailPlatform.MultiPanel
                 for (int i = 0; i < Panels.Count; i++)
                 {
                     var retBO = Panels[i].PrepareForConversion(order, check, out err);
-                    if (err == ConversionErrorType.cancelled)
+                    if (err == ConversionErrorType.ConversionCancelled)
                     {
                         // Unlike other errors, a cancellation clears the cached order, so the next
                         // call with the same order is processed again.
@@ -360,7 +360,7 @@ namespace Velneto.RetailPlatform.MultiPanel
                         LastErr = err;
                         return null;
                     }
-                    if (err != ConversionErrorType.NoError)
+                    if (err != ConversionErrorType.None)
                     {
                         LastErr = err;
                         return null;

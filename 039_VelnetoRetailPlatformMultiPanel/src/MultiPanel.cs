@@ -6,7 +6,6 @@ using Velneto.RetailPlatform.ShoppingCart;
 using Velneto.RetailPlatform.BusinessObjects;
 using System.Collections;
 using System.Globalization;
-using Velneto.RetailPlatform.LoggingHelper;
 using Velneto.RetailPlatform.Imaging.ImageObjects;
 using Velneto.RetailPlatform.Imaging.Common;
 

@@ -5,8 +5,6 @@ using System.Drawing;
 using Velneto.RetailPlatform.BusinessObjects;
 using Velneto.RetailPlatform.Imaging.ImageObjects;
 using Velneto.RetailPlatform.Imaging.Transforms;
-using Velneto.RetailPlatform.Input;
-using Velneto.RetailPlatform.LoggingHelper;
 using Velneto.RetailPlatform.ShoppingCart;
 using Velneto.RetailPlatform.ShoppingCart.Conversion;
 using Roi = Velneto.RetailPlatform.Imaging.Common.Roi;

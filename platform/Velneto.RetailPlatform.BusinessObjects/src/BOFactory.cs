@@ -70,9 +70,19 @@ namespace Velneto.RetailPlatform.BusinessObjects
 
         public static BORow First(BODatabase db, string table, string where, object[] args)
         {
+            return First(db, table, where, args, false);
+        }
+
+        /// <summary>The first row that matches, or null; an order row is an IOrder, a bundle product an IBundleSpecProduct.</summary>
+        public static BORow First(BODatabase db, string table, string where, object[] args, bool bundle)
+        {
             string sql = "SELECT * FROM [" + table + "]" + (where.Length > 0 ? " WHERE " + where : "") + " LIMIT 1";
             List<Dictionary<string, object>> rows = db.Query(sql, args);
-            return rows.Count == 0 ? null : new BORow(db, table, rows[0]);
+            if (rows.Count == 0)
+                return null;
+            if (table == "Order")
+                return new BOOrder(db, rows[0]);
+            return bundle ? new BOBundleProduct(db, rows[0]) : new BORow(db, table, rows[0]);
         }
 
         public object this[string column]
