@@ -8,7 +8,17 @@ CREATE TABLE IF NOT EXISTS [Order] (
     status INT,
     completiontime DATETIME,
     customerid TEXT,
-    revenue DECIMAL
+    revenue DECIMAL,
+    ordernumber TEXT, created DATETIME, time1 DATETIME, currency TEXT, invoicecomments TEXT,
+    PaymentMethod TEXT, inputsource INT, picturepackageid INT, prioritylevel INT, originatingclient TEXT,
+    ExternalOrderNumber TEXT, NetBrand TEXT, NetPartnerParentOrderID TEXT, NetReprint BIT, Net2Retail BIT
+);
+
+-- An order's price lines (linetype: OrderValue, MediaAdjust, MediaTax or OrderTax; for a tax
+-- line unitprice is the rate), in the order they print.
+CREATE TABLE IF NOT EXISTS PriceLine (
+    pricelineid INTEGER PRIMARY KEY, orderid INT, linetype TEXT, displayname TEXT, displaytext TEXT, sku TEXT,
+    repetitions INT, unitprice DECIMAL, unitamount DECIMAL, subtotal DECIMAL
 );
 
 CREATE TABLE IF NOT EXISTS Customer (
@@ -41,6 +51,10 @@ CREATE TABLE IF NOT EXISTS Modifier (
 
 CREATE TABLE IF NOT EXISTS BackPrintLine (
     backprintlineid INTEGER PRIMARY KEY, productid INT, Line TEXT
+);
+
+CREATE TABLE IF NOT EXISTS FinishingInstructions (
+    finishinginstructionsid INTEGER PRIMARY KEY, productid INT, localizedname TEXT, localizedvalue TEXT
 );
 
 CREATE TABLE IF NOT EXISTS ImageNode (
