@@ -18,7 +18,7 @@ namespace Velneto.RetailPlatform.BusinessObjects
 
         public BODatabase(string dbName)
         {
-            string folder = Cfg.GetString("BusinessObjects", "DataFolder", null);
+            string folder = PathAccessor.Qualify(Cfg.GetString("BusinessObjects", "DataFolder", null));
             if (string.IsNullOrEmpty(folder))
                 folder = Path.Combine(ConfigSetManager.SystemBase, "Data");
             string file = Path.Combine(folder, dbName + ".sqlite");
