@@ -24,6 +24,14 @@ namespace Velneto.RetailPlatform.BiometricIDImage
         private int m_ageBracketIndex;
         private List<FaceQualityGrader> m_graders = new List<FaceQualityGrader>();
 
+        /// <summary>The photo draws through GetImage, so it has no transform chain.</summary>
+        public bool SuppliesChain { get { return false; } }
+
+        public Velneto.RetailPlatform.Imaging.Transforms.ITransform GetChain(string colorSpace, Velneto.RetailPlatform.Imaging.Common.ImageSize res, string editExclusions)
+        {
+            return null;
+        }
+
         public int AgeBracketIndex { set { m_ageBracketIndex = value; Dirty = true; } }
         public string CountryCode { set { m_countryCode = value; Dirty = true; } }
         public string DocumentType { set { m_documentType = value; Dirty = true; } }
