@@ -44,7 +44,13 @@ namespace Velneto.Tests.RESTUpload
             string uploadAddress = "http://127.0.0.1:" + FreePort() + "/";
             m_upload = new UploadServiceImplServer(uploadAddress, Config.PathOf("Uploads"));
             BaseAddress = "http://127.0.0.1:" + FreePort() + "/";
-            m_hosts = WebServicesHost.ServiceHosts.Open(BaseAddress);
+            // Opened on a thread of its own: under Mono, opening a service host leaves a completed
+            // ambient transaction on the opening thread, which later database connections trip over.
+            ServiceHostBase[] hosts = null;
+            System.Threading.Thread opener = new System.Threading.Thread(() => hosts = WebServicesHost.ServiceHosts.Open(BaseAddress));
+            opener.Start();
+            opener.Join();
+            m_hosts = hosts;
             m_uploadAddress = uploadAddress;
         }
 

@@ -12,7 +12,7 @@ namespace Velneto.Tests
             t.Set("BusinessObjects", "XmlDocConfigSet", @"{config}\BO.xml", "ReadOnly")
                 .File("BO.xml", "<Configuration><Value Name=\"DataFolder\">" + t.Dir + "</Value></Configuration>").Load();
             new BOFactory();
-            using (SqliteConnection conn = new SqliteConnection("Data Source=" + t.PathOf(BOFactory.DefaultDatabase + ".sqlite") + ";Version=3;Enlist=false"))
+            using (SqliteConnection conn = new SqliteConnection("Data Source=" + t.PathOf(BOFactory.DefaultDatabase + ".sqlite") + ";Version=3"))
             {
                 conn.Open();
                 foreach (string sql in statements)

@@ -59,7 +59,7 @@ namespace Velneto.PM.ActivityReport
                     m_log.LogWarn("No order database at {0}, nothing to clear", file);
                     return true;
                 }
-                using (SqliteConnection conn = new SqliteConnection("Data Source=" + file + ";Version=3;Enlist=false"))
+                using (SqliteConnection conn = new SqliteConnection("Data Source=" + file + ";Version=3"))
                 {
                     conn.Open();
                     List<string> tables = new List<string>();

@@ -22,9 +22,7 @@ namespace Velneto.RetailPlatform.BusinessObjects
             if (string.IsNullOrEmpty(folder))
                 folder = Path.Combine(ConfigSetManager.SystemBase, "Data");
             string file = Path.Combine(folder, dbName + ".sqlite");
-            // Not enlisted in an ambient System.Transactions transaction, which would roll back
-            // every change when the connection closes.
-            m_connection = "Data Source=" + file + ";Version=3;Enlist=false";
+            m_connection = "Data Source=" + file + ";Version=3";
             lock (s_ready)
             {
                 if (s_ready.Contains(file))
