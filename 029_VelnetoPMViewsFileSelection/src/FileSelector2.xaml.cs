@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using Velneto.RetailPlatform.Gui.WPF;
 using Velneto.RetailPlatform.Media;
-using Velneto.RetailPlatform.Util;
 using System.Windows;
 
 namespace Velneto.PM.Views.FileSelection

@@ -8,7 +8,7 @@ using System;
 
 using Velneto.RetailPlatform.IPRConnector;
 using Velneto.RetailPlatform.InternetConnector;
-using Velneto.RetailPlatform.LoggingHelper;
+
 using Velneto.PM.Views.FileSelection.Tasks;
 
 namespace Velneto.PM.Views.FileSelection
@@ -423,7 +423,7 @@ namespace Velneto.PM.Views.FileSelection
         {
             // Renaming to ".removed" keeps the downloaded file on disk so a later selection can
             // restore it instead of downloading it again.
-            string filePath = Path.Combine(TempDirectory, file.OwnerID + @"_" + file.ID + @"_max.jpg");
+            string filePath = file.HighResolutionFileName;
 
             if (File.Exists(filePath))
             {
@@ -476,11 +476,11 @@ namespace Velneto.PM.Views.FileSelection
                 // contact.
                 if (string.IsNullOrEmpty(CurrentContactID))
                 {
-                    response = Connector.GetAlbums(0, out ignore, ref _albums);
+                    response = Connector.GetAlbums(0, out ignore, out _albums);
                 }
                 else
                 {
-                    response = Connector.GetAlbums(CurrentContactID, 0, out ignore, ref _albums);
+                    response = Connector.GetAlbums(CurrentContactID, 0, out ignore, out _albums);
                 }
 
                 if (response.ResponseError != Error.OK)

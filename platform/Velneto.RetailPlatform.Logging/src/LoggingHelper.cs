@@ -11,6 +11,7 @@ namespace Velneto.RetailPlatform.Logging
         void LogConcern(string fmt, params object[] args);
         void LogException(Exception ex);
         void LogException(Exception ex, string fmt, params object[] args);
+        int LogLevel { get; }
     }
 
     /// <summary>
@@ -30,6 +31,9 @@ namespace Velneto.RetailPlatform.Logging
         public void LogInfo(string fmt, params object[] args) { LogWriter.Write(EventSeverity.Info, m_component, fmt, args); }
         public void LogDebug(string fmt, params object[] args) { LogWriter.Write(EventSeverity.Debug, m_component, fmt, args); }
         public void LogConcern(string fmt, params object[] args) { LogWriter.Write(EventSeverity.Warning, m_component, "CONCERN: " + fmt, args); }
+
+        /// <summary>Every level is written, so the level is Debug.</summary>
+        public int LogLevel { get { return (int)LoggingLevel.Debug; } }
 
         public void LogEvent(EventSeverity severity, EventCategory category, string fmt, params object[] args)
         {
