@@ -4,7 +4,6 @@ using Velneto.PM.GUIComponents;
 using Microsoft.ApplicationBlocks.UIProcess;
 using Velneto.RetailPlatform.Logging;
 using Velneto.PM.WPF.Models;
-using Velneto.PM.GUIComponentsWPF;
 
 namespace Velneto.PM.WPF.Views.MultiPanelProductCompositionXL
 {

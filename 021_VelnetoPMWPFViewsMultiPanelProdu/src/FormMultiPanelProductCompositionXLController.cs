@@ -11,7 +11,6 @@ using Velneto.RetailPlatform.Logging;
 using Velneto.PM.Common.Session;
 using Velneto.PM.MIKEObjects;
 using Velneto.PM.AppObjects;
-using Velneto.PM.SFWResources;
 using Velneto.PM.WPF.Models;
 using Velneto.PM.WPF.CommonXL;
 using Velneto.RetailPlatform.Imaging.ImageObjects;
@@ -19,18 +18,12 @@ using Velneto.RetailPlatform.Input;
 using Velneto.RetailPlatform.Imaging.Common;
 using Velneto.PM.GUIComponents;
 using Velneto.RetailPlatform.Input.Grouping;
-using Velneto.RetailPlatform.AutomationHelper;
 using System.Windows.Threading;
 using Velneto.RetailPlatform.Config;
-using Velneto.RetailPlatform.ConfigUtil;
 using System.Windows;
 using Velneto.RetailPlatform.Device;
 using Velneto.RetailPlatform.Device.IPR;
-using Velneto.PM.WPF.Views.FormSelectInputsXL;
 using Velneto.RetailPlatform.DeviceManager;
-using Velneto.PM.WPF.Views.Multipanel;
-using Velneto.PM.Views;
-using Velneto.PM.Views.Preview;
 using Velneto.RetailPlatform.Gui.WPF;
 using Velneto.RetailPlatform.Gui.WPF.MultiPanelCropEditor;
 using Velneto.PM.WPF.Converters;
@@ -215,8 +208,10 @@ namespace Velneto.PM.WPF.Views.MultiPanelProductCompositionXL
         /// <summary>
         /// Functions performed when entering Form
         /// </summary>
-        public void EnteringForm()
+        public override void EnteringForm()
         {
+            // Starts the base's media detection.
+            base.EnteringForm();
 
             IndeterminateProgress = true;
             BusyMessage = MediaSupport.Instance.GetTextString("Dialog.PleaseWait");

@@ -2,18 +2,14 @@ using System;
 using System.Linq;
 using System.Windows.Input;
 using Velneto.RetailPlatform.Input;
-using Velneto.RetailPlatform.Input.Common;
 using System.Windows.Controls.Primitives;
 using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Threading;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
-using Velneto.PM.WPF.ModelsXL;
 using Velneto.PM.WPF.Models;
-using Velneto.PM.WPF.Common;
 using Velneto.PM.GUIComponents;
-using Velneto.PM.GUIComponents.MultiPanel.WPF;
 using Microsoft.ApplicationBlocks.UIProcess;
 using Velneto.RetailPlatform.Logging;
 

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.ComponentModel;
 using Velneto.RetailPlatform.MultiPanel;
-using Velneto.PM.WPF.ModelsXL;
-using Velneto.PM.WPF.CommonXL.Commands;
 using System.Windows;
 using Velneto.RetailPlatform.Media;
 

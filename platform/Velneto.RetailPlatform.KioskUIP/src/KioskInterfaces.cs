@@ -69,4 +69,10 @@ namespace Microsoft.ApplicationBlocks.UIProcess
         bool QueueManagerButtonVisible { get; }
         bool QueueManagerButtonVisibleWhenIdle { get; }
     }
+
+    /// <summary>A view that handles Previous itself (a WPF container's own Previous button calls it).</summary>
+    public interface IKioskPreviousHandler
+    {
+        void HandlePrevious();
+    }
 }
