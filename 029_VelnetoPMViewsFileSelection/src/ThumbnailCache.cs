@@ -11,7 +11,7 @@ namespace Velneto.PM.Views.FileSelection
         /// <summary>
         /// The cached thumbnails keyed by file name.
         /// </summary>
-        private static Dictionary<string, BitmapImage> _thumbnails;
+        private static Dictionary<string, object> _thumbnails;
 
         /// <summary>
         /// Destroys the <see cref="ThumbnailCache"/> class.
@@ -24,7 +24,7 @@ namespace Velneto.PM.Views.FileSelection
         /// Gets the thumbnail dictionary.
         /// </summary>
         /// <value>The thumbnail dictionary.</value>
-        static Dictionary<string, BitmapImage> Thumbnails
+        static Dictionary<string, object> Thumbnails
         {
             get
             {
@@ -32,7 +32,7 @@ namespace Velneto.PM.Views.FileSelection
                 // this check has no lock.
                 if (ThumbnailCache._thumbnails == null)
                 {
-                    ThumbnailCache._thumbnails = new Dictionary<string, BitmapImage>();
+                    ThumbnailCache._thumbnails = new Dictionary<string, object>();
                 }
 
                 return ThumbnailCache._thumbnails;
@@ -52,7 +52,7 @@ namespace Velneto.PM.Views.FileSelection
                 return null;
             }
 
-            return Thumbnails[fileName];
+            return Thumbnails[fileName] as BitmapImage;
         }
 
         /// <summary>

@@ -36,6 +36,24 @@ namespace Velneto.Tests.Wpf
         }
 
         [Fact]
+        public void AFolderOfADriveListsItsPicturesInPathOrder()
+        {
+            string dir = NewFolder();
+            foreach (string name in new[] { "b.jpg", "c.png", "a.jpg", "d.txt" })
+                System.IO.File.WriteAllText(Path.Combine(dir, name), name);
+            var model = new FileSystemModel { FileExtensions = new[] { "jpg", "png" } };
+            var names = new System.Collections.Generic.List<string>();
+            var done = new ManualResetEvent(false);
+            model.FileReady += f => { lock (names) names.Add(f.Name); };
+            model.EndSetSelectedFileContainer += c => done.Set();
+
+            model.BeginSetSelectedFileContainer(new FileContainer("pictures", dir, null));
+
+            Assert.True(done.WaitOne(10000));
+            Assert.Equal(new[] { "a.jpg", "b.jpg", "c.png" }, names);
+        }
+
+        [Fact]
         public void ADeselectedOnlinePhotoKeepsItsDownloadForWhenItIsPickedAgain()
         {
             string dir = NewFolder();
