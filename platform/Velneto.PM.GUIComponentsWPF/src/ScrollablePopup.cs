@@ -1,12 +1,14 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Data;
+using Velneto.PM.WPF.Converters;
 
 namespace Velneto.PM.GUIComponents
 {
     /// <summary>
-    /// A popup that shows its DataContext's items (an ItemsSource property, else the DataContext
-    /// itself) in a horizontal scrolling strip above an anchor element.
+    /// A popup that shows the Items of its DataContext (buttons: TextKey and Command) in a
+    /// horizontal scrolling strip above an anchor element.
     /// </summary>
     public class ScrollablePopup : ContentControl
     {
@@ -15,11 +17,16 @@ namespace Velneto.PM.GUIComponents
 
         public ScrollablePopup()
         {
+            var panel = new FrameworkElementFactory(typeof(StackPanel));
+            panel.SetValue(StackPanel.OrientationProperty, Orientation.Horizontal);
+            _items.ItemsPanel = new ItemsPanelTemplate(panel);
             ScrollViewer.SetHorizontalScrollBarVisibility(_items, ScrollBarVisibility.Auto);
-            _items.ItemsPanel = new ItemsPanelTemplate(new FrameworkElementFactory(typeof(StackPanel)) { });
-            _items.ItemsPanel.VisualTree.SetValue(StackPanel.OrientationProperty, Orientation.Horizontal);
+            var button = new FrameworkElementFactory(typeof(Button));
+            button.SetBinding(ContentControl.ContentProperty, new Binding("TextKey") { Converter = new TextKeyToTextConverter() });
+            button.SetBinding(ButtonBase.CommandProperty, new Binding("Command"));
+            _items.ItemTemplate = new DataTemplate { VisualTree = button };
+            _items.SetBinding(ItemsControl.ItemsSourceProperty, "Items");
             _popup.Child = _items;
-            DataContextChanged += (s, e) => _items.SetBinding(ItemsControl.ItemsSourceProperty, "Items");
         }
 
         public void Show(FrameworkElement anchor)
