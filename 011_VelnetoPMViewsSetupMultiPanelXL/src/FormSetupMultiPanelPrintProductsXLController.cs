@@ -6,6 +6,7 @@ using Velneto.RetailPlatform.DestinationSupport;
 using Velneto.RetailPlatform.MultiheadHelper;
 using Velneto.RetailPlatform.ConfigMonitor;
 using Velneto.PM.AppObjects;
+using Velneto.RetailPlatform.BusinessObjects;
 
 namespace Velneto.PM.Views.Setup.MultiPanelXL
 {
@@ -27,8 +28,8 @@ namespace Velneto.PM.Views.Setup.MultiPanelXL
             _specialCategories = new string[] { "ProdCat_MountedPhotoPanelProducts" };
             // Media availability is read once here, so printers enabled later are not seen until
             // the screen is rebuilt.
-            _isThermalEnabled = IsMediaEnabled(eMediaType.Thermal);
-            _isPosterEnabled = IsMediaEnabled(eMediaType.Poster);
+            _isThermalEnabled = IsMediaEnabled(eMediaType.eThermal);
+            _isPosterEnabled = IsMediaEnabled(eMediaType.ePoster);
         }
 
         protected override bool loadCategorySpecial()
@@ -43,7 +44,7 @@ namespace Velneto.PM.Views.Setup.MultiPanelXL
 
             if (_isThermalEnabled)
             {
-                _thermalList = ProductSupportMgr.Mgr.GetProductList(_specialCategories, eMediaType.Thermal, (int)MultiheadHelper.DPSSlot, serviceLevel);
+                _thermalList = ProductSupportMgr.Mgr.GetProductList(_specialCategories, eMediaType.eThermal, (int)MultiheadHelper.DPSSlot, serviceLevel);
 
                 if (_thermalList != null)
                 {
@@ -57,7 +58,7 @@ namespace Velneto.PM.Views.Setup.MultiPanelXL
 
             if (_isPosterEnabled)
             {
-                _posterList = ProductSupportMgr.Mgr.GetProductList(_specialCategories, eMediaType.Poster, (int)MultiheadHelper.DPSSlot, serviceLevel);
+                _posterList = ProductSupportMgr.Mgr.GetProductList(_specialCategories, eMediaType.ePoster, (int)MultiheadHelper.DPSSlot, serviceLevel);
 
                 if (_posterList != null)
                 {
@@ -82,12 +83,12 @@ namespace Velneto.PM.Views.Setup.MultiPanelXL
             {
                 if (_isThermalEnabled)
                 {
-                    SetProductSelectionList(_thermalList, eMediaType.Thermal);
+                    SetProductSelectionList(_thermalList, eMediaType.eThermal);
                 }
 
                 if (_isPosterEnabled)
                 {
-                    SetProductSelectionList(_posterList, eMediaType.Poster);
+                    SetProductSelectionList(_posterList, eMediaType.ePoster);
                 }
 
                 SystemConfigurationMonitor configMonitor = new SystemConfigurationMonitor(false);

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
+using Velneto.RetailPlatform.BusinessObjects;
 using Velneto.RetailPlatform.Config;
 using Velneto.RetailPlatform.Logging;
 
@@ -60,6 +61,25 @@ namespace Velneto.RetailPlatform.DestinationSupport
                 }
             }
             _log.LogInfo("UpdateServiceLevel slot {0} '{1}': {2} field(s)", slot, logicalDestination, data.Count);
+        }
+
+        /// <summary>
+        /// The logical destinations of a slot (sub-keys of DestinationValues\Slot{n}) whose MediaType
+        /// is the media and whose Enabled is true; false when the slot has no destinations.
+        /// </summary>
+        public bool GetEnabledDestinationsForMediaType(eMediaType media, int slot, out string[] keys)
+        {
+            string slotKey = string.Format(CultureInfo.InvariantCulture, @"{0}\Slot{1}", DestinationsKey, slot);
+            List<string> enabled = new List<string>();
+            string[] destinations = Cfg.GetSubKeyNames(slotKey);
+            foreach (string destination in destinations ?? new string[0])
+            {
+                string key = slotKey + "\\" + destination;
+                if (Cfg.GetString(key, "MediaType", "") == media.ToString() && Cfg.GetBool(key, "Enabled", false))
+                    enabled.Add(destination);
+            }
+            keys = enabled.ToArray();
+            return destinations != null && destinations.Length > 0;
         }
 
         private Hashtable ReadServiceLevel(string key)
