@@ -78,6 +78,9 @@ namespace Velneto.PM.GUIComponents
 
         protected override void NavGuiInvalidate()
         {
+            // The view is brought to the front when it is shown; the panels stay above it.
+            _navPanel.BringToFront();
+            _smallNavPanel.BringToFront();
             _navPanel.Invalidate();
             _smallNavPanel.Invalidate();
         }

@@ -48,6 +48,18 @@ namespace Velneto.Tests.OmSetup
             return opened;
         }
 
+        /// <summary>Presses the Action (save) button of the container's navigation panel.</summary>
+        static void Save(AdminSession admin)
+        {
+            AdminSession.Click(AdminSession.Find<Control>(admin.Container, "actionButton"));
+        }
+
+        /// <summary>Presses Previous on the container's navigation panel.</summary>
+        static void Previous(AdminSession admin)
+        {
+            AdminSession.Click(AdminSession.Find<Control>(AdminSession.Find<Control>(admin.Container, "_navPanel"), "leftButton"));
+        }
+
         static string Field(AdminSession admin, string name)
         {
             return AdminSession.Find<TextField>(admin.View, name).Text;
@@ -72,7 +84,7 @@ namespace Velneto.Tests.OmSetup
                 AdminSession.Click(AdminSession.Find<Control>(admin.View, "activeOrdersDays_imageButton"));
                 Assert.Equal("12", Field(admin, "_keepDoneOrdersDays_TextField"));
 
-                admin.View.HandleAction();
+                Save(admin);
                 Assert.True(OrderManagementSettings.ViewDoneOrders);
                 Assert.Equal(12, OrderManagementSettings.CurrentKeepDoneOrders);
                 Assert.Equal(3, OrderManagementSettings.CurrentKeepDonePhotoGiftingOrders);
@@ -110,7 +122,7 @@ namespace Velneto.Tests.OmSetup
 
                 AdminSession.Click(AdminSession.Find<Control>(admin.View, "_enableViewDoneOrders_ToggleBtn"));
                 string[] asked = AdminSession.AnswerNextBox(1);
-                admin.View.HandlePrevious();
+                Previous(admin);
                 Assert.Equal("Setup.VerifyPrevious", asked[0]);
                 Assert.IsType<FormOmSetupMain>(admin.View);
                 Assert.False(OrderManagementSettings.ViewDoneOrders);
@@ -127,7 +139,7 @@ namespace Velneto.Tests.OmSetup
                 AdminSession.Click(AdminSession.Find<Control>(admin.View, "_keepDoneOrdersDays_ImageButton"));
                 Assert.IsType<FormKeypadG4XL>(keypad[0]);
 
-                admin.View.HandleAction();
+                Save(admin);
                 Assert.Equal(20, OrderManagementSettings.CurrentKeepDoneOrders);
             }
         }
@@ -152,7 +164,7 @@ namespace Velneto.Tests.OmSetup
 
                 AdminSession.Click(AdminSession.Find<Control>(admin.View, "product0"));
                 AdminSession.Click(AdminSession.Find<Control>(admin.View, "product1"));
-                admin.View.HandleAction();
+                Save(admin);
 
                 Assert.False(Cfg.GetBool(@"ProductSupport\Slot0\eThermal\MountedPanel_8x10", "BtcEnabled", true));
                 Assert.True(Cfg.GetBool(@"ProductSupport\Slot0\ePoster\MountedPanel_16x20", "BtcEnabled", false));
@@ -170,7 +182,7 @@ namespace Velneto.Tests.OmSetup
                 admin.Start().Login(AdminPassword);
                 admin.Press("FormAdminMain.MountedPhotoPanels");
                 Assert.Equal(new[] { "MountedPanel_16x20" }, Products(admin));
-                admin.View.HandlePrevious();
+                Previous(admin);
 
                 Cfg.SetString(@"DestinationValues\Slot0\Poster1", "Enabled", "false");
                 admin.Press("FormAdminMain.MountedPhotoPanels");
