@@ -87,6 +87,8 @@ namespace Velneto.Tests.Admin
                         return;
                     }
                 }
+                if (Find<TransparentLabel>(View, "lbl4").TextDatabaseKey != "FormAdminMain.More")
+                    break;
                 Click(Find<Control>(View, "btn4"));
             }
             throw new InvalidOperationException("No menu entry " + labelKey);
