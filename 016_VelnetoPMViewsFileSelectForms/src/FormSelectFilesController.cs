@@ -17,7 +17,6 @@ using Velneto.RetailPlatform.Logging;
 using Velneto.RetailPlatform.Media;
 using Velneto.RetailPlatform.DeviceManager;
 using Velneto.RetailPlatform.Device.IPR;
-using Velneto.PM.Views.Instructions;
 using Velneto.RetailPlatform.WifiCaptureDevice;
 
 namespace Velneto.PM.Views.FileSelect.Forms
@@ -176,7 +175,7 @@ namespace Velneto.PM.Views.FileSelect.Forms
 					// The device is looked up once and cached until ViewRemoved. A null result is
 					// not cached, so the lookup and its "failed" analytics event repeat on every
 					// access.
-					_device = DeviceManager.DeviceManager.Instance.GetDevice( DeviceID );
+					_device = DeviceManager.Instance.GetDevice( DeviceID );
 					if (_device != null)
 					{
 						TrackEvent( _ANALYTICS_EVENT_CATEGORY_FILES, _ANALYTICS_EVENT_ACTION_GET_INPUT_DEVICE,

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.InteropServices.ComTypes;
-using System.Windows.Media.Imaging;
+using MetadataExtractor;
+using MetadataExtractor.Formats.Exif;
 
 using Velneto.PM.Views.FileSelect.Tasks;
 
@@ -103,83 +103,46 @@ namespace Velneto.PM.Views.FileSelect
                 return;
             }
 
-			// BitmapCacheOption.None keeps the file readable afterwards; see the note below.
-			BitmapFrame frame = null;
-			try
-			{
-				// Can not build the BitmapFrame using BitmapCacheOption.Default!
-				// Then for some reason we can't access some files once the BitmapFrame has been built.
-				frame = BitmapFrame.Create(new System.Uri(fileInfo.FullName), BitmapCreateOptions.DelayCreation, BitmapCacheOption.None);
-			}
-			catch (System.Exception)
-			{
-				// Files that are not decodable images keep their creation-time sort date and no
-				// rotation.
-				frame = null;
-			}
-
-            if (frame == null)
+            // The EXIF tags are read with MetadataExtractor (WPF's WIC metadata is Windows-only).
+            IReadOnlyList<MetadataExtractor.Directory> directories;
+            try
             {
+                directories = MetadataExtractor.ImageMetadataReader.ReadMetadata( fileInfo.FullName );
+            }
+            catch (System.Exception)
+            {
+                // Files that are not decodable images keep their creation-time sort date and no
+                // rotation.
                 return;
             }
-
-			BitmapMetadata metaData = frame.Metadata as BitmapMetadata;
-            if (metaData == null)
+            ExifSubIfdDirectory exif = directories.OfType<ExifSubIfdDirectory>().FirstOrDefault();
+            System.DateTime dateTaken;
+            if (exif != null && exif.TryGetDateTime( ExifDirectoryBase.TagDateTimeOriginal, out dateTaken ))
             {
-                return;
+                SortDate = dateTaken.Ticks;
             }
-
-            if (metaData.ContainsQuery( "System.Photo.DateTaken" ))
+            ExifIfd0Directory ifd0 = directories.OfType<ExifIfd0Directory>().FirstOrDefault();
+            int orientation;
+            if (ifd0 != null && ifd0.TryGetInt32( ExifDirectoryBase.TagOrientation, out orientation ))
             {
-                try
+                // EXIF orientation: 3, 6 and 8 map to 180, 90 and 270 degrees; other values,
+                // mirrored ones included, leave Rotate0.
+                switch (orientation)
                 {
-                    object           date        = metaData.GetQuery( "System.Photo.DateTaken" );
-                    // DateTaken is read as a FILETIME; high and low 32-bit halves are joined into
-                    // one 64-bit value before converting to local time.
-                    FILETIME gmtDate    = (FILETIME)date;
-                    ulong            tmpLong     = unchecked((ulong)gmtDate.dwHighDateTime);
-                    tmpLong <<= 32;
-
-                    // The low half goes through uint so its sign bit does not spread into the high
-                    // half when ORed.
-                    uint fileTime32 = unchecked((uint)gmtDate.dwLowDateTime);
-                    SortDate = System.DateTime.FromFileTime( (long)( tmpLong | fileTime32 ) ).Ticks;
-                }
-                catch (System.Exception)
-                {
-                }
-            }
-
-            if (metaData.ContainsQuery( "System.Photo.Orientation" ))
-            {
-                object value = metaData.GetQuery( "System.Photo.Orientation" );
-                if (value != null)
-                {
-                    // EXIF orientation: 3, 6 and 8 map to 180, 90 and 270 degrees; other values,
-                    // mirrored ones included, leave Rotate0.
-                    ushort orientation = (ushort)value;
-
-                    switch (orientation)
-                    {
-                        case 3:
-                            ThumbnailRotation          = Rotation.Rotate180;
-                            break;
-
-                        case 6:
-                            ThumbnailRotation          = Rotation.Rotate90;
-                            break;
-
-                        case 8:
-                            ThumbnailRotation          = Rotation.Rotate270;
-                            break;
-
-                        default:
-                            break;
-                    }
+                    case 3:
+                        ThumbnailRotation          = Rotation.Rotate180;
+                        break;
+                    case 6:
+                        ThumbnailRotation          = Rotation.Rotate90;
+                        break;
+                    case 8:
+                        ThumbnailRotation          = Rotation.Rotate270;
+                        break;
+                    default:
+                        break;
                 }
             }
         }
-
         #endregion
 
         #region Public Functions

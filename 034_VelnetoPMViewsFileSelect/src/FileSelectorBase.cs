@@ -29,6 +29,12 @@ namespace Velneto.PM.Views.FileSelect
         /// </summary>
         private const int _HIGH_RESOLUTION_COPY_COMPLETE_TASK_PRIORITY = 101;
 
+        /// <summary>
+        /// The Continue button's command; OnContinue handles it.
+        /// </summary>
+        public static readonly System.Windows.Input.RoutedCommand BConfirmationCommand =
+            new System.Windows.Input.RoutedCommand("BConfirmationCommand", typeof(FileSelectorBase));
+
         public FileSelectorBase()
         {
             Resources.MergedDictionaries.Add(SharedResources.GetSharedResources());

@@ -6,7 +6,7 @@ namespace Velneto.PM.Views.FileSelect
     /// <summary>
     /// Holds the user's picks and caps their number at MaxSelectedFiles.
     /// </summary>
-    public interface IFileSelector
+    public interface IFileSelector : IViewLifecycle
     {
         /// <summary>
         /// Raised instead of adding a pick once MaxSelectedFiles is already reached.

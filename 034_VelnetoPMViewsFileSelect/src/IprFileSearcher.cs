@@ -229,7 +229,7 @@ namespace Velneto.PM.Views.FileSelect
 			while (true)
 			{
 				thumbSaveTo = Path.Combine(TempDirectory, FileSearcher.CreateFileName("thumb", thumbCount, albumId, photo.ID, thumbExtension.TrimStart('.')));
-				if (!File.Exists(thumbSaveTo))
+				if (!System.IO.File.Exists(thumbSaveTo))
 				{
 					break;
 				}

@@ -242,7 +242,7 @@ namespace Velneto.PM.Views.FileSelect
 				return;
 			}
 
-			if (!File.Exists(path))
+			if (!System.IO.File.Exists(path))
 			{
 				return;
 			}

@@ -58,7 +58,7 @@ namespace Velneto.PM.Views.FileSelect
                         // Each directory found gets its own first-file search and its own
                         // child-directory task, so the whole tree is walked breadth by queued
                         // tasks rather than by deep recursion on one stack.
-                        DirectoryInfo dir = task.TaskState as DirectoryInfo;
+                        DirectoryInfo dir = ((ITask<DirectoryInfo>)task).TaskState;
 
                         // add all directories
                         foreach (DirectoryInfo info in dir.EnumerateDirectories())
@@ -133,7 +133,7 @@ namespace Velneto.PM.Views.FileSelect
                 new Task<IFileContainer>(
                     new Action<ITask>((task) =>
                     {
-                        IFileContainer fc = task.TaskState as IFileContainer;
+                        IFileContainer fc = ((ITask<IFileContainer>)task).TaskState;
                         if (fc != null) SearchForFiles(fc, 1);
                     }),
                     (int)Priority.GetFiles,
@@ -263,7 +263,7 @@ namespace Velneto.PM.Views.FileSelect
                         new Task<SearcherData>(new Action<ITask>((task) =>
                         {
                             // the thumbnail for this drive section
-                            SearcherData data = task.TaskState as SearcherData;
+                            SearcherData data = ((ITask<SearcherData>)task).TaskState;
                             SearchForFirstAndQueueSearchForFiles(new FileContainer(data.Drive.RootDirectory));
                             // Queue a task to get all of the directories an files underneath the root directory
                             // Any file found in the root directory will be added to the fileContainers
@@ -317,7 +317,7 @@ namespace Velneto.PM.Views.FileSelect
                         // Starting at 0 is needed because a user may select a container that the
                         // background pass has not reached; if it is already searched the call
                         // returns at once.
-                        SearchForFiles(task.TaskState as IFileContainer, 0);
+                        SearchForFiles(((ITask<IFileContainer>)task).TaskState, 0);
                     }),
                     (int)Priority.UserRequestedGetFiles,
                     fileContainer
@@ -559,7 +559,7 @@ namespace Velneto.PM.Views.FileSelect
                     else thumbnail.DecodePixelHeight = (int)Math.Round(containerSize.Height);
                     // Rotation on a BitmapImage must be set between BeginInit and EndInit; setting
                     // it later has no effect.
-                    thumbnail.Rotation = file.ThumbnailRotation;
+                    thumbnail.Rotation = (System.Windows.Media.Imaging.Rotation)file.ThumbnailRotation;
                     thumbnail.EndInit();
 
                     // freeze the thumbnail in the cache, this will also put tut thumbnail in the full thumbnail 

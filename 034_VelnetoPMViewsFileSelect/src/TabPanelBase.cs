@@ -143,7 +143,7 @@ namespace Velneto.PM.Views.FileSelect
             {
                 // IsSelected has already been toggled by the touch, so its value tells whether to
                 // add or remove the thumbnail.
-                if ((thumbnail as Thumbnail).IsSelected)
+                if (thumbnail.IsSelected)
                     fsm.SelectedFilesThumbnails.Add(thumbnail);
                 else
                     fsm.SelectedFilesThumbnails.Remove(thumbnail);

@@ -157,7 +157,7 @@ namespace Velneto.PM.Views.FileSelect.Tasks
                         if (_tasks.Contains(task))
                         {
                             _tasks.Remove(task);
-                            if (Log.LogLevel >= 4)
+                            if (Log != null && Log.LogLevel >= 4)
                             {
                                 LogCurrentState(task, "task removed");
                             }
@@ -192,7 +192,7 @@ namespace Velneto.PM.Views.FileSelect.Tasks
                 }
                 else
                 {
-                    if (Log.LogLevel >= 3)
+                    if (Log != null && Log.LogLevel >= 3)
                     {
                         LogCurrentState(task, "task starting");
                     }
@@ -305,7 +305,7 @@ namespace Velneto.PM.Views.FileSelect.Tasks
             {
                 Monitor.Enter(TaskQueueSync, ref GateComplete);
                 DoAddTask(task);
-                if (Log.LogLevel >= 4)
+                if (Log != null && Log.LogLevel >= 4)
                 {
                     LogCurrentState(task, "task added");
                 }
@@ -373,7 +373,6 @@ namespace Velneto.PM.Views.FileSelect.Tasks
 
         public void Clear()
         {
-            System.Threading.ManualResetEventSlim gateSignal = new ManualResetEventSlim(false);
 
             bool GateComplete = false;
 
@@ -399,7 +398,6 @@ namespace Velneto.PM.Views.FileSelect.Tasks
                 }
             }
 
-            gateSignal.Wait(TimeSpan.FromMinutes(1));
         }
 
         public void Start()
@@ -409,6 +407,7 @@ namespace Velneto.PM.Views.FileSelect.Tasks
                 return;
             }
 
+            _isWorking = true;
             WorkThread.Start();
         }
 

@@ -69,4 +69,10 @@ namespace Microsoft.ApplicationBlocks.UIProcess
         bool QueueManagerButtonVisible { get; }
         bool QueueManagerButtonVisibleWhenIdle { get; }
     }
+
+    /// <summary>A view that handles the navigation panel's Action button itself.</summary>
+    public interface IKioskActionHandler
+    {
+        void HandleAction();
+    }
 }

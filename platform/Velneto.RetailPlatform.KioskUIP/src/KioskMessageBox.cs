@@ -28,7 +28,7 @@ namespace Microsoft.ApplicationBlocks.UIProcess
         public string MessageText { get; set; }
         public string ButtonDatabaseKeys { get; set; }
         public string LabelDatabaseKeys { get; set; }
-        public int ButtonPressed { get; private set; }
+        public int ButtonPressed { get; set; }
 
         protected override void OnLoad(EventArgs e)
         {

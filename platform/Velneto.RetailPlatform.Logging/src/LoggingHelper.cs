@@ -4,6 +4,9 @@ namespace Velneto.RetailPlatform.Logging
 {
     public interface ILoggingHelper
     {
+        /// <summary>How much is logged: 3 and above includes info, 4 and above debug.</summary>
+        int LogLevel { get; }
+
         void LogErr(string fmt, params object[] args);
         void LogWarn(string fmt, params object[] args);
         void LogInfo(string fmt, params object[] args);
@@ -24,6 +27,9 @@ namespace Velneto.RetailPlatform.Logging
         {
             m_component = component;
         }
+
+        /// <summary>Every severity is written, debug included.</summary>
+        public int LogLevel { get { return 4; } }
 
         public void LogErr(string fmt, params object[] args) { LogWriter.Write(EventSeverity.Error, m_component, fmt, args); }
         public void LogWarn(string fmt, params object[] args) { LogWriter.Write(EventSeverity.Warning, m_component, fmt, args); }
@@ -67,6 +73,8 @@ namespace Velneto.RetailPlatform.Logging
     public interface IGlobalLogEvent
     {
         ILogEvent GetEventLogger(string source, EventSeverity minSeverity);
+
+        void LogEvent(string source, EventSeverity severity, int id, string message);
     }
 
     /// <summary>
@@ -85,6 +93,11 @@ namespace Velneto.RetailPlatform.Logging
         public ILogEvent GetEventLogger(string source, EventSeverity minSeverity)
         {
             return new SourceLogger(source, minSeverity);
+        }
+
+        public void LogEvent(string source, EventSeverity severity, int id, string message)
+        {
+            LogWriter.Write(severity, source, "({0}) {1}", id, message);
         }
 
         private class SourceLogger : ILogEvent

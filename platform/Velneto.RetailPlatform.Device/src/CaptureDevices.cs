@@ -1,0 +1,55 @@
+namespace Velneto.RetailPlatform.Device
+{
+    /// <summary>
+    /// A capture device whose medium the customer brings (a card, stick or disc).
+    /// </summary>
+    public interface IRemovableMedia
+    {
+    }
+
+    /// <summary>
+    /// A file capture device that reads one drive at a time.
+    /// </summary>
+    public interface IFileCaptureDevice3 : IDevice
+    {
+        /// <summary>The drive (root path) the device reads now; empty when there is none.</summary>
+        string CurrentDrive { get; }
+    }
+}
+
+namespace Velneto.RetailPlatform.Device.IPR
+{
+    /// <summary>
+    /// A capture device that gets pictures from the online photo service (IPR); its connector is
+    /// the service client of the signed-in account.
+    /// </summary>
+    public interface IIPRCaptureDevice : IDevice
+    {
+    }
+}
+
+namespace Velneto.RetailPlatform.WifiCaptureDevice
+{
+    /// <summary>
+    /// A capture device that receives pictures over WiFi.
+    /// </summary>
+    public interface IWifiDevice : Device.IDevice
+    {
+    }
+
+    /// <summary>
+    /// Watches the WiFi capture connection while a WiFi device is in use.
+    /// </summary>
+    public static class WifiWatchdog
+    {
+        private static readonly Logging.LoggingHelper s_log = new Logging.LoggingHelper("WifiWatchdog");
+
+        /// <summary>
+        /// Ends the watch. Nothing in the kiosk starts one here, so there is no watch to end.
+        /// </summary>
+        public static void StopWatching()
+        {
+            s_log.LogInfo("Stopped watching the WiFi connection");
+        }
+    }
+}
