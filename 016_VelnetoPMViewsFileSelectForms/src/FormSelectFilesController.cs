@@ -370,6 +370,12 @@ namespace Velneto.PM.Views.FileSelect.Forms
 
 			FileSearcher searcher = null;
 
+			// Without a device to search there is no searcher, and the picker stays empty.
+			if (SearchData == null)
+			{
+				return;
+			}
+
 			if (SearchData.Type == FileSearchData.FileSearchDataType.FileSystem)
 			{
 				searcher = new SystemFileSearcher();

@@ -1,5 +1,5 @@
 using System;
-using Velneto.RetailPlatform.IPRConnector;
+using Velneto.RetailPlatform.InternetConnector;
 
 namespace Velneto.PM.Views.FileSelect
 {

@@ -122,6 +122,18 @@ namespace Velneto.Tests.FileSelect
         }
 
         [Fact]
+        public void WithoutACaptureDeviceTheScreenGetsNoSearcher()
+        {
+            Navigator navigator = new Navigator("FileSelect") { CurrentState = new State(Guid.NewGuid()) };
+            SessionDAL.CreateSession(navigator.CurrentState.TaskId);
+            Controller controller = new Controller(navigator, null);
+
+            controller.ViewActivated();
+
+            Assert.Null(controller.Searcher);
+        }
+
+        [Fact]
         public void TheFilesOfAnOpenedFolderArriveWhateverTheCaseOfTheirExtension()
         {
             using (TestConfig t = new TestConfig())

@@ -1,3 +1,5 @@
+using System;
+
 namespace Velneto.RetailPlatform.Device
 {
     /// <summary>
@@ -19,12 +21,22 @@ namespace Velneto.RetailPlatform.Device
 
 namespace Velneto.RetailPlatform.Device.IPR
 {
-    /// <summary>
-    /// A capture device that gets pictures from the online photo service (IPR); its connector is
-    /// the service client of the signed-in account.
-    /// </summary>
-    public interface IIPRCaptureDevice : IDevice
+    [Flags]
+    public enum SearchCriteriaTypes
     {
+        eSearchByAlbum = 1
+    }
+
+    public class SearchCriteria
+    {
+        public SearchCriteriaTypes SearchFocus { get; set; }
+    }
+
+    /// <summary>A capture device reading an online photo account.</summary>
+    public interface IIPRCaptureDevice
+    {
+        int ImageTransferLimit { get; }
+        SearchCriteria TheSearchCriteria { get; }
     }
 }
 

@@ -15,15 +15,4 @@ namespace Microsoft.ApplicationBlocks.UIProcess
             ClientSize = new System.Drawing.Size(1920, 1080);
         }
     }
-
-    /// <summary>
-    /// The kiosk message box of the XL screens.
-    /// </summary>
-    public class KioskMessageBoxXL : KioskMessageBox
-    {
-        public KioskMessageBoxXL()
-        {
-            ClientSize = new System.Drawing.Size(900, 540);
-        }
-    }
 }

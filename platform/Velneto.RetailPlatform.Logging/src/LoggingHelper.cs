@@ -4,9 +4,6 @@ namespace Velneto.RetailPlatform.Logging
 {
     public interface ILoggingHelper
     {
-        /// <summary>How much is logged: 3 and above includes info, 4 and above debug.</summary>
-        int LogLevel { get; }
-
         void LogErr(string fmt, params object[] args);
         void LogWarn(string fmt, params object[] args);
         void LogInfo(string fmt, params object[] args);
@@ -14,6 +11,7 @@ namespace Velneto.RetailPlatform.Logging
         void LogConcern(string fmt, params object[] args);
         void LogException(Exception ex);
         void LogException(Exception ex, string fmt, params object[] args);
+        int LogLevel { get; }
     }
 
     /// <summary>
@@ -28,14 +26,14 @@ namespace Velneto.RetailPlatform.Logging
             m_component = component;
         }
 
-        /// <summary>Every severity is written, debug included.</summary>
-        public int LogLevel { get { return 4; } }
-
         public void LogErr(string fmt, params object[] args) { LogWriter.Write(EventSeverity.Error, m_component, fmt, args); }
         public void LogWarn(string fmt, params object[] args) { LogWriter.Write(EventSeverity.Warning, m_component, fmt, args); }
         public void LogInfo(string fmt, params object[] args) { LogWriter.Write(EventSeverity.Info, m_component, fmt, args); }
         public void LogDebug(string fmt, params object[] args) { LogWriter.Write(EventSeverity.Debug, m_component, fmt, args); }
         public void LogConcern(string fmt, params object[] args) { LogWriter.Write(EventSeverity.Warning, m_component, "CONCERN: " + fmt, args); }
+
+        /// <summary>Every level is written, so the level is Debug.</summary>
+        public int LogLevel { get { return (int)LoggingLevel.Debug; } }
 
         public void LogEvent(EventSeverity severity, EventCategory category, string fmt, params object[] args)
         {

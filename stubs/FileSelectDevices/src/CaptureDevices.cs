@@ -33,6 +33,17 @@ namespace FileSelectDevices
     {
         private IIprConnectorPhoto _connector;
 
+        /// <summary>The most pictures a customer may take from the account (setting ImageTransferLimit, 0 for none).</summary>
+        public int ImageTransferLimit
+        {
+            get { return Cfg.GetInt(PrivateConfigurationKey, "ImageTransferLimit", 0); }
+        }
+
+        public SearchCriteria TheSearchCriteria
+        {
+            get { return new SearchCriteria { SearchFocus = SearchCriteriaTypes.eSearchByAlbum }; }
+        }
+
         protected override bool DoInitDevice()
         {
             _connector = new FolderPhotoConnector(PathAccessor.Qualify(Cfg.GetString(PrivateConfigurationKey, "AccountFolder", "")));
