@@ -10,7 +10,8 @@ namespace Velneto.RetailPlatform.InternetConnector
     public enum Error
     {
         Success = 0,
-        OK = Success
+        OK = Success,
+        Failed
     }
 
     /// <summary>The outcome of one request to the service.</summary>

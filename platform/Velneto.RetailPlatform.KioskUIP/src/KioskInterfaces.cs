@@ -75,4 +75,10 @@ namespace Microsoft.ApplicationBlocks.UIProcess
     {
         void HandlePrevious();
     }
+
+    /// <summary>A view that handles the navigation panel's Action button itself.</summary>
+    public interface IKioskActionHandler
+    {
+        void HandleAction();
+    }
 }

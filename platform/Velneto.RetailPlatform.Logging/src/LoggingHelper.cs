@@ -71,6 +71,8 @@ namespace Velneto.RetailPlatform.Logging
     public interface IGlobalLogEvent
     {
         ILogEvent GetEventLogger(string source, EventSeverity minSeverity);
+
+        void LogEvent(string source, EventSeverity severity, int id, string message);
     }
 
     /// <summary>
@@ -89,6 +91,11 @@ namespace Velneto.RetailPlatform.Logging
         public ILogEvent GetEventLogger(string source, EventSeverity minSeverity)
         {
             return new SourceLogger(source, minSeverity);
+        }
+
+        public void LogEvent(string source, EventSeverity severity, int id, string message)
+        {
+            LogWriter.Write(severity, source, "({0}) {1}", id, message);
         }
 
         private class SourceLogger : ILogEvent
