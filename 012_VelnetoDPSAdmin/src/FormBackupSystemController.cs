@@ -62,9 +62,7 @@ namespace Velneto.DPS.Admin
             try
             {
                 m_log.LogInfo( "Putting e:\\Installer\\ScheduleInrcBackup_APEX.bat into Software\\Microsoft\\Windows\\CurrentVersion\\RunOnce" );
-                // OpenSubKey returns null if the key is absent; the resulting exception is logged
-                // and the restart below still goes ahead.
-                RegistryKey rkey = Registry.CurrentUser.OpenSubKey( "Software\\Microsoft\\Windows\\CurrentVersion\\RunOnce", true );
+                RegistryKey rkey = Registry.CurrentUser.CreateSubKey( "Software\\Microsoft\\Windows\\CurrentVersion\\RunOnce" );
                 // A RunOnce entry runs the batch file once at the next logon of this user and is
                 // then removed by Windows.
                 rkey.SetValue( "ScheduleIncrBackup", "e:\\Installer\\ScheduleInrcBackup_APEX.bat" );

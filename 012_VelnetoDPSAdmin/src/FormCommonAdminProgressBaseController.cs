@@ -1115,8 +1115,7 @@ namespace Velneto.DPS.Admin
 
 			for (int i = 0; i < drivesPath.Length; i++)
 			{
-				// GetDriveType returns 5 (DRIVE_CDROM) for CD-ROM drives.
-				if (GetDriveType(drivesPath[i]) == DRIVE_CDROM)
+				if (new DriveInfo(drivesPath[i]).DriveType == DriveType.CDRom)
 				{
 					drivePath = drivesPath[i];
 					_logger.LogInfo("CD-ROM drive found: " + drivePath);
@@ -1129,9 +1128,6 @@ namespace Velneto.DPS.Admin
         #endregion
 
 		#region Generate Diags methods
-
-        [DllImport("kernel32.dll")]
-        static extern int GetDriveType(string lpRootPathName);
 
 		/// <summary>
 		/// Runs the configured tool hidden and blocks until it exits. Its exit code is not checked.

@@ -38,31 +38,6 @@ namespace Velneto.DPS.Admin
         private const int DRIVE_FIXED = 3;
         private const string TAB = "        "; 		// 8 spaces
 
-        /// <summary>
-        /// Field order and types follow the native MEMORYSTATUSEX layout. Marshal.SizeOf depends on
-        /// that, so do not reorder or retype these fields.
-        /// </summary>
-        private struct MEMORYSTATUSEX
-        {
-            public uint  dwLength;
-            public uint  dwMemoryLoad;
-            public ulong ullTotalPhys;
-            public ulong ullAvailPhys;
-            public ulong ullTotalPageFile;
-            public ulong ullAvailPageFile;
-            public ulong ullTotalVirtual;
-            public ulong ullAvailVirtual;
-            public ulong ullAvailExtendedVirtual;
-        }
-
-        [DllImport("kernel32.dll")]
-        private static extern int GlobalMemoryStatusEx(ref MEMORYSTATUSEX lpBuffer);
-
-        [DllImport("kernel32")]
-        private static extern int GetDiskFreeSpaceExA(string lpDirectoryName, ref ulong lpFreeBytesAvailable, ref ulong lpTotalNumberOfBytes, ref ulong lpTotalNumberOfFreeBytes);
-
-        [DllImport("kernel32.dll")]
-        private static extern int GetDriveType(string lpRootPathName);
 
         // Current media manager
         private IMediaSupport _mm = MediaSupport.Instance;
@@ -812,19 +787,15 @@ namespace Velneto.DPS.Admin
         private void GetMemoryStatus()
         {
             StringBuilder logText = new StringBuilder();
-            MEMORYSTATUSEX status = new MEMORYSTATUSEX();
-            // GlobalMemoryStatusEx needs dwLength set to the struct size before the call. The
-            // other fields start at zero, so if the call fails, the labels show zero sizes.
-            status.dwLength = (uint)Marshal.SizeOf(typeof(MEMORYSTATUSEX));
-            GlobalMemoryStatusEx(ref status);
-            string total = ComputeSize(status.ullTotalPhys);
-            string avail = ComputeSize(status.ullAvailPhys);
+            Microsoft.VisualBasic.Devices.ComputerInfo status = new Microsoft.VisualBasic.Devices.ComputerInfo();
+            string total = ComputeSize(status.TotalPhysicalMemory);
+            string avail = ComputeSize(status.AvailablePhysicalMemory);
             string[] strings = physicalMemoryLabel.FieldValues;
             this.physicalMemoryLabel.FieldValues = new string[] { _mm.GetTextString("FormHealthChecks.Physical"), total, avail };
             this.physicalMemoryLabel.Update();
             logText.AppendFormat("Physical\t{0}\t{1}\n", total, avail);
-            total = ComputeSize(status.ullTotalVirtual);
-            avail = ComputeSize(status.ullAvailVirtual);
+            total = ComputeSize(status.TotalVirtualMemory);
+            avail = ComputeSize(status.AvailableVirtualMemory);
             this.virtualMemoryLabel.FieldValues = new string[] { _mm.GetTextString("FormHealthChecks.Virtual"), total, avail };
             this.virtualMemoryLabel.Update();
             logText.AppendFormat("Virtual\t{0}\t{1}\n", total, avail);
@@ -834,17 +805,13 @@ namespace Velneto.DPS.Admin
         {
             StringBuilder logText = new StringBuilder();
             string[] drives = DiskDrives.PhysicalDrives;
-            ulong avail = 0; 
-            ulong totalBytes = 0; 
-            ulong totalFreeBytes = 0;
             if ( drives != null)
             for (int j=0; j<drives.Length; j++)
             {
-                // Sizes come back in bytes. The avail result (free space available to the caller)
-                // is read but not shown; total free bytes are shown instead.
-                GetDiskFreeSpaceExA(drives[j], ref avail, ref totalBytes, ref totalFreeBytes);
-                string fAvail = ComputeSize(totalFreeBytes);
-                string fTotal = ComputeSize(totalBytes);
+                // Sizes are in bytes; total free bytes are shown.
+                DriveInfo drive = new DriveInfo(drives[j]);
+                string fAvail = ComputeSize((ulong)drive.TotalFreeSpace);
+                string fTotal = ComputeSize((ulong)drive.TotalSize);
                 TabularTransparentLabel tabularLabel = new TabularTransparentLabel();
                 tabularLabel.FieldAlignments = this.diskHeading.FieldAlignments;
                 tabularLabel.FieldWidths = this.diskHeading.FieldWidths;
