@@ -48,6 +48,27 @@ namespace Velneto.Tests.AdminScreens
             }
         }
 
+        /// <summary>Answers the message boxes as they open, one button each in turn, and records their messages.</summary>
+        static System.Collections.Generic.List<string> AnswerBoxes(params int[] buttons)
+        {
+            System.Collections.Generic.List<string> messages = new System.Collections.Generic.List<string>();
+            System.Collections.Generic.List<Form> answered = new System.Collections.Generic.List<Form>();
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += delegate
+            {
+                KioskMessageBox box = Application.OpenForms.OfType<KioskMessageBox>().FirstOrDefault(b => b.Visible && !answered.Contains(b));
+                if (box == null)
+                    return;
+                answered.Add(box);
+                messages.Add(box.MessageDatabaseKey);
+                if (messages.Count == buttons.Length)
+                    timer.Dispose();
+                AdminSession.Click(AdminSession.Find<Control>(box, "button" + buttons[messages.Count - 1]));
+            };
+            timer.Start();
+            return messages;
+        }
+
         [Fact]
         public void BackupSchedulesTheIncrementalBackupAndRestarts()
         {
@@ -102,6 +123,153 @@ namespace Velneto.Tests.AdminScreens
                 Assert.Equal("", errors.Text);
             }
             File.Delete(restored);
+        }
+        [Fact]
+        public void CleanSystemDeletesTheTidyProfilesFiles()
+        {
+            using (AdminSession admin = Menu())
+            {
+                Directory.CreateDirectory(admin.Dir.PathOf("Temp/old"));
+                File.WriteAllText(admin.Dir.PathOf("Temp/old/file.tmp"), "x");
+                admin.Press("FormAdminMain.CleanSystem");
+                Assert.IsType<FormCleanSystem>(admin.View);
+
+                Click(admin.View, "_startButton");
+                Assert.True(AdminSession.WaitFor(() => !File.Exists(admin.Dir.PathOf("Temp/old/file.tmp"))));
+                Assert.True(AdminSession.WaitFor(() => AdminSession.Find<Control>(admin.View, "btnSave").Enabled));
+                Click(admin.View, "btnSave");
+                Assert.IsType<FormSelectAdminFunction>(admin.View);
+            }
+        }
+
+        [Fact]
+        public void CheckDiskCountsTheDiskEventsAndSchedulesACheckWithARestart()
+        {
+            using (AdminSession admin = Menu())
+            {
+                Directory.CreateDirectory(admin.Dir.PathOf("EventLogs/System"));
+                File.WriteAllLines(admin.Dir.PathOf("EventLogs/System/system.log"), new[] {
+                    DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd HH:mm:ss") + " Disk: bad block on sda",
+                    DateTime.Now.AddDays(-30).ToString("yyyy-MM-dd HH:mm:ss") + " Disk: bad block on sda",
+                    DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " Network up" });
+                admin.Press("FormAdminMain.CheckDisk");
+                Assert.IsType<FormSetupCheckDisk>(admin.View);
+                Assert.Equal(1, ((FormSetupCheckDiskController)admin.View.Controller).NumberOfErrors);
+
+                AnswerBoxes(0);
+                Click(admin.View, "_checkdisk");
+                Assert.False(File.Exists(admin.Dir.PathOf("Temp/CheckDisk/forcefsck")));
+
+                System.Collections.Generic.List<string> boxes = null;
+                Assert.True(admin.RunUntilExit(() => { boxes = AnswerBoxes(1, 0); Click(admin.View, "_checkdisk"); }));
+                Assert.Equal("FormSetupCheckDisk.ChkdskNeedsReboot", boxes[1]);
+                Assert.True(File.Exists(admin.Dir.PathOf("Temp/CheckDisk/forcefsck")));
+            }
+        }
+
+        [Fact]
+        public void SaveSettingsBurnsTheSettingsGroupsToABlankDisc()
+        {
+            using (AdminSession admin = Menu())
+            {
+                System.Collections.Generic.List<string> boxes = AnswerBoxes(1);
+                admin.Press("FormAdminMain.SaveSettings");
+                Assert.True(AdminSession.WaitFor(() => boxes.Count == 1));
+                Assert.Equal("FormBackupRestore.NoMediaLoaded", boxes[0]);
+                Assert.True(AdminSession.WaitFor(() => admin.View is FormSelectAdminFunction));
+
+                Directory.CreateDirectory(admin.Dir.PathOf("Media/Disc"));
+                boxes = AnswerBoxes(0);
+                admin.Press("FormAdminMain.SaveSettings");
+                Assert.True(AdminSession.WaitFor(() => boxes.Count == 1));
+                Assert.Equal("FormBackupRestore.WritingSuccessful", boxes[0]);
+                Assert.True(AdminSession.WaitFor(() => admin.View is FormSelectAdminFunction));
+                Assert.True(File.Exists(admin.Dir.PathOf("Media/Disc/Admin/SetupPrivate.xml")));
+            }
+        }
+
+        [Fact]
+        public void SettingsSavedToTheSafeAreaAreLoadedBack()
+        {
+            using (AdminSession admin = Menu())
+            {
+                System.Collections.Generic.List<string> boxes = AnswerBoxes(0);
+                admin.Press("FormAdminMain.SaveSettingsToSafeArea");
+                Assert.True(AdminSession.WaitFor(() => boxes.Count == 1));
+                Assert.Equal("FormBackupRestore.WritingToSafeAreaSuccessful", boxes[0]);
+                Assert.True(AdminSession.WaitFor(() => admin.View is FormSelectAdminFunction));
+
+                Cfg.SetString(@"DVDAutoloaderSettings\Media", "MediaType", "DVD");
+                boxes = AnswerBoxes(0);
+                admin.Press("FormAdminMain.LoadSettingsFromSafeArea");
+                Assert.True(AdminSession.WaitFor(() => boxes.Count == 1));
+                Assert.Equal("FormBackupRestore.ResartSystem.Confirm", boxes[0]);
+                Assert.True(AdminSession.WaitFor(() => admin.View is FormSelectAdminFunction));
+                Assert.Equal("CD", Cfg.GetString(@"DVDAutoloaderSettings\Media", "MediaType"));
+            }
+        }
+
+        [Fact]
+        public void LoadingFromACdNeedsASettingsDiscInACdDrive()
+        {
+            using (AdminSession admin = Menu())
+            {
+                System.Collections.Generic.List<string> boxes = AnswerBoxes(1);
+                admin.Press("FormAdminMain.LoadSettings");
+                Assert.True(AdminSession.WaitFor(() => boxes.Count == 1));
+                Assert.Equal("FormBackupRestore.BadOrNoLoadDisc", boxes[0]);
+                Assert.True(AdminSession.WaitFor(() => admin.View is FormSelectAdminFunction));
+            }
+        }
+
+        [Fact]
+        public void CopyDiagnosticsRunsTheDiagnosticsToolAndBurnsItsResult()
+        {
+            using (AdminSession admin = Menu())
+            {
+                Directory.CreateDirectory(admin.Dir.PathOf("Tools"));
+                Directory.CreateDirectory(admin.Dir.PathOf("Diagnostics/Result"));
+                File.Move(admin.Script("diags.sh", admin.Dir.PathOf("Diagnostics/Result/diags.txt")), admin.Dir.PathOf("Tools/creatediags"));
+                Directory.CreateDirectory(admin.Dir.PathOf("Media/Disc"));
+                System.Collections.Generic.List<string> boxes = AnswerBoxes(0);
+                admin.Press("FormAdminMain.CopyDiagnostics");
+                Assert.True(AdminSession.WaitFor(() => boxes.Count == 1));
+                Assert.Equal("FormBackupRestore.WritingSuccessful", boxes[0]);
+                Assert.True(AdminSession.WaitFor(() => admin.View is FormSelectAdminFunction));
+                Assert.True(File.Exists(admin.Dir.PathOf("Media/Disc/diags.txt")));
+            }
+        }
+
+        [Fact]
+        public void CopyActivityLogBurnsTheDiagnosticsFolder()
+        {
+            using (AdminSession admin = Menu())
+            {
+                Directory.CreateDirectory(admin.Dir.PathOf("Diagnostics"));
+                File.WriteAllText(admin.Dir.PathOf("Diagnostics/report.txt"), "report");
+                Directory.CreateDirectory(admin.Dir.PathOf("Media/Disc"));
+                admin.Press("FormAdminMain.ViewActivityLog");
+                System.Collections.Generic.List<string> boxes = AnswerBoxes(0);
+                AdminSession.Click(AdminSession.Find<Control>(admin.View, "btnAction1"));
+                Assert.True(AdminSession.WaitFor(() => boxes.Count == 1));
+                Assert.Equal("FormBackupRestore.WritingSuccessful", boxes[0]);
+                Assert.True(AdminSession.WaitFor(() => admin.View is FormSelectAdminFunction));
+                Assert.True(File.Exists(admin.Dir.PathOf("Media/Disc/report.txt")));
+            }
+        }
+
+        [Fact]
+        public void KpkSettingsLoadRefusesGroupsOutsideTheAllowedList()
+        {
+            using (AdminSession admin = new AdminSession())
+            {
+                admin.Graph("Mode=\"LOADKPKSETTINGS\" TitleKey=\"FormCommonAdminProgress.LoadKPKSettings\" SettingGroups=\"\"", "Mode=\"LOADKPKSETTINGS\" TitleKey=\"FormCommonAdminProgress.LoadKPKSettings\" SettingGroups=\"Admin,Passwords\"");
+                admin.Start().Login(AdminPassword);
+                System.Collections.Generic.List<string> boxes = AnswerBoxes(1);
+                admin.Press("FormAdminMain.LoadKPKSettings");
+                Assert.True(AdminSession.WaitFor(() => boxes.Count == 1));
+                Assert.Equal("FormBackupRestore.LoadErrorMsg", boxes[0]);
+            }
         }
     }
 }
