@@ -7,6 +7,7 @@ using Microsoft.ApplicationBlocks.UIProcess;
 using Microsoft.Win32;
 using Velneto.DPS.Admin;
 using Velneto.RetailPlatform.Config;
+using Velneto.RetailPlatform.Gui.WinForm;
 using Velneto.Tests.Admin;
 using Xunit;
 
@@ -269,6 +270,50 @@ namespace Velneto.Tests.AdminScreens
                 admin.Press("FormAdminMain.LoadKPKSettings");
                 Assert.True(AdminSession.WaitFor(() => boxes.Count == 1));
                 Assert.Equal("FormBackupRestore.LoadErrorMsg", boxes[0]);
+            }
+        }
+        static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).GetValue(owner);
+        }
+
+        [Fact]
+        public void DeviceHealthCheckShowsMemoryDisksAndDevicesAndStampsTheConfigChange()
+        {
+            using (AdminSession admin = Menu())
+            {
+                admin.Press("FormAdminMain.DevHealthChecks");
+                Assert.IsType<FormDevHealthChecks>(admin.View);
+                KioskFormBase view = admin.View;
+                Assert.True(AdminSession.WaitFor(() => AdminSession.Find<Control>(view, "btnSave").Visible));
+
+                string[] memory = Field<TabularTransparentLabel>(view, "physicalMemoryLabel").FieldValues;
+                Assert.NotEqual("0 MB", memory[1]);
+                Assert.Equal("/", AdminSession.Find<TabularTransparentLabel>(view, "diskLabel0").FieldValues[0]);
+                ListView devices = Field<ListView>(view, "listView1");
+                Assert.Contains(devices.Items.Cast<ListViewItem>(), item => item.Text.Contains("BORDERCDROMREADERDEVICE"));
+
+                Click(view, "btnSave");
+                Assert.IsType<FormSelectAdminFunction>(admin.View);
+                Assert.Equal("FormDevHealthCheckController", Cfg.GetString("ConfigMonitorValues", "LastChangedBy"));
+            }
+        }
+
+        [Fact]
+        public void DeviceHealthCheckResetIsEnabledOnlyWhenConfirmed()
+        {
+            using (AdminSession admin = Menu())
+            {
+                AnswerBoxes(1);
+                admin.Press("FormAdminMain.DevHealthCheckReset");
+                Assert.True(AdminSession.WaitFor(() => admin.View is FormSelectAdminFunction));
+                Assert.False(Velneto.PM.EnablerManagement.EnablerManager.IsApplicationEnabled("ResetHC"));
+
+                System.Collections.Generic.List<string> boxes = AnswerBoxes(0);
+                admin.Press("FormAdminMain.DevHealthCheckReset");
+                Assert.True(AdminSession.WaitFor(() => boxes.Count == 1 && admin.View is FormSelectAdminFunction));
+                Assert.Equal("Setup.ResetDevHealthCheck.Confirm", boxes[0]);
+                Assert.True(Velneto.PM.EnablerManagement.EnablerManager.IsApplicationEnabled("ResetHC"));
             }
         }
     }
