@@ -250,27 +250,20 @@ namespace Velneto.DPS.Admin
         }
 
         /// <summary>
-        /// Runs "ipconfig /all" and blocks until it exits; the whole output is read before
-        /// WaitForExit so a full output buffer cannot stall the child.
+        /// The network configuration: each adapter with its state, hardware address and IP addresses.
         /// </summary>
         public string Output
         {
             get
             {
-                Process pProcess = new System.Diagnostics.Process();
-
-                pProcess.StartInfo.UseShellExecute = false;
-                pProcess.StartInfo.RedirectStandardOutput = true;
-                pProcess.StartInfo.FileName = "ipconfig.exe";
-                pProcess.StartInfo.Arguments = "/all";
-                pProcess.StartInfo.CreateNoWindow = true;
-                pProcess.Start();
-
-                string output = pProcess.StandardOutput.ReadToEnd();
-
-                pProcess.WaitForExit();
-
-                return output;
+                System.Text.StringBuilder output = new System.Text.StringBuilder();
+                foreach (System.Net.NetworkInformation.NetworkInterface nic in System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces())
+                {
+                    output.AppendLine(nic.Name + ": " + nic.OperationalStatus + " " + nic.GetPhysicalAddress());
+                    foreach (System.Net.NetworkInformation.UnicastIPAddressInformation address in nic.GetIPProperties().UnicastAddresses)
+                        output.AppendLine("   " + address.Address);
+                }
+                return output.ToString();
             }
         }
 
@@ -565,8 +558,8 @@ namespace Velneto.DPS.Admin
                 }
                 else
                 {
-                    // wrong format 
-                    return;
+                    // wrong format: recorded as Unused in the catch, like a path with no dot
+                    throw new FormatException(e.KeyPath);
                 }
 
                 if (success)

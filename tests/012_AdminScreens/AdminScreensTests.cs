@@ -316,5 +316,31 @@ namespace Velneto.Tests.AdminScreens
                 Assert.True(Velneto.PM.EnablerManagement.EnablerManager.IsApplicationEnabled("ResetHC"));
             }
         }
+        [Fact]
+        public void NetworkHealthCheckTestsTheOrderSourcesSavesTheResultsAndEndsEvenOnAMalformedSource()
+        {
+            using (System.Net.HttpListener server = new System.Net.HttpListener())
+            using (AdminSession admin = Menu())
+            {
+                server.Prefixes.Add("http://127.0.0.1:8099/");
+                server.Start();
+                server.BeginGetContext(r => { var c = server.EndGetContext(r); c.Response.StatusCode = 200; c.Response.Close(); }, null);
+                Cfg.SetString(@"OnlineOrderSources\Web.de", "MultipleOnlineSources", "true");
+                Cfg.SetString(@"OnlineOrderSources\Web.de\OnlineSources\Pix", "Url", "http://127.0.0.1:8099/");
+
+                admin.Press("FormAdminMain.NetworkHealthChecks");
+                Assert.IsType<FormNetworkHealthChecks>(admin.View);
+                Assert.NotEmpty(Field<ListBox>(admin.View, "ipconfigOutput").Items);
+
+                Control testAll = AdminSession.Find<Control>(admin.View, "btnTestAll");
+                AdminSession.Click(testAll);
+                Assert.True(AdminSession.WaitFor(() => testAll.Enabled));
+                Assert.Equal("Success", Cfg.GetString(@"NetworkHealthChecks\Shop", "LastStatus"));
+                Assert.Equal("Unused", Cfg.GetString(@"NetworkHealthChecks\Pix", "LastStatus"));
+
+                Click(admin.View, "btnSave");
+                Assert.IsType<FormSelectAdminFunction>(admin.View);
+            }
+        }
     }
 }
