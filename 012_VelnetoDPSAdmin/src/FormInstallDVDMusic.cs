@@ -289,13 +289,9 @@ namespace Velneto.DPS.Admin
             MyController.DoneButtonClick();
         }
 		
-		/// <summary>
-		/// The Install All button forwards to ReplaceAllButtonClick, the same call as the Replace
-		/// All button; InstallAllButtonClick is not called from this form.
-		/// </summary>
 		private void btnInstallAll_Click(object sender, System.EventArgs e)
 		{
-			MyController.ReplaceAllButtonClick();
+			MyController.InstallAllButtonClick();
 		}
 
 		/// <summary>

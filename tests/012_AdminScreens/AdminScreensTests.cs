@@ -342,5 +342,74 @@ namespace Velneto.Tests.AdminScreens
                 Assert.IsType<FormSelectAdminFunction>(admin.View);
             }
         }
+        [Fact]
+        public void DiscDispenserMediaTypeIsOfferedWithTheAutoloaderAndSaved()
+        {
+            using (AdminSession admin = Menu())
+            {
+                Assert.Throws<System.Reflection.TargetInvocationException>(() => admin.Press("FormAdminMain.DVDDispenserSetup"));
+                Velneto.PM.EnablerManagement.EnablerManager.EnableThis("DVDAutoloader");
+                admin.View.HandleStartOver();
+
+                admin.Press("FormAdminMain.DVDDispenserSetup");
+                Assert.IsType<FormDVDDispenserSetup>(admin.View);
+                Click(admin.View, "btnEnableArchiveDVD");
+                Click(admin.View, "btnSave");
+                Assert.IsAssignableFrom<FormSelectAdminFunction>(admin.View);
+                Assert.Equal("ArchiveDVD", Cfg.GetString(@"DVDAutoloaderSettings\Media", "MediaType"));
+            }
+        }
+
+        [Fact]
+        public void PictureDvdSetupTurnsTheFeatureOnWithARestart()
+        {
+            using (AdminSession admin = Menu())
+            {
+                admin.Press("FormAdminMain.PictureDVDSetup");
+                Assert.IsType<FormPictureDVDSetup>(admin.View);
+                Click(admin.View, "imageToggleButton_EnablePMDVD");
+                Click(admin.View, "btnEnable_DvdFormatPAL");
+
+                AnswerBoxes(0);
+                Click(admin.View, "btnSave");
+                Assert.False(Velneto.PM.EnablerManagement.EnablerManager.IsDeviceEnabled("PictureDVD"));
+
+                System.Collections.Generic.List<string> boxes = null;
+                Assert.True(admin.RunUntilExit(() => { boxes = AnswerBoxes(1); Click(admin.View, "btnSave"); }));
+                Assert.Equal("FormSystemConfig.RestartNeeded", boxes[0]);
+                Assert.True(Velneto.PM.EnablerManagement.EnablerManager.IsDeviceEnabled("PictureDVD"));
+                Assert.True(Cfg.GetBool(@"PictureDVDSettings\Features", "MovieEnabled", false));
+                Assert.Equal("PAL", Cfg.GetString(@"PictureDVDSettings\Video", "DVDFormat"));
+            }
+        }
+
+        [Fact]
+        public void InstallDvdMusicShowsTheDiskUsageAndAddAllAsksToAdd()
+        {
+            using (AdminSession admin = Menu())
+            {
+                admin.Press("FormAdminMain.InstallDVDMusic");
+                Assert.IsType<FormInstallDVDMusic>(admin.View);
+                Assert.EndsWith("%", AdminSession.Find<TextBox>(admin.View, "editDiskUsage").Text);
+                ControllerBase controller = (ControllerBase)admin.View.Controller;
+
+                Click(admin.View, "btnInstallAll");
+                Assert.Equal("Add", controller.State["InstallMusicType"]);
+            }
+        }
+
+        [Fact]
+        public void LargeImageSetSortIsSaved()
+        {
+            using (AdminSession admin = Menu())
+            {
+                admin.Press("FormAdminMain.LargeImageSetSetup");
+                Assert.IsType<FormLargeImageSetSetup>(admin.View);
+                Click(admin.View, "btnEnableSortDate");
+                Click(admin.View, "btnSave");
+                Assert.IsAssignableFrom<FormSelectAdminFunction>(admin.View);
+                Assert.Equal("SortByDate", Cfg.GetString(@"DPSAppObjectsSettings\EnterOrder", "LargeImageSetSortViewMode"));
+            }
+        }
     }
 }
