@@ -411,5 +411,62 @@ namespace Velneto.Tests.AdminScreens
                 Assert.Equal("SortByDate", Cfg.GetString(@"DPSAppObjectsSettings\EnterOrder", "LargeImageSetSortViewMode"));
             }
         }
+        [Fact]
+        public void LaminateDownloadCopiesTheChosenPatternToThePrinters()
+        {
+            using (AdminSession admin = Menu())
+            {
+                Directory.CreateDirectory(admin.Dir.PathOf("Media/Laminate"));
+                File.WriteAllText(admin.Dir.PathOf("Media/Laminate/Matte.pat"), "matte");
+                Directory.CreateDirectory(admin.Dir.PathOf("Printers/Printer1"));
+                admin.Press("FormAdminMain.LaminateDownload");
+                Assert.IsType<FormLaminateDownload>(admin.View);
+
+                Click(admin.View, "btnAgent1");
+                Click(admin.View, "Install");
+                Assert.True(AdminSession.WaitFor(() => Directory.GetFiles(admin.Dir.PathOf("Printers/Printer1")).Length == 1));
+                Assert.True(AdminSession.WaitFor(() => Cfg.GetString("LaminatePatternDownloaderPrivate", "DefaultPattern") == "Matte"));
+            }
+        }
+
+        [Fact]
+        public void CitrixRemoteAssistanceRunsTheClientForTheChosenRepresentative()
+        {
+            string marker = Path.Combine(Path.GetTempPath(), "citrix-" + Guid.NewGuid().ToString("N"));
+            using (AdminSession admin = Menu())
+            {
+                Directory.CreateDirectory(admin.Dir.PathOf("Tools"));
+                File.Move(admin.Script("client.sh", marker), admin.Dir.PathOf("Tools/citrixclient"));
+                admin.Press("FormAdminMain.CitrixRemote");
+                Assert.IsType<FormCitrixRemote>(admin.View);
+                Control agent = AdminSession.Find<Control>(admin.View, "btnAgent1");
+                Assert.True(AdminSession.WaitFor(() => agent.Visible && agent.Enabled));
+
+                Click(admin.View, "btnAgent1");
+                Assert.True(AdminSession.WaitFor(() => File.Exists(marker)));
+                Click(admin.View, "btnSave");
+                Assert.IsAssignableFrom<FormSelectAdminFunction>(admin.View);
+            }
+            File.Delete(marker);
+        }
+
+        [Fact]
+        public void RemoteManagementClientIsDownloadedAgainAndInstalled()
+        {
+            string marker = Path.Combine(Path.GetTempPath(), "rbm-" + Guid.NewGuid().ToString("N"));
+            using (AdminSession admin = Menu())
+            {
+                Directory.CreateDirectory(admin.Dir.PathOf("RBM/Client"));
+                File.Move(admin.Script("install.sh", marker), admin.Dir.PathOf("RBM/Client/install.sh"));
+                admin.Press("FormAdminMain.RBMFlushNFill");
+                Assert.IsType<FormRBMFlushNFill>(admin.View);
+
+                Click(admin.View, "btnDownload");
+                Assert.True(AdminSession.WaitFor(() => File.Exists(marker)));
+                Assert.True(File.Exists(admin.Dir.PathOf("Temp/RBMClient/install.sh")));
+                Assert.True(AdminSession.WaitFor(() => admin.View is FormRBMFlushNFill));
+            }
+            File.Delete(marker);
+        }
     }
 }
