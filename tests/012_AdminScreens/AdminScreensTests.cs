@@ -468,5 +468,30 @@ namespace Velneto.Tests.AdminScreens
             }
             File.Delete(marker);
         }
+        [Fact]
+        public void PrintScannerCalibrationScansTheTarget()
+        {
+            using (AdminSession admin = Menu())
+            {
+                Directory.CreateDirectory(admin.Dir.PathOf("Media"));
+                using (System.Drawing.Bitmap target = new System.Drawing.Bitmap(64, 64))
+                {
+                    using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(target))
+                    {
+                        g.Clear(System.Drawing.Color.White);
+                        g.FillRectangle(System.Drawing.Brushes.Black, 0, 0, 32, 64);
+                    }
+                    target.Save(admin.Dir.PathOf("Media/CalibrationTarget.png"), System.Drawing.Imaging.ImageFormat.Png);
+                }
+                admin.Press("FormAdminMain.CalPrintScanner");
+                Assert.IsType<FormCalPrintScanner>(admin.View);
+
+                System.Collections.Generic.List<string> boxes = AnswerBoxes(0);
+                Click(admin.View, "btnSave");
+                Assert.True(AdminSession.WaitFor(() => boxes.Count == 1));
+                Assert.Equal("FormCalPrintScanner.Ok", boxes[0]);
+                Assert.True(AdminSession.WaitFor(() => admin.View is FormSelectAdminFunction));
+            }
+        }
     }
 }
