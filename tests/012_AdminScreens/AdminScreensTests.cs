@@ -493,5 +493,38 @@ namespace Velneto.Tests.AdminScreens
                 Assert.True(AdminSession.WaitFor(() => admin.View is FormSelectAdminFunction));
             }
         }
+        [Fact]
+        public void CustomOutputProfileChoiceIsSaved()
+        {
+            using (AdminSession admin = Menu())
+            {
+                admin.Press("FormAdminMain.CustomOutputProfiles");
+                Assert.IsType<FormSetupCustomOutputProfiles>(admin.View);
+                Assert.True(AdminSession.Find<Control>(admin.View, "_opt1_toggle").Visible);
+                Assert.False(AdminSession.Find<Control>(admin.View, "_opt3_toggle").Visible);
+
+                Click(admin.View, "_opt2_toggle");
+                Click(admin.View, "btnSave");
+                Assert.IsAssignableFrom<FormSelectAdminFunction>(admin.View);
+                Assert.Equal("Vivid", Cfg.GetString(@"DPSAppObjectsSettings\CustomOutputProfiles", "CurrentProfile"));
+            }
+        }
+
+        [Fact]
+        public void PrinterDiagnostic7000RunsTheConfiguredTool()
+        {
+            string marker = Path.Combine(Path.GetTempPath(), "diag7000-" + Guid.NewGuid().ToString("N"));
+            using (AdminSession admin = new AdminSession())
+            {
+                string menu = admin.Dir.PathOf("Config/SetupPrivate.xml");
+                File.WriteAllText(menu, File.ReadAllText(menu).Replace("Tools/diag7000", admin.Script("diag7000.sh", marker)));
+                Cfg.Load(admin.Dir.PathOf("Config/ConfigSets.xml"));
+                admin.Start().Login(AdminPassword);
+                admin.Press("FormAdminMain.PrinterDiagnostic7000");
+                Assert.True(File.Exists(marker));
+                Assert.IsAssignableFrom<FormSelectAdminFunction>(admin.View);
+            }
+            File.Delete(marker);
+        }
     }
 }
