@@ -124,7 +124,7 @@ namespace Velneto.Tests.AdminScreens
         }
 
         [Fact]
-        public void RestoreRunsTheRestoreToolWhenAPointIsFoundAndGoesBackOnce()
+        public void RestoreRunsTheRestoreToolWhenAPointIsFound()
         {
             OnOwnThread(() =>
             {
