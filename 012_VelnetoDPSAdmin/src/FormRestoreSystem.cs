@@ -172,10 +172,6 @@ namespace Velneto.DPS.Admin
                     }
                     else if (_dlg2.ButtonPressed == 1)
                     {
-                        // Cancel is queued with BeginInvoke rather than called directly, so
-                        // navigation runs after this method has finished and the dialog is
-                        // disposed.
-                        BeginInvoke(new CancelRestore(MyController.Cancel));
                         _dlg2.Visible = false;
                         _dlg2.Dispose();
                         _dlg2 = null;
@@ -190,8 +186,6 @@ namespace Velneto.DPS.Admin
                     _dlg2.ShowDialog();
                     // With no restore point the only option is to leave, whatever button closed
                     // the box.
-                    BeginInvoke(new CancelRestore(MyController.Cancel));
-
                     _dlg2.Visible = false;
                     _dlg2.Dispose();
                     _dlg2 = null;
@@ -203,8 +197,8 @@ namespace Velneto.DPS.Admin
                 // the kiosk does not stay on this screen.
                 _logger.LogErr("Exception occurred while restoring the system. {0}", ex.ToString());
             }
-            // Queued on every path, so Cancel can be posted twice after either dialog branch; the
-            // controller receives both calls.
+            // Queued once on every path, so navigation runs after this method has finished and
+            // the dialogs are disposed.
             BeginInvoke(new CancelRestore(MyController.Cancel));
         }
 

@@ -124,7 +124,7 @@ namespace Velneto.Tests.AdminScreens
         }
 
         [Fact]
-        public void RestoreRunsTheRestoreToolWhenAPointIsFound()
+        public void RestoreRunsTheRestoreToolWhenAPointIsFoundAndGoesBackOnce()
         {
             OnOwnThread(() =>
             {
