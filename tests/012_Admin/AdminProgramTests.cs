@@ -371,6 +371,33 @@ namespace Velneto.Tests.Admin
         }
 
         [Fact]
+        public void FilmScannerMaintenanceReportsEachStepAndOffersOnlyTheKeysThatFit()
+        {
+            using (AdminSession admin = new AdminSession().Start())
+            {
+                admin.Login(AdminPassword);
+                admin.Press("FormAdminMain.ScannerMaintenance");
+                KioskFormBase view = admin.View;
+                Assert.IsType<FormScannerMaintanence>(view);
+                Func<string, Control> control = name => AdminSession.Find<Control>(view, name);
+                Func<string> status = () => AdminSession.Find<TransparentLabel>(view, "StatusUpdateLabel").TextDatabaseKey;
+
+                AdminSession.Click(control("ReconnectBtn"));
+                Assert.Equal("FormScannerMaintanence.Connected", status());
+                AdminSession.Click(control("ForwardFilmButton"));
+                Assert.Equal("FormScannerMaintanence.State.Forward", status());
+                Assert.False(control("TrackTestBtn").Enabled);
+
+                AdminSession.Click(control("ReconnectBtn"));
+                Assert.True(control("TrackTestBtn").Enabled);
+                AdminSession.Click(control("TrackTestBtn"));
+                Assert.Equal("FormScannerMaintanence.State.TrackTest", status());
+                Assert.False(control("ForwardFilmButton").Enabled);
+                Assert.False(control("ReconnectBtn").Enabled);
+            }
+        }
+
+        [Fact]
         public void StartOverOnASetupScreenReturnsToTheMenu()
         {
             using (AdminSession admin = new AdminSession().Start())

@@ -1,0 +1,128 @@
+using Microsoft.ApplicationBlocks.UIProcess;
+using Velneto.DPS.AppObjects;
+using Velneto.PM.GUIComponents;
+using Velneto.RetailPlatform.Logging;
+
+namespace Velneto.DPS.Admin
+{
+    /// <summary>
+    /// The film-scanner maintenance controller: keeps what the scanner is doing (film moving
+    /// forward or back, paused, a track test or corrections running), reports each change as a
+    /// status key and offers only the keys that fit it. Reconnect asks the scanner device again.
+    /// </summary>
+    public class FormScannerMaintanenceController : SetupKioskFormController, ScannerDeviceInterface
+    {
+        private enum ScannerState
+        {
+            Idle,
+            Forward,
+            Reverse,
+            Paused,
+            TrackTest,
+            Corrections
+        }
+
+        private ScannerState _state = ScannerState.Idle;
+        private bool _scanMode;
+        private LoggingHelper _log = new LoggingHelper("FormScannerMaintanenceController");
+
+        public event StatusUpdateHandler StatusUpdate;
+
+        public FormScannerMaintanenceController(Navigator navigator) : base(navigator)
+        {
+        }
+
+        public void SetScanMode(bool scanMode)
+        {
+            _scanMode = scanMode;
+        }
+
+        public void LeavingForm()
+        {
+            if (_state != ScannerState.Idle)
+                Change(ScannerState.Idle);
+        }
+
+        public void ReverseFilm()
+        {
+            Change(ScannerState.Reverse);
+        }
+
+        public void PauseFilm()
+        {
+            Change(ScannerState.Paused);
+        }
+
+        public void ForwardFilm()
+        {
+            Change(ScannerState.Forward);
+        }
+
+        public void ReconnectScanner()
+        {
+            FilmScannerHelper.Instance.PingScanner();
+            _state = ScannerState.Idle;
+            Report(FilmScannerHelper.Instance.IsScannerHealthy ? "FormScannerMaintanence.Connected" : "FormScannerMaintanence.NotConnected");
+        }
+
+        public void RunTrackTest()
+        {
+            Change(ScannerState.TrackTest);
+        }
+
+        public void RunCorrections()
+        {
+            Change(ScannerState.Corrections);
+        }
+
+        /// <summary>Reconnecting is offered unless a test or correction is running.</summary>
+        public bool EnableReconnectKey()
+        {
+            return !Testing;
+        }
+
+        public bool EnableFilmMovementKeys()
+        {
+            return !_scanMode && !Testing;
+        }
+
+        public bool EnableTrackTestKey()
+        {
+            return !_scanMode && (_state == ScannerState.Idle || _state == ScannerState.Paused);
+        }
+
+        public bool EnableCalibrationKey()
+        {
+            return EnableTrackTestKey();
+        }
+
+        public string StateString()
+        {
+            return _state.ToString();
+        }
+
+        public string VideoDatabaseKey()
+        {
+            return "FormScannerMaintanence.Video." + _state;
+        }
+
+        private bool Testing
+        {
+            get { return _state == ScannerState.TrackTest || _state == ScannerState.Corrections; }
+        }
+
+        private void Change(ScannerState state)
+        {
+            _log.LogInfo("Film scanner: {0} -> {1}", _state, state);
+            _state = state;
+            Report("FormScannerMaintanence.State." + state);
+        }
+
+        private void Report(string databaseKey)
+        {
+            StatusUpdateHandler handler = StatusUpdate;
+            if (handler != null)
+                handler(databaseKey, 0);
+        }
+    }
+}
