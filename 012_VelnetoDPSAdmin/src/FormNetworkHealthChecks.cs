@@ -471,7 +471,7 @@ namespace Velneto.DPS.Admin
             }
             catch (Exception e)
             {
-                logger.LogEvent(EventSeverity.Err, EventCategory.ControlFlow, e.Message);
+                logger.LogEvent(EventSeverity.Error, EventCategory.ControlFlow, e.Message);
             }
         }
 

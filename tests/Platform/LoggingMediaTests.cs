@@ -23,7 +23,7 @@ namespace Velneto.Tests.Platform
                     new LoggingHelper("Comp").LogInfo("braces {kept} without args");
                     ILogEvent events = GlobalEventLogger.GlobalLogger.GetEventLogger("Src", EventSeverity.Warning);
                     events.LogEvent(EventSeverity.Info, EventCategory.ControlFlow, "dropped");
-                    events.LogEvent(EventSeverity.Err, "kept error");
+                    events.LogEvent(EventSeverity.Error, "kept error");
 
                     string log = File.ReadAllText(LogWriter.LogFile);
                     Assert.Contains("[Warning] Comp: 1 of 2", log);

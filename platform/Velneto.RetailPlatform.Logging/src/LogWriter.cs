@@ -5,7 +5,7 @@ using System.Text;
 namespace Velneto.RetailPlatform.Logging
 {
     /// <summary>
-    /// Severity of a logged event. Both Info and Information (and Error and Err) are used by callers.
+    /// Severity of a logged event. Both Info and Information are used by callers.
     /// </summary>
     public enum EventSeverity
     {
@@ -13,8 +13,7 @@ namespace Velneto.RetailPlatform.Logging
         Info = 1,
         Information = Info,
         Warning = 2,
-        Error = 3,
-        Err = Error
+        Error = 3
     }
 
     public enum EventCategory
