@@ -115,11 +115,11 @@ namespace Velneto.DPS.Admin.RBMPackageInfo
 					string name = path;
 					if (name.Contains(rbmContentUriSaved))
 					{
-						name = name.Replace(rbmContentUriSaved + "\\", "");
+						name = name.Replace(rbmContentUriSaved + Path.DirectorySeparatorChar, "");
 					}
 					if (name.Contains(rbmContentUri))
 					{
-						name = name.Replace(rbmContentUri.TrimEnd('\\') + "\\", "");
+						name = name.Replace(rbmContentUri.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, "");
 					}
 					PackageData pd = new PackageData(name, "");
 

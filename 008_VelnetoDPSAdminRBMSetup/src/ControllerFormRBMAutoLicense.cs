@@ -96,10 +96,10 @@ namespace Velneto.DPS.Admin.RBMSetup
 
                     Guid jobID;
                     DateTime now = DateTime.Now;
-                    // The schedule starts now, never ends, and repeats in day units by
+                    // The schedule starts now, never ends, and repeats in hour units by
                     // RBMHelper.AutoLicenseHourInterval; the same schedule is used whether the job
                     // is new or already exists.
-                    Schedule jobSchedule = new Schedule(now, DateTime.MaxValue, now, ScheduleUnit.Days , RBMHelper.AutoLicenseHourInterval);
+                    Schedule jobSchedule = new Schedule(now, DateTime.MaxValue, now, ScheduleUnit.Hours , RBMHelper.AutoLicenseHourInterval);
                     string existingJobID = RBMHelper.AutoLicenseJobID;
 
                     // An empty stored ID means no job yet; a stored ID the scheduler no longer

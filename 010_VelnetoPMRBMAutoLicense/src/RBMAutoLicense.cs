@@ -7,7 +7,7 @@ using System.Threading;
 using Velneto.RetailPlatform.Config;
 using Velneto.RetailPlatform.Logging;
 using Velneto.PM.JobScheduler;
-using Velneto.PM.AppObjects.RetailerSettings;
+using static Velneto.PM.AppObjects.RetailerSettings;
 using Velneto.RetailPlatform.RBMSupport;
 
 namespace Velneto.PM.RBMAutoLicense
@@ -184,7 +184,7 @@ namespace Velneto.PM.RBMAutoLicense
             if (myGuid.Length > 0)
             {
                 Guid jobGuid = new Guid(myGuid);
-                JobScheduler.Instance.FreezeJob(jobGuid);
+                JobScheduler.JobScheduler.Instance.FreezeJob(jobGuid);
             }
         }
 
@@ -214,12 +214,12 @@ namespace Velneto.PM.RBMAutoLicense
             _rmStoreID = Cfg.GetString(rmSettingsValuesKey, storeIDValueString, "");
 
             RetailerSettingsDefinition retailerSettingsDefinition;
-            retailerSettingsDefinition = new RetailerSettingsDefinition("Knumber", RetailerSettingsDefinition.KNUMBER_PATH);
+            retailerSettingsDefinition = new RetailerSettingsDefinition("Knumber", KNUMBER_PATH);
             _kNumber = retailerSettingsDefinition.CurrentValue;
 
             // Only the first definition named CountryCode is used. With none, the code stays null
             // and "-" is followed by nothing in the machine info.
-            foreach (RetailerSettingsDefinition rsd in RetailerSettingsDefinition.Available)
+            foreach (RetailerSettingsDefinition rsd in Available)
             {
                 if (rsd.KeyName == "CountryCode")
                 {

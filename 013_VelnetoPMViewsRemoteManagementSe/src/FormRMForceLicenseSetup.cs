@@ -473,7 +473,7 @@ namespace Velneto.PM.Views.RemoteManagementSetup
 
           // Schedule RemoteMgrActivationJob at the configured interval after the start time
           int _rbmHoursInterval = RBMHelper.AutoLicenseHourInterval;
-          Schedule schedule = new Schedule(now, end, start, ScheduleUnit.seconds, _rbmHoursInterval);
+          Schedule schedule = new Schedule(now, end, start, ScheduleUnit.Hours, _rbmHoursInterval);
           String _rbmscheduleid = RBMHelper.AutoLicenseJobID;
           // If the task sched ID does not exist in the reg DB, start the RemoteMgrActivationJob that schedules 
           // the Remote Management Agent

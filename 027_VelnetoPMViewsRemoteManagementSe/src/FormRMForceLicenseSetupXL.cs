@@ -417,7 +417,7 @@ namespace Velneto.PM.Views.RemoteManagementSetup
                     wait = null;
 
                     //post new change to the schedule on successful license return
-                    JobScheduler scheduler = JobScheduler.Instance;
+                    JobScheduler.JobScheduler scheduler = JobScheduler.JobScheduler.Instance;
                     System.Guid myID;
                     // The schedule starts now, has no end, and repeats every
                     // AutoLicenseHourInterval hours; for example, an interval of 4 runs the job at

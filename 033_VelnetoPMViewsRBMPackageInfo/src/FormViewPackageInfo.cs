@@ -7,17 +7,15 @@ using Microsoft.ApplicationBlocks.UIProcess;
 using Velneto.PM.GUIComponents;
 using Velneto.RetailPlatform.Gui.WinForm;
 using Velneto.RetailPlatform.Media;
-using Velneto.RetailPlatform.RuleResolverLanguage;
 using Velneto.RetailPlatform.RBMSupport;
 using Velneto.PM.Views.RBMPackageInfo;
 using System.Timers;
 using System.Threading;
-using Velneto.RetailPlatform.PathAccessor.PathAccessorFolders;
 using Velneto.RetailPlatform.Logging;
 
 namespace Velneto.PM.Views.RBMPackageInfo
 {
-	public partial class FormViewPackageInfo : SetupKioskFormBase, IKioskActionSettings, IKioskViewTransition3
+	public partial class FormViewPackageInfo : SetupKioskFormBase, IKioskActionSettings, IKioskViewTransition, IKioskViewTransition2, IKioskViewTransition3
 	{
         #region Inner Classes
         public delegate void DatalessEventHandler();

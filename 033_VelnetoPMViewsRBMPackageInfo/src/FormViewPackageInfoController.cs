@@ -70,8 +70,8 @@ namespace Velneto.PM.Views.RBMPackageInfo
         {
             _PackageDatas.Clear();
             string rulesFile = PathAccessor.Qualify("{rbm-contentrulesxml}");
-            // This path has a trailing separator, but the second path does not. The prefix
-            // stripping below depends on this difference.
+            // This path has a trailing separator, but the second path does not; the prefix
+            // stripping below trims it before adding one separator.
             string packageLocation = PathAccessor.Qualify("{rbm-contentinstallfolder}\\");
             string secondPackageLocation = PathAccessor.Qualify("{rbm-contentinstallfolder}");
             // The saved folder is the install folder path with "RBMContent" replaced by
@@ -118,11 +118,11 @@ namespace Velneto.PM.Views.RBMPackageInfo
                     // We need to make sure that we only return the package name and not the package folder location
                     if (curFolder.Contains(secondPackageLocation))
                     {
-                        curFolder = curFolder.Replace(secondPackageLocation + "\\","");
+                        curFolder = curFolder.Replace(secondPackageLocation + Path.DirectorySeparatorChar,"");
                     }
                     if (curFolder.Contains(packageLocation))
                     {
-                        curFolder = curFolder.Replace(packageLocation + "\\", "");
+                        curFolder = curFolder.Replace(packageLocation.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, "");
                     }
                     Package newPackage = new Package(curFolder,"");
 

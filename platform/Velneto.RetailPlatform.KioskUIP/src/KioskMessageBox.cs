@@ -29,6 +29,8 @@ namespace Microsoft.ApplicationBlocks.UIProcess
         public string ButtonDatabaseKeys { get; set; }
         public string LabelDatabaseKeys { get; set; }
         public int ButtonPressed { get; private set; }
+        /// <summary>A message longer than its space makes the box taller instead of being cut.</summary>
+        public bool AllowLabelToExpand { get; set; }
 
         protected override void OnLoad(EventArgs e)
         {
@@ -37,15 +39,18 @@ namespace Microsoft.ApplicationBlocks.UIProcess
             TransparentLabel message = new TransparentLabel { Bounds = new Rectangle(30, 30, 540, 180), ForeColor = TextColor };
             message.Text = MessageText ?? MediaSupport.Instance.GetTextString(MessageDatabaseKey);
             Controls.Add(message);
+            int extra = AllowLabelToExpand ? Math.Max(0, message.GetPreferredSize(new Size(540, 0)).Height - message.Height) : 0;
+            message.Height += extra;
+            ClientSize = new Size(ClientSize.Width, ClientSize.Height + extra);
             string[] buttons = (ButtonDatabaseKeys ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
             string[] labels = (LabelDatabaseKeys ?? string.Empty).Split(',');
             for (int i = 0; i < buttons.Length; i++)
             {
                 int index = i;
                 int left = 30 + i * (540 / buttons.Length);
-                ImageButton button = new ImageButton { DatabaseKey = buttons[i].Trim(), Bounds = new Rectangle(left, 230, 120, 60), Name = "button" + i };
+                ImageButton button = new ImageButton { DatabaseKey = buttons[i].Trim(), Bounds = new Rectangle(left, 230 + extra, 120, 60), Name = "button" + i };
                 button.Click += delegate { ButtonPressed = index; DialogResult = DialogResult.OK; Close(); };
-                TransparentLabel label = new TransparentLabel { Bounds = new Rectangle(left, 295, 120, 30), ForeColor = TextColor, TextAlign = ContentAlignment.TopCenter };
+                TransparentLabel label = new TransparentLabel { Bounds = new Rectangle(left, 295 + extra, 120, 30), ForeColor = TextColor, TextAlign = ContentAlignment.TopCenter };
                 label.Text = i < labels.Length ? MediaSupport.Instance.GetTextString(labels[i].Trim()) : string.Empty;
                 Controls.Add(button);
                 Controls.Add(label);

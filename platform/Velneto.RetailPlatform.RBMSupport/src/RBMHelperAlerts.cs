@@ -7,7 +7,7 @@ using Velneto.RetailPlatform.Config;
 namespace Velneto.RetailPlatform.RBMSupport
 {
     /// <summary>Remote management (RBM) support of the kiosk's components.</summary>
-    public static partial class RBMHelper
+    public partial class RBMHelper
     {
         /// <summary>
         /// The folder that remote management collects alert files from: setting RBMSettings\AlertFolder,
