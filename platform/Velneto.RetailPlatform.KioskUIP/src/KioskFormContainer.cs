@@ -186,7 +186,7 @@ namespace Microsoft.ApplicationBlocks.UIProcess
             form.ViewSettings = settings;
             form.Controller = settings.CreateController(navigator);
             ViewChange change = form.InitializeKioskFormView();
-            if (change == ViewChange.Current || change == ViewChange.Proceed)
+            if (change == ViewChange.Current)
             {
                 form.Dispose();
                 return;

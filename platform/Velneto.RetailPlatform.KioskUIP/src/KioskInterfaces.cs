@@ -2,8 +2,7 @@ namespace Microsoft.ApplicationBlocks.UIProcess
 {
     /// <summary>
     /// What the container does with a view after InitializeKioskFormView: None, Normal (NORMAL,
-    /// STAY_HERE) and ShowComplete show it; Current keeps the view already shown; Proceed drops
-    /// it because its controller has navigated on.
+    /// STAY_HERE, Proceed) and ShowComplete show it; Current keeps the view already shown.
     /// </summary>
     public enum ViewChange
     {
@@ -13,7 +12,7 @@ namespace Microsoft.ApplicationBlocks.UIProcess
         STAY_HERE = Normal,
         ShowComplete,
         Current,
-        Proceed
+        Proceed = Normal
     }
 
     public interface IKioskStartOverHandler
