@@ -50,7 +50,10 @@ namespace Velneto.DPS.AdminProgram
         public static void Main()
         {
             Application.EnableVisualStyles();
+            // The scheduled jobs (the auto-licence job) run while the program runs.
+            Velneto.PM.JobScheduler.JobScheduler scheduler = Velneto.PM.JobScheduler.JobScheduler.Instance;
             Application.Run(Start(new AdminTaskInfo()));
+            scheduler.Stop();
         }
     }
 }

@@ -65,6 +65,7 @@ namespace RBMServer
                         answer = "result=5";
                     else
                         answer = "result=6";
+                    Console.WriteLine(cmd + " " + kiosk + " -> " + answer.Split('\n')[0]);
                 }
                 else if (ctx.Request.Url.AbsolutePath == "/autolicense" && ctx.Request.HttpMethod == "POST")
                 {
