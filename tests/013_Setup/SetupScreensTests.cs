@@ -175,6 +175,27 @@ namespace Velneto.Tests.Setup
         }
 
         [Fact]
+        public void NoLicenceRequestIsSentWithoutAKNumber()
+        {
+            int port;
+            using (AdminSession admin = new AdminSession())
+            using (RBMServer.RBMServer server = StartServer(out port))
+            {
+                string file = admin.Dir.PathOf("Config/RetailerSettingsValues.xml");
+                File.WriteAllText(file, File.ReadAllText(file).Replace("K1234567", "K"));
+                Cfg.ReloadConfigSet("RetailerSettingsValues");
+                admin.Start();
+                admin.Login(AdminPassword);
+                admin.Press("FormAdminMain.RemoteManagementSetup");
+                string[] box = AdminSession.AnswerNextBox(0);
+                AdminSession.Click(AdminSession.Find<Control>(admin.View, "_prelicense_Button"));
+                Assert.Equal("REMOTE_MANAGEMENT_NO_INPUT_DATA_MSG", box[0]);
+                Assert.False(AdminSession.Find<Control>(admin.View, "_registerKiosk_Button").Enabled);
+                Assert.Empty(server.Requests);
+            }
+        }
+
+        [Fact]
         public void ForceLicenceStartsTheAutoLicenceJobWhichRunsInTheSchedulerAndIsRefused()
         {
             int port;

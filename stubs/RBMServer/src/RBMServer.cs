@@ -18,6 +18,7 @@ namespace RBMServer
         private readonly Dictionary<string, string[]> m_stores;
         public readonly List<string> Requests = new List<string>();
         public readonly List<string> Reports = new List<string>();
+        private static bool s_print;
 
         /// <summary>stores: "knumber,country" to banner, store id and device type.</summary>
         public RBMServer(int port, Dictionary<string, string[]> stores)
@@ -37,6 +38,7 @@ namespace RBMServer
                 if (f.Length == 5)
                     stores[f[0] + "," + f[1]] = new[] { f[2], f[3], f[4] };
             }
+            s_print = true;
             new RBMServer(int.Parse(args[0]), stores);
             Console.WriteLine("RBM licence server stand-in on 127.0.0.1:" + args[0]);
             Thread.Sleep(Timeout.Infinite);
@@ -65,7 +67,8 @@ namespace RBMServer
                         answer = "result=5";
                     else
                         answer = "result=6";
-                    Console.WriteLine(cmd + " " + kiosk + " -> " + answer.Split('\n')[0]);
+                    if (s_print)
+                        Console.WriteLine(cmd + " " + kiosk + " -> " + answer.Split('\n')[0]);
                 }
                 else if (ctx.Request.Url.AbsolutePath == "/autolicense" && ctx.Request.HttpMethod == "POST")
                 {
@@ -74,7 +77,8 @@ namespace RBMServer
                         string report = reader.ReadToEnd();
                         lock (Reports)
                             Reports.Add(report);
-                        Console.WriteLine("auto-licence report: " + report);
+                        if (s_print)
+                            Console.WriteLine("auto-licence report: " + report);
                     }
                 }
                 else
