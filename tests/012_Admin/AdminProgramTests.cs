@@ -32,6 +32,7 @@ namespace Velneto.Tests.Admin
                 File.Copy(file, Path.Combine(Dir.PathOf("Config"), Path.GetFileName(file)));
             Environment.SetEnvironmentVariable("SystemBase", Dir.Dir);
             Cfg.Load(Dir.PathOf("Config/ConfigSets.xml"));
+            TestConfig.ForgetDevices();
             Graph("", "");
             UIPManager.InvokeControl = null;
         }

@@ -46,7 +46,15 @@ namespace Velneto.Tests
                 "<Value Name=\"nested\">{config}\\nested</Value></Key><Key Name=\"ConfigSets\">" + m_sets + "</Key></Configuration>";
             System.IO.File.WriteAllText(PathOf("ConfigSets.xml"), container);
             Cfg.Load(PathOf("ConfigSets.xml"));
+            ForgetDevices();
             return this;
+        }
+
+        /// <summary>The device manager loads its devices once: let it load them from the settings now in force.</summary>
+        public static void ForgetDevices()
+        {
+            typeof(Velneto.RetailPlatform.DeviceManager.DeviceManager).GetField("s_instance",
+                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         }
 
         public void Dispose()
