@@ -216,7 +216,7 @@ namespace Velneto.Tests.Setup
                     Assert.Equal("42", Cfg.GetString(ServerKey, "RM Store ID"));
 
                     Guid job = new Guid(RBMHelper.AutoLicenseJobID);
-                    Assert.True(AdminSession.WaitFor(() => File.Exists(LogWriter.LogFile) && File.ReadAllText(LogWriter.LogFile).Contains("LICENSE answered 6 by 127.0.0.1:" + port)));
+                    Assert.True(AdminSession.WaitFor(() => File.Exists(LogWriter.LogFile) && new StreamReader(new FileStream(LogWriter.LogFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)).ReadToEnd().Contains("LICENSE answered 6 by 127.0.0.1:" + port)));
                     Assert.Equal(new[] { "PRELICENSE K1234567,USA", "LICENSE K1234567,USA" }, server.Requests.Take(2).ToArray());
                     Assert.False(RBMHelper.IsLicensed());
                     Assert.True(JobScheduler.Instance.JobScheduled(job));
