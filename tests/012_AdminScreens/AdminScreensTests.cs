@@ -486,7 +486,7 @@ namespace Velneto.Tests.AdminScreens
             });
         }
         [Fact]
-        public void LaminateDownloadCopiesTheChosenPatternToThePrinters()
+        public void LaminateDownloadIsRefusedWhileOrdersAreActiveAndCopiesTheChosenPattern()
         {
             OnOwnThread(() =>
             {
@@ -495,6 +495,24 @@ namespace Velneto.Tests.AdminScreens
                     Directory.CreateDirectory(admin.Dir.PathOf("Media/Laminate"));
                     File.WriteAllText(admin.Dir.PathOf("Media/Laminate/Matte.pat"), "matte");
                     Directory.CreateDirectory(admin.Dir.PathOf("Printers/Printer1"));
+                    Action<int> orderStatus = status =>
+                    {
+                        new Velneto.RetailPlatform.BusinessObjects.BOFactory();
+                        using (Mono.Data.Sqlite.SqliteConnection conn = new Mono.Data.Sqlite.SqliteConnection("Data Source=" + admin.Dir.PathOf("Data/Kiosk.sqlite") + ";Version=3"))
+                        using (Mono.Data.Sqlite.SqliteCommand cmd = new Mono.Data.Sqlite.SqliteCommand("INSERT OR REPLACE INTO [Order] (orderid, status) VALUES (1, " + status + ")", conn))
+                        {
+                            conn.Open();
+                            cmd.ExecuteNonQuery();
+                        }
+                    };
+                    orderStatus((int)Velneto.RetailPlatform.BusinessObjects.eStatus.eStsComplete + 1);
+                    string[] refused = AdminSession.AnswerNextBox(0);
+                    admin.Press("FormAdminMain.LaminateDownload");
+                    Assert.Equal("FormLaminateDownload.CantEnterActiveOrders", refused[0]);
+                    Assert.IsAssignableFrom<FormSelectAdminFunction>(admin.View);
+
+                    orderStatus((int)Velneto.RetailPlatform.BusinessObjects.eStatus.eStsComplete);
+                    admin.View.HandleStartOver();
                     admin.Press("FormAdminMain.LaminateDownload");
                     Assert.IsType<FormLaminateDownload>(admin.View);
 
