@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Mono.Data.Sqlite;
 using Velneto.RetailPlatform.BusinessObjects;
 using Velneto.RetailPlatform.Config;
 using Velneto.RetailPlatform.Logging;
@@ -41,48 +40,18 @@ namespace Velneto.PM.ActivityReport
             }
         }
 
-        /// <summary>
-        /// Empties the activity counter tables (BRALAREN_*) of the kiosk's order database. The
-        /// business-objects layer has no delete for them, so this opens the same SQLite file
-        /// (BusinessObjects/DataFolder, else Data under SystemBase).
-        /// </summary>
+        /// <summary>Empties the activity counter tables (BRALAREN_*) of the kiosk's order database.</summary>
         public bool ClearDBActivity()
         {
             try
             {
-                string folder = PathAccessor.Qualify(Cfg.GetString("BusinessObjects", "DataFolder", null));
-                if (string.IsNullOrEmpty(folder))
-                    folder = Path.Combine(ConfigSetManager.SystemBase, "Data");
-                string file = Path.Combine(folder, BOFactory.DefaultDatabase + ".sqlite");
-                if (!File.Exists(file))
-                {
-                    m_log.LogWarn("No order database at {0}, nothing to clear", file);
-                    return true;
-                }
-                using (SqliteConnection conn = new SqliteConnection("Data Source=" + file + ";Version=3"))
-                {
-                    conn.Open();
-                    List<string> tables = new List<string>();
-                    using (SqliteCommand cmd = conn.CreateCommand())
-                    {
-                        cmd.CommandText = "SELECT name FROM sqlite_master WHERE type = 'table' AND name LIKE @prefix ESCAPE '\\'";
-                        cmd.Parameters.Add(new SqliteParameter("@prefix", "BRALAREN\\_%"));
-                        using (SqliteDataReader reader = cmd.ExecuteReader())
-                        {
-                            while (reader.Read())
-                                tables.Add(reader.GetString(0));
-                        }
-                    }
-                    foreach (string table in tables)
-                    {
-                        using (SqliteCommand cmd = conn.CreateCommand())
-                        {
-                            cmd.CommandText = "DELETE FROM [" + table + "]";
-                            cmd.ExecuteNonQuery();
-                        }
-                    }
-                    m_log.LogInfo("Cleared activity tables {0}", string.Join(",", tables.ToArray()));
-                }
+                BODatabase db = new BODatabase(BOFactory.DefaultDatabase);
+                List<string> tables = new List<string>();
+                foreach (Dictionary<string, object> table in db.Query("SELECT name FROM sqlite_master WHERE type = 'table' AND name LIKE @p0 ESCAPE '\\'", "BRALAREN\\_%"))
+                    tables.Add((string)table["name"]);
+                foreach (string table in tables)
+                    db.Execute("DELETE FROM [" + table + "]");
+                m_log.LogInfo("Cleared activity tables {0}", string.Join(",", tables.ToArray()));
                 return true;
             }
             catch (Exception ex)

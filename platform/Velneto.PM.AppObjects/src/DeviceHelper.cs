@@ -30,5 +30,12 @@ namespace Velneto.PM.AppObjects
             }
             return available.ToArray();
         }
+
+        /// <summary>The enabler that gates a device: the Enabler value of its DeviceManager settings key, or null.</summary>
+        public string GetDeviceEnabler(string deviceName)
+        {
+            string enabler = Velneto.RetailPlatform.Config.Cfg.GetString(Velneto.RetailPlatform.DeviceManager.DeviceManager.DevicesKey + "\\" + deviceName, "Enabler", "");
+            return string.IsNullOrEmpty(enabler) ? null : enabler;
+        }
     }
 }

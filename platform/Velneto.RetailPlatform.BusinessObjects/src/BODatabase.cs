@@ -11,7 +11,7 @@ namespace Velneto.RetailPlatform.BusinessObjects
     /// BusinessObjects\DataFolder names (else Data under SystemBase). A new file gets the shipped
     /// schema (sql/BusinessObjects.sql). Values always go in as parameters.
     /// </summary>
-    internal class BODatabase
+    public class BODatabase
     {
         private static readonly HashSet<string> s_ready = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         private readonly string m_connection;

@@ -26,7 +26,7 @@ namespace Velneto.PM.Views.MainScreen
     {
         public const string ResetEnabler = "ResetHC";
 
-        protected DeviceEnablerHelper devHelper = new DeviceEnablerHelper();
+        protected Velneto.PM.AppObjects.DeviceHelper devHelper = new Velneto.PM.AppObjects.DeviceHelper();
         private readonly LoggingHelper _log = new LoggingHelper("FormHealthChecksController");
         private readonly Dictionary<string, List<string>> _deviceData = new Dictionary<string, List<string>>(StringComparer.OrdinalIgnoreCase);
         private volatile bool _showingHelp;
@@ -239,16 +239,6 @@ namespace Velneto.PM.Views.MainScreen
                 _showingHelp = false;
                 _log.LogErr("DeviceInitEvent {0}: {1}", e.EventType, ex);
             }
-        }
-    }
-
-    /// <summary>The enabler that gates a device: the Enabler value of its DeviceManager settings key, or null.</summary>
-    public class DeviceEnablerHelper
-    {
-        public string GetDeviceEnabler(string deviceName)
-        {
-            string enabler = Cfg.GetString(DeviceManager.DevicesKey + "\\" + deviceName, "Enabler", "");
-            return string.IsNullOrEmpty(enabler) ? null : enabler;
         }
     }
 }
