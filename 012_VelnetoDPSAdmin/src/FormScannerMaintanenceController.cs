@@ -8,7 +8,8 @@ namespace Velneto.DPS.Admin
     /// <summary>
     /// The film-scanner maintenance controller: keeps what the scanner is doing (film moving
     /// forward or back, paused, a track test or corrections running), reports each change as a
-    /// status key and offers only the keys that fit it. Reconnect asks the scanner device again.
+    /// status key and offers only the keys that fit it. Reconnect asks the scanner device again;
+    /// a screen listening here also hears each ping's result from FilmScannerHelper.
     /// </summary>
     public class FormScannerMaintanenceController : SetupKioskFormController, ScannerDeviceInterface
     {
@@ -26,7 +27,13 @@ namespace Velneto.DPS.Admin
         private bool _scanMode;
         private LoggingHelper _log = new LoggingHelper("FormScannerMaintanenceController");
 
-        public event StatusUpdateHandler StatusUpdate;
+        private StatusUpdateHandler _statusUpdate;
+
+        public event StatusUpdateHandler StatusUpdate
+        {
+            add { _statusUpdate += value; FilmScannerHelper.Instance.StatusUpdate += value; }
+            remove { _statusUpdate -= value; FilmScannerHelper.Instance.StatusUpdate -= value; }
+        }
 
         public FormScannerMaintanenceController(Navigator navigator) : base(navigator)
         {
@@ -60,9 +67,8 @@ namespace Velneto.DPS.Admin
 
         public void ReconnectScanner()
         {
-            FilmScannerHelper.Instance.PingScanner();
             _state = ScannerState.Idle;
-            Report(FilmScannerHelper.Instance.IsScannerHealthy ? "FormScannerMaintanence.Connected" : "FormScannerMaintanence.NotConnected");
+            FilmScannerHelper.Instance.PingScanner();
         }
 
         public void RunTrackTest()
@@ -120,7 +126,7 @@ namespace Velneto.DPS.Admin
 
         private void Report(string databaseKey)
         {
-            StatusUpdateHandler handler = StatusUpdate;
+            StatusUpdateHandler handler = _statusUpdate;
             if (handler != null)
                 handler(databaseKey, 0);
         }

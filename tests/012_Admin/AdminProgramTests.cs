@@ -382,7 +382,9 @@ namespace Velneto.Tests.Admin
                 Assert.IsType<FormScannerMaintanence>(view);
                 Func<string, Control> control = name => AdminSession.Find<Control>(view, name);
                 Func<string> status = () => AdminSession.Find<TransparentLabel>(view, "StatusUpdateLabel").TextDatabaseKey;
+                Assert.True(AdminSession.WaitFor(() => status() == "FormScannerMaintanence.Connected"));
 
+                AdminSession.Click(control("ForwardFilmButton"));
                 AdminSession.Click(control("ReconnectBtn"));
                 Assert.Equal("FormScannerMaintanence.Connected", status());
                 AdminSession.Click(control("ForwardFilmButton"));

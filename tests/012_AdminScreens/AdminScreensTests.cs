@@ -346,7 +346,7 @@ namespace Velneto.Tests.AdminScreens
                     Assert.NotEqual("0 MB", memory[1]);
                     Assert.Equal("/", AdminSession.Find<TabularTransparentLabel>(view, "diskLabel0").FieldValues[0]);
                     ListView devices = Field<ListView>(view, "listView1");
-                    Assert.Contains(devices.Items.Cast<ListViewItem>(), item => item.Text.Contains("BORDERCDROMREADERDEVICE"));
+                    Assert.Contains(devices.Items.Cast<ListViewItem>(), item => item.SubItems[3].Text == "BORDERCDROMREADERDEVICE");
 
                     Click(view, "btnSave");
                     Assert.IsType<FormSelectAdminFunction>(admin.View);

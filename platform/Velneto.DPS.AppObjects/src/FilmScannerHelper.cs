@@ -20,12 +20,18 @@ namespace Velneto.DPS.AppObjects
             get { return _healthy; }
         }
 
+        /// <summary>Raised by each PingScanner with its result as a status key.</summary>
+        public event StatusUpdateHandler StatusUpdate;
+
         /// <summary>Initialises the film scanner device named in settings; no such device is not healthy.</summary>
         public void PingScanner()
         {
             string name = Cfg.GetString(@"DPSAppObjectsSettings\FilmScanner", "DeviceName", "FILMSCANNERDEVICE");
             IDevice scanner = Velneto.RetailPlatform.DeviceManager.DeviceManager.Instance.GetDevice(name);
             _healthy = scanner != null && scanner.InitDevice() && scanner.DeviceHealthy;
+            StatusUpdateHandler handler = StatusUpdate;
+            if (handler != null)
+                handler(_healthy ? "FormScannerMaintanence.Connected" : "FormScannerMaintanence.NotConnected", 0);
         }
     }
 }
