@@ -921,7 +921,7 @@ namespace Velneto.DPS.Admin
 			bool isCD = false;
 			m_cdDevice = GetCDROMDrive();
 
-			if (File.Exists(m_cdDevice + "\\version.txt"))
+			if (File.Exists(m_cdDevice + Path.DirectorySeparatorChar + "version.txt"))
 			{
 				isCD = true;
 			}
@@ -961,12 +961,13 @@ namespace Velneto.DPS.Admin
 		}
 
 		/// <summary>
-		/// The result keeps the leading separator, for example "D:\\a\\b.txt" gives "\\b.txt". A
-		/// path without any backslash comes back unchanged.
+		/// The result keeps the leading separator, for example "D:\\a\\b.txt" gives "\\b.txt" on
+		/// Windows and "/a/b.txt" gives "/b.txt" elsewhere. A path without the platform's separator
+		/// comes back unchanged.
 		/// </summary>
 		private string GetFileName(string path)
 		{
-			int index = path.LastIndexOf("\\");
+			int index = path.LastIndexOf(Path.DirectorySeparatorChar);
 			if (index >= 0)
 			{
 				return path.Substring(index);
@@ -988,13 +989,13 @@ namespace Velneto.DPS.Admin
 			string[] folders = Directory.GetDirectories(srcRoot);
 			string[] files = Directory.GetFiles(srcRoot);
 
-			if (srcRoot.EndsWith("\\") == false)
+			if (srcRoot.EndsWith(Path.DirectorySeparatorChar.ToString()) == false)
 			{
-				srcRoot += "\\";
+				srcRoot += Path.DirectorySeparatorChar;
 			}
-			if (destRoot.EndsWith("\\") == false)
+			if (destRoot.EndsWith(Path.DirectorySeparatorChar.ToString()) == false)
 			{
-				destRoot += "\\";
+				destRoot += Path.DirectorySeparatorChar;
 			}
 
 			for (i = 0; i < files.Length; i++)
@@ -1026,10 +1027,10 @@ namespace Velneto.DPS.Admin
 		{
 			bool isDPS900SettingsCD = false;
 			string settingsFileName = Velneto.RetailPlatform.Config.Cfg.GetString("SetupPrivate\\Constants", "SettingsCD_VersionFileName");
-			if (settingsFileName != null && File.Exists(m_cdDevice + settingsFileName))
+			if (settingsFileName != null && File.Exists(Path.Combine(m_cdDevice, settingsFileName)))
 			{
 				// open and read the first line to get the file version
-				FileStream fsVersion = File.OpenRead(m_cdDevice + settingsFileName);
+				FileStream fsVersion = File.OpenRead(Path.Combine(m_cdDevice, settingsFileName));
 				StreamReader srVersion = new StreamReader(fsVersion);
 				srVersion.BaseStream.Seek(0, SeekOrigin.Begin);
 				String versionRead = srVersion.ReadLine();

@@ -65,7 +65,6 @@ namespace Velneto.DPS.Admin
             base.SuspendLayout();
             this.lblTitle.DatabaseKey = "FormRBMFlushNFill.Title";
             this.lblTitle.TextDatabaseKey = "FormRBMFlushNFill.Title";
-            this.btnSave.Click += new EventHandler(this.btnSave_Click);
             this.lblSave.DatabaseKey = "CommonForm.Button.Done";
             this.lblSave.Text = "DoneBtn";
             this.lblSave.TextDatabaseKey = "CommonForm.Button.Done";

@@ -219,7 +219,9 @@ namespace Velneto.Tests.Admin
                 Assert.IsType<FormAdminCommand>(admin.View);
                 Assert.True(AdminSession.WaitFor(() => File.Exists(marker)));
 
-                AdminSession.Click(AdminSession.Find<Control>(admin.View, "btnSave"));
+                Control done = AdminSession.Find<Control>(admin.View, "btnSave");
+                Assert.True(admin.Container.ClientRectangle.Contains(admin.Container.RectangleToClient(done.RectangleToScreen(done.ClientRectangle))));
+                AdminSession.Click(done);
                 Assert.IsType<FormSelectAdminFunction>(admin.View);
             }
             File.Delete(marker);

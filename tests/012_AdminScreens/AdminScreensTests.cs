@@ -267,6 +267,29 @@ namespace Velneto.Tests.AdminScreens
             });
         }
 
+        /// <summary>No CD drive exists here: the disc stands as a folder where the drive look-up would have put it.</summary>
+        [Fact]
+        public void ASettingsDiscIsRecognisedByItsVersionFileAndCopiedWhole()
+        {
+            using (AdminSession admin = new AdminSession())
+            {
+                string disc = admin.Dir.PathOf("Disc");
+                Directory.CreateDirectory(Path.Combine(disc, "Admin"));
+                File.WriteAllText(Path.Combine(disc, "version.txt"), "Settings 1.0\n");
+                File.WriteAllText(Path.Combine(disc, "Admin", "SetupPrivate.xml"), "<Config/>");
+                FormCommonAdminProgressBaseController controller = new FormCommonAdminProgressBaseController(null);
+                const System.Reflection.BindingFlags hidden = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+                typeof(FormCommonAdminProgressBaseController).GetField("m_cdDevice", hidden).SetValue(controller, disc);
+
+                Assert.True((bool)typeof(FormCommonAdminProgressBaseController).GetMethod("IsDPS900SettingsCD", hidden).Invoke(controller, null));
+                string target = admin.Dir.PathOf("Load");
+                Directory.CreateDirectory(target);
+                typeof(FormCommonAdminProgressBaseController).GetMethod("CopyFilesFromCD", hidden).Invoke(controller, new object[] { target });
+                Assert.Equal("<Config/>", File.ReadAllText(Path.Combine(target, "Admin", "SetupPrivate.xml")));
+                Assert.True(File.Exists(Path.Combine(target, "version.txt")));
+            }
+        }
+
         [Fact]
         public void CopyDiagnosticsRunsTheDiagnosticsToolAndBurnsItsResult()
         {
@@ -565,8 +588,27 @@ namespace Velneto.Tests.AdminScreens
                     Assert.True(AdminSession.WaitFor(() => File.Exists(marker)));
                     Assert.True(File.Exists(admin.Dir.PathOf("Temp/RBMClient/install.sh")));
                     Assert.True(AdminSession.WaitFor(() => admin.View is FormRBMFlushNFill));
+                    Click(admin.View, "btnSave");
+                    Assert.IsType<FormSelectAdminFunction>(admin.View);
+                    Assert.False(admin.Container.IsDisposed);
                 }
                 File.Delete(marker);
+            });
+        }
+
+        [Fact]
+        public void RemoteManagementDownloadErrorReturnsFromTheProgressScreen()
+        {
+            OnOwnThread(() =>
+            {
+                using (AdminSession admin = Menu())
+                {
+                    admin.Press("FormAdminMain.RBMFlushNFill");
+                    System.Collections.Generic.List<string> boxes = AnswerBoxes(0);
+                    Click(admin.View, "btnDownload");
+                    Assert.True(AdminSession.WaitFor(() => admin.View is FormRBMFlushNFill));
+                    Assert.Equal(new[] { "FormRBMFlushNFill.DMDTransferError" }, boxes);
+                }
             });
         }
         [Fact]

@@ -68,6 +68,7 @@ namespace Microsoft.ApplicationBlocks.UIProcess
             KioskFormBase previous = m_activeView;
             view.TopLevel = false;
             view.FormBorderStyle = FormBorderStyle.None;
+            view.StartPosition = FormStartPosition.Manual;
             view.Location = new Point(0, 0);
             Controls.Add(view);
             m_activeView = view;

@@ -9,7 +9,7 @@ namespace Microsoft.ApplicationBlocks.UIProcess
     /// <summary>
     /// A modal kiosk dialog: a background image, a message (by key, or as text) and one image
     /// button with its label per comma-separated key. ButtonPressed is the 0-based index of the
-    /// button that closed it, or -1.
+    /// button that closed it, or -1; the box sets no DialogResult.
     /// </summary>
     public class KioskMessageBox : Form
     {
@@ -32,6 +32,14 @@ namespace Microsoft.ApplicationBlocks.UIProcess
         /// <summary>A message longer than its space makes the box taller instead of being cut.</summary>
         public bool AllowLabelToExpand { get; set; }
 
+        /// <summary>Shows the box until a button closes it; DialogResult stays None (Mono's ShowDialog makes an unset result Cancel).</summary>
+        public new DialogResult ShowDialog()
+        {
+            base.ShowDialog();
+            DialogResult = DialogResult.None;
+            return DialogResult;
+        }
+
         protected override void OnLoad(EventArgs e)
         {
             Controls.Clear();
@@ -49,7 +57,7 @@ namespace Microsoft.ApplicationBlocks.UIProcess
                 int index = i;
                 int left = 30 + i * (540 / buttons.Length);
                 ImageButton button = new ImageButton { DatabaseKey = buttons[i].Trim(), Bounds = new Rectangle(left, 230 + extra, 120, 60), Name = "button" + i };
-                button.Click += delegate { ButtonPressed = index; DialogResult = DialogResult.OK; Close(); };
+                button.Click += delegate { ButtonPressed = index; Close(); };
                 TransparentLabel label = new TransparentLabel { Bounds = new Rectangle(left, 295 + extra, 120, 30), ForeColor = TextColor, TextAlign = ContentAlignment.TopCenter };
                 label.Text = i < labels.Length ? MediaSupport.Instance.GetTextString(labels[i].Trim()) : string.Empty;
                 Controls.Add(button);
