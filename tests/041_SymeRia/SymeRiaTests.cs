@@ -31,22 +31,27 @@ namespace Velneto.Tests.SymeRiaUpload
                     "</Value><Value Name=\"Email\">kiosk@example.com</Value><Value Name=\"Password\">secret</Value></Configuration>")
                     .File("a.jpg", "first image").File("b.jpg", "second image").Load();
                 string pkConfig = Path.Combine(Path.GetDirectoryName(typeof(PKUpload.UploadModule).Assembly.Location), "PKUpload.config");
-                File.WriteAllText(pkConfig, "<configuration><Upload><ServerEndpoint>" + server.BaseUrl + "/upload</ServerEndpoint>" +
-                    "<UserName>kiosk@example.com</UserName><Password>secret</Password><Version>1.3</Version></Upload></configuration>");
+                string pkSettings = "<configuration><Upload><ServerEndpoint>" + server.BaseUrl + "/upload</ServerEndpoint>" +
+                    "<UserName>kiosk@example.com</UserName><Password>secret</Password><Version>1.3</Version></Upload></configuration>";
                 EKCGenericInfoClass gi = new EKCGenericInfoClass();
                 gi.SetValue("VideoPhotobookFormats", "hd,mobile");
                 gi.SetValue("VideoPhotobookTemplateID", "T42");
                 Host host = new Host();
-                bool succeeded;
+                bool succeeded, refusedSucceeded;
                 try
                 {
+                    File.WriteAllText(pkConfig, pkSettings);
                     Assert.False(new SymeRia.SymeRia().UploadRequestEx("c1", gi, t.PathOf("a.jpg") + ";" + t.PathOf("b.jpg"), host, "", out succeeded));
+                    File.WriteAllText(pkConfig, pkSettings.Replace(">secret<", ">wrong<"));
+                    new SymeRia.SymeRia().UploadRequestEx("c2", new EKCGenericInfoClass(), t.PathOf("a.jpg"), new Host(), "", out refusedSucceeded);
                 }
                 finally
                 {
                     File.Delete(pkConfig);
                 }
 
+                Assert.True(succeeded);
+                Assert.False(refusedSucceeded);
                 Assert.Equal(new[] { "Begin c1" }, host.Events.ToArray());
                 Assert.Equal("second image", File.ReadAllText(Path.Combine(server.StoreFolder, "image_2.jpg")));
                 string desktop = server.BaseUrl + "/renders/3_T42_hd.mp4";

@@ -377,7 +377,7 @@ namespace SymeRia
 
                     PKUpload.UploadModule ul = new PKUpload.UploadModule();
                     // Only the first file in the list is sent for thumbnail upload.
-                    ul.UploadImage(gi, fileNames[0]);
+                    _bUploadSucceeded = ul.UploadImage(gi, fileNames[0]);
                 }
                 catch (Exception ex)
                 {
@@ -385,7 +385,7 @@ namespace SymeRia
                     return false;
                 }
 
-                // Reports the shared success field. This method never sets it to true.
+                // Reports the shared success field: whether the thumbnail upload succeeded.
                 pbUploadSucceeded = _bUploadSucceeded;
                 m_EventLogger.LogInfo("UploadRequestEx returned. RequestCookie:{0}. Succeeded:{1}.", bstrRequestCookie, pbUploadSucceeded);
 

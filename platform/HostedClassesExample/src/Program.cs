@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -13,6 +14,8 @@ using PhotobookServices;
 using Velneto.DPS.ReceiptBlockBuilders;
 using Velneto.RetailPlatform.BusinessObjects;
 using Velneto.RetailPlatform.Config;
+using Velneto.RetailPlatform.Device;
+using Velneto.RetailPlatform.DeviceManager;
 using Velneto.RetailPlatform.Imaging.ImageObjects;
 using Velneto.RetailPlatform.MultiPanel;
 using Velneto.RetailPlatform.ReceiptPrinting;
@@ -25,7 +28,8 @@ namespace HostedClassesExample
     /// <summary>
     /// Plays the hosts of the COM-visible and plug-in classes: creates each class as its host does,
     /// gives it the sample orders (SampleOrders.sql, in a fresh database under Data) and an image
-    /// (the argument, else a drawn one), and prints what it gives back.
+    /// (the argument, else a drawn one; the sample order's images), and prints what it gives back.
+    /// The devices 032 and 038 are loaded by the DeviceManager from settings.
     /// Usage: HostedClassesExample.exe [image]
     /// </summary>
     internal class Program
@@ -47,13 +51,16 @@ namespace HostedClassesExample
             Directory.CreateDirectory(data);
             File.Delete(Path.Combine(data, BOFactory.DefaultDatabase + ".sqlite"));
             new BOFactory();
+            string image = args.Length > 0 ? Path.GetFullPath(args[0]) : Path.Combine(data, "sample.png");
             using (SqliteConnection conn = new SqliteConnection("Data Source=" + Path.Combine(data, BOFactory.DefaultDatabase + ".sqlite") + ";Version=3"))
             using (SqliteCommand cmd = new SqliteCommand(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SampleOrders.sql")), conn))
+            using (SqliteCommand images = new SqliteCommand("UPDATE ImageNode SET filename = @image", conn))
             {
                 conn.Open();
                 cmd.ExecuteNonQuery();
+                images.Parameters.AddWithValue("@image", image);
+                images.ExecuteNonQuery();
             }
-            string image = args.Length > 0 ? Path.GetFullPath(args[0]) : Path.Combine(data, "sample.png");
             if (args.Length == 0)
             {
                 using (Bitmap bands = new Bitmap(3000, 2000))
@@ -71,6 +78,9 @@ namespace HostedClassesExample
             comment.Version = "1.3";
             comment.Venue = "Pier 7";
             Console.WriteLine("  " + System.Text.Encoding.ASCII.GetString((byte[])comment.ConstructUserComment()).Replace("\0", "\\0"));
+            Console.WriteLine("022 RpUserCommentHelper (COM client): the comment the image carries");
+            RpUserCommentHelper read = new RpUserCommentHelper();
+            Console.WriteLine(read.ReadInUserComment(image) ? "  " + read.UserCommentReadibleString.Replace("\0", "\\0") + " (version " + read.Version + ", venue " + read.Venue + ")" : "  none that can be read");
 
             Console.WriteLine("036/020 EpxVideoPhotobookRenditionEditor (output host): order 7");
             EpxVideoPhotobookRenditionEditor editor = new EpxVideoPhotobookRenditionEditor();
@@ -93,8 +103,8 @@ namespace HostedClassesExample
                     "/upload</ServerEndpoint><UserName>" + Cfg.GetString("SymeRia", "Email") + "</UserName><Password>" + Cfg.GetString("SymeRia", "Password") +
                     "</Password><Version>1.3</Version></Upload></configuration>");
                 bool succeeded;
-                bool bad = new SymeRia.SymeRia().UploadRequestEx("order7", info, image, new Host(), "", out succeeded);
-                Console.WriteLine("  bad request: " + bad + ", DesktopUrl = " + info.GetValue("DesktopUrl") + ", MobileUrl = " + info.GetValue("MobileUrl"));
+                bool bad = new SymeRia.SymeRia().UploadRequestEx("order7", info, string.Join(";", (string[])rendition.Filenames), new Host(), "", out succeeded);
+                Console.WriteLine("  bad request: " + bad + ", succeeded: " + succeeded + ", DesktopUrl = " + info.GetValue("DesktopUrl") + ", MobileUrl = " + info.GetValue("MobileUrl"));
                 Console.WriteLine("  stand-in received: " + string.Join(", ", server.Requests.ToArray()));
             }
 
@@ -118,6 +128,21 @@ namespace HostedClassesExample
             using (Image panelImage = ((IRenderable)triptych.Layouts[0].Panels[1]).GetImage(400))
                 panelImage.Save(render, ImageFormat.Png);
             Console.WriteLine("  panel 2 rendered to " + render);
+
+            Console.WriteLine("032 HubAndSpokeDevice and 038 CDAutoLoaderDevice (DeviceManager): the devices' status");
+            using (HubServer.HubServer hub = new HubServer.HubServer(new Dictionary<string, string[]> { { "42/17", new[] { "1 Main St", "Springfield" } } }))
+            {
+                Cfg.SetString("HubSettingsValues", "HubServerUrl", hub.BaseUrl);
+                DeviceManager devices = DeviceManager.Instance;
+                devices.DeviceManagerEvent += (sender, e) =>
+                {
+                    if (e.EventType == DeviceManagerEventArgs.DeviceManagerEventType.DeviceInitData)
+                        Console.WriteLine("  " + e.DeviceName + ": " + e.Data);
+                    else if (e.EventType == DeviceManagerEventArgs.DeviceManagerEventType.DeviceHwStatusChanged)
+                        Console.WriteLine("  " + e.DeviceName + " status: " + e.StatusCode);
+                };
+                devices.InitDevices();
+            }
             return 0;
         }
     }

@@ -1,6 +1,10 @@
 // Stand-in for the EPXEXPORTRENDITIONSLib COM library: an order's exported files, one per
-// product image, named <productId>_<imageNumber>.jpg in the export folder.
+// product image, named <productId>_<imageNumber>.jpg in the export folder and written there from
+// the order's images (the product's ImageNode files) as JPEG.
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
+using Velneto.RetailPlatform.BusinessObjects;
 
 namespace EPXEXPORTRENDITIONSLib
 {
@@ -18,9 +22,16 @@ namespace EPXEXPORTRENDITIONSLib
             m_folder = folder;
         }
 
+        /// <summary>The export file of the product's image of that number (1-based, in ImageNode key order), written anew.</summary>
         public string get_FileName(int productId, int imageNumber)
         {
-            return Path.Combine(m_folder, productId + "_" + imageNumber + ".jpg");
+            string file = Path.Combine(m_folder, productId + "_" + imageNumber + ".jpg");
+            IRow product = (IRow)new BOFactory().GetBO("Product", productId, true);
+            IRow[] images = ((IRowCollection)product.GetChild("ImageNodeCollection")).GetRows(true, null, "imagenodeid");
+            Directory.CreateDirectory(m_folder);
+            using (Image image = Image.FromFile((string)images[imageNumber - 1]["filename"]))
+                image.Save(file, ImageFormat.Jpeg);
+            return file;
         }
     }
 }
