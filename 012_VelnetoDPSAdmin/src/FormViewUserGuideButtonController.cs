@@ -157,8 +157,8 @@ namespace Velneto.DPS.Admin
                     DeviceManager.CurrentCaptureDevice = cCDDeviceName;
                     IFileCaptureDevice cdDrive = (IFileCaptureDevice)DeviceManager.Instance.GetDevice(DeviceManager.CurrentCaptureDevice);
                     cdDrive.InitDevice();
-                    // Only the first character is kept, the drive letter; any failure yields an
-                    // empty string.
+                    // Only the reader's first input drive is kept (a folder here); any failure
+                    // yields an empty string.
                     retString = cdDrive.InputDrives.Split(',')[0];
                 }
                 catch (Exception)

@@ -522,8 +522,9 @@ namespace Velneto.Tests.AdminScreens
                     {
                         new Velneto.RetailPlatform.BusinessObjects.BOFactory();
                         using (Mono.Data.Sqlite.SqliteConnection conn = new Mono.Data.Sqlite.SqliteConnection("Data Source=" + admin.Dir.PathOf("Data/Kiosk.sqlite") + ";Version=3"))
-                        using (Mono.Data.Sqlite.SqliteCommand cmd = new Mono.Data.Sqlite.SqliteCommand("INSERT OR REPLACE INTO [Order] (orderid, status) VALUES (1, " + status + ")", conn))
+                        using (Mono.Data.Sqlite.SqliteCommand cmd = new Mono.Data.Sqlite.SqliteCommand("INSERT OR REPLACE INTO [Order] (orderid, status) VALUES (1, @status)", conn))
                         {
+                            cmd.Parameters.AddWithValue("@status", status);
                             conn.Open();
                             cmd.ExecuteNonQuery();
                         }

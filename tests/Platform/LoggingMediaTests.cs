@@ -15,8 +15,8 @@ namespace Velneto.Tests.Platform
         {
             using (TestConfig t = new TestConfig())
             {
-                string saved = LogWriter.LogFolder;
-                LogWriter.LogFolder = t.Dir;
+                string saved = Environment.GetEnvironmentVariable("SystemBase");
+                Environment.SetEnvironmentVariable("SystemBase", t.Dir);
                 try
                 {
                     new LoggingHelper("Comp").LogWarn("{0} of {1}", 1, 2);
@@ -33,7 +33,7 @@ namespace Velneto.Tests.Platform
                 }
                 finally
                 {
-                    LogWriter.LogFolder = saved;
+                    Environment.SetEnvironmentVariable("SystemBase", saved);
                 }
             }
         }

@@ -24,27 +24,20 @@ namespace Velneto.RetailPlatform.Logging
     }
 
     /// <summary>
-    /// Writes the log lines of every logger in the process to one file a day under LogFolder.
-    /// LogFolder defaults to the Logs folder under the SystemBase environment variable (else the
-    /// temp folder); the program's start sets it from its settings.
+    /// Writes the log lines of every logger in the process to one file a day under LogFolder:
+    /// the Logs folder under the SystemBase environment variable (else the temp folder).
     /// </summary>
     public static class LogWriter
     {
         private static readonly object s_lock = new object();
-        private static string s_folder;
 
         public static string LogFolder
         {
             get
             {
-                if (s_folder == null)
-                {
-                    string root = Environment.GetEnvironmentVariable("SystemBase");
-                    s_folder = Path.Combine(string.IsNullOrEmpty(root) ? Path.GetTempPath() : root, "Logs");
-                }
-                return s_folder;
+                string root = Environment.GetEnvironmentVariable("SystemBase");
+                return Path.Combine(string.IsNullOrEmpty(root) ? Path.GetTempPath() : root, "Logs");
             }
-            set { s_folder = value; }
         }
 
         public static string LogFile

@@ -1,3 +1,5 @@
+// Stand-in for the Citrix remote-assistance service: the representatives it offers, read from
+// the Representatives settings by AssistSession.
 using System.Collections;
 
 namespace Velneto.RetailPlatform.RemoteAssistance
