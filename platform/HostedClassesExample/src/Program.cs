@@ -14,7 +14,6 @@ using PhotobookServices;
 using Velneto.DPS.ReceiptBlockBuilders;
 using Velneto.RetailPlatform.BusinessObjects;
 using Velneto.RetailPlatform.Config;
-using Velneto.RetailPlatform.Device;
 using Velneto.RetailPlatform.DeviceManager;
 using Velneto.RetailPlatform.Imaging.ImageObjects;
 using Velneto.RetailPlatform.MultiPanel;
