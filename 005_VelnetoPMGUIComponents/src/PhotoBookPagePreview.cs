@@ -138,13 +138,22 @@ namespace Velneto.PM.GUIComponents
         {
             InitializeComponent();
 
-            // Replaces the fields after InitializeComponent, so the designer-built cells stay in
-            // Controls and the passed cells are not added; cells must hold at least two entries,
-            // left first.
+            // Swaps the passed cells in for the designer-built ones, keeping their place in
+            // Controls; cells must hold at least two entries, left first.
+            int leftIndex = this.Controls.GetChildIndex(this.compositionCellLeft);
+            this.Controls.Remove(this.compositionCellLeft);
             this.compositionCellLeft = cells[0];
+            this.compositionCellLeft.Click += new System.EventHandler(this.transparentPanelLeft_Click);
+            this.Controls.Add(this.compositionCellLeft);
+            this.Controls.SetChildIndex(this.compositionCellLeft, leftIndex);
             compositionCellLeft.CompositionControl.Location = new Point(
                 7, 0);
+            int rightIndex = this.Controls.GetChildIndex(this.compositionCellRight);
+            this.Controls.Remove(this.compositionCellRight);
             this.compositionCellRight = cells[1];
+            this.compositionCellRight.Click += new System.EventHandler(this.transparentPanelRight_Click);
+            this.Controls.Add(this.compositionCellRight);
+            this.Controls.SetChildIndex(this.compositionCellRight, rightIndex);
             compositionCellRight.CompositionControl.Location = new Point(
                 0, 0);
         }
