@@ -32,7 +32,7 @@ namespace Velneto.PM.GUIComponents
                 this.MessageTextKey = messageTextkey;
 
             // The border panel exists only when this constructor runs; the parameterless
-            // constructor leaves borderPanel1 null, so BorderPanelVisible would then fail.
+            // constructor leaves borderPanel1 null, so BorderPanelVisible then only records the value.
             InitializeComponent();
         }   
 
@@ -143,9 +143,14 @@ namespace Velneto.PM.GUIComponents
         public bool BorderPanelVisible
         {
             get { return this.mBorderPanelVisible; }
-            // The field and the panel visibility are set together so the getter always reports
-            // what was last requested.
-            set { this.borderPanel1.Visible = this.mBorderPanelVisible = value; }
+            // The field and, when the panel exists, its visibility are set together so the getter
+            // always reports what was last requested.
+            set
+            {
+                this.mBorderPanelVisible = value;
+                if (this.borderPanel1 != null)
+                    this.borderPanel1.Visible = value;
+            }
         }
     }
 }
