@@ -59,6 +59,7 @@ namespace Velneto.PM.GUIComponents
         private bool _showProductLabel = true;
         private bool _showVideoTimeLabel = true;
         private bool _showVideoGlyph = true;
+        private bool _layoutApplied = false;
 
         public event System.EventHandler QuantityChanged;
 
@@ -235,9 +236,9 @@ namespace Velneto.PM.GUIComponents
             get { return _expanded; }
             set
             {
-                // Setting the same value is a no-op and avoids a re-layout. ToggleMode and
-                // MinimizedSelection re-lay out on every set.
-                if (_expanded == value) return;
+                // Once a layout has been applied, setting the same value is a no-op and avoids a
+                // re-layout. ToggleMode and MinimizedSelection re-lay out on every set.
+                if (_expanded == value && _layoutApplied) return;
                 _expanded = value;
                 ExpandedStateChanged();
             }
@@ -1067,6 +1068,7 @@ namespace Velneto.PM.GUIComponents
         /// </summary>
         protected void ExpandedStateChanged()
         {
+            _layoutApplied = true;
             if (_expanded)
             {
                 // With minimized selection set, the expanded branch changes nothing and the

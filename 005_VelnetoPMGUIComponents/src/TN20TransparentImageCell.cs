@@ -60,6 +60,7 @@ namespace Velneto.PM.GUIComponents
         #endregion
 
         private bool _expanded = true;
+        private bool _layoutApplied = false;
         private int _maximumQuantity = -1;
         private bool _editsVisible = true;
         private bool _pictureVisible = true;
@@ -408,9 +409,9 @@ namespace Velneto.PM.GUIComponents
             this.Controls.Add(this.transparentLabelProduct);
             this.Controls.Add(this.transparentLabelID);
             this.Controls.Add(this.imageBoxSelectionBox);
+            this.Controls.Add(this.transparentLabelPleaseWait);
             this.Controls.Add(this.imaViewer);
             this.Controls.Add(this.imaViewerSmall);
-            this.Controls.Add(this.transparentLabelPleaseWait);
             this.Controls.Add(this.imageBoxBackground);
             this.Controls.Add(this.transparentPanel);
             this.Name = "TN20TransparentImageCell";
@@ -568,6 +569,7 @@ namespace Velneto.PM.GUIComponents
         /// </summary>
         private void ExpandedStateChanged()
         {
+            _layoutApplied = true;
             // Expanded shows the small viewer and the edits button and hides the product label and
             // the video marks. Collapsed shows the full-size viewer, the product label and the
             // video marks.
@@ -931,9 +933,9 @@ namespace Velneto.PM.GUIComponents
             }
             set
             {
-                // Returns early when the value is unchanged, so setting the same state does no
-                // relayout.
-                if (_expanded == value)
+                // Once a layout has been applied, returns early when the value is unchanged, so
+                // setting the same state does no relayout.
+                if (_expanded == value && _layoutApplied)
                 {
                     return;
                 }

@@ -338,6 +338,8 @@ namespace Velneto.PM.GUIComponents
 
         protected bool _expanded = true;
 
+        private bool _layoutApplied = false;
+
         protected bool _toggleMode = false;
 
         private bool _videoMode = false;
@@ -572,8 +574,9 @@ namespace Velneto.PM.GUIComponents
             get {return _expanded;}
             set 
             {
-                // Setting the same value again does nothing, so the layout is not rebuilt.
-                if (_expanded != value)
+                // Once a layout has been applied, setting the same value again does nothing, so
+                // the layout is not rebuilt.
+                if (_expanded != value || !_layoutApplied)
                 {
                     _expanded = value;
                     ExpandedStateChanged();
@@ -588,6 +591,7 @@ namespace Velneto.PM.GUIComponents
         /// </summary>
         private void ExpandedStateChanged()
         {
+            _layoutApplied = true;
             if (_expanded)
             {
                 // The extract button shows only for videos. The extract label, make-pictures
