@@ -131,7 +131,7 @@ namespace Velneto.PM.GUIComponents
             // CellChecked
             // 
             this.CellChecked.AutoSize = true;
-            this.CellChecked.DatabaseKey = _prodSelIconKey;
+            this.CellChecked.DatabaseKey = _prodUnSelIconKey;
             // 
             // CellChecked
             // 
