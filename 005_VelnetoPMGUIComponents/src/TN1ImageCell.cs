@@ -614,8 +614,8 @@ namespace Velneto.PM.GUIComponents
             this.Controls.Add(this.transparentLabelFilename);
             this.Controls.Add(this.imageBoxWarning);
             this.Controls.Add(this.imageBoxSelectionBox);
-            this.Controls.Add(this.imaViewer);
             this.Controls.Add(this.transparentLabelPleaseWait);
+            this.Controls.Add(this.imaViewer);
             this.Controls.Add(this.imageBoxBackground);
             this.Name = "TN1ImageCell";
             this.Size = new System.Drawing.Size(648, 609);

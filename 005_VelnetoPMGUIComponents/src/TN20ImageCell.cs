@@ -930,9 +930,9 @@ namespace Velneto.PM.GUIComponents
             this.Controls.Add(this.transparentLabelProduct);
             this.Controls.Add(this.transparentLabelID);
             this.Controls.Add(this.imageBoxSelectionBox);
+            this.Controls.Add(this.transparentLabelPleaseWait);
             this.Controls.Add(this.imaViewer);
             this.Controls.Add(this.imaViewerSmall);
-            this.Controls.Add(this.transparentLabelPleaseWait);
             this.Controls.Add(this.imageBoxBackground);
             this.Name = "TN20ImageCell";
             this.Size = new System.Drawing.Size(127, 145);

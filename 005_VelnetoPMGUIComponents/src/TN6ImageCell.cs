@@ -648,6 +648,7 @@ namespace Velneto.PM.GUIComponents
             this.Controls.Add(this.transparentLabelFilename);
             this.Controls.Add(this.imageBoxWarning);
             this.Controls.Add(this.imageBoxSelectionBox);
+            this.Controls.Add(this.transparentLabelPleaseWait);
             this.Controls.Add(this.imaViewer);
             this.Controls.Add(this.transparentLabelEdits);
             this.Controls.Add(this.imageButtonEdits);
@@ -656,7 +657,6 @@ namespace Velneto.PM.GUIComponents
             this.Controls.Add(this.imageButtonRotate);
             this.Controls.Add(this.textFieldProduct);
             this.Controls.Add(this.textFieldQuantity);
-            this.Controls.Add(this.transparentLabelPleaseWait);
             this.Controls.Add(this.imageBoxBackground);
             this.Name = "TN6ImageCell";
             this.Size = new System.Drawing.Size(214, 342);

@@ -112,6 +112,7 @@ namespace Velneto.PM.GUIComponents
         {
             if (disposing)
             {
+                HidePleaseWaitNotification();
                 if (components != null)
                     components.Dispose();
             }

@@ -400,6 +400,10 @@ namespace Velneto.PM.GUIComponents
 
 		protected override void Dispose(bool disposing)
 		{
+			if (disposing)
+			{
+				this.HidePleaseWaitNotification();
+			}
 			if (disposing && this.components != null)
 			{
 				this.components.Dispose();
@@ -490,8 +494,8 @@ namespace Velneto.PM.GUIComponents
 			this.transparentLabelVideoTime.MouseDown += new MouseEventHandler(this.imaViewer_MouseDown);
 			base.Controls.Add(this.transparentLabelVideoTime);
 			base.Controls.Add(this.imageBoxVideoGlyph);
-			base.Controls.Add(this.imaViewer);
 			base.Controls.Add(this.transparentLabelPleaseWait);
+			base.Controls.Add(this.imaViewer);
 			base.Controls.Add(this.imageBoxBackground);
 			base.Name = "TNScrollImageCellSimple";
 			base.Size = new Size(110, 110);
