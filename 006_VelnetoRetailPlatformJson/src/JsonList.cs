@@ -164,7 +164,7 @@ namespace Velneto.RetailPlatform.Json
                         // list.
                         if (b == _DICTIONARY_END_CHAR || b == _LIST_END_CHAR)
                         {
-                            if (!childEndBreak && 0 < valueBuilder.Length)
+                            if (!childEndBreak && (0 < valueBuilder.Length || isString))
                             {
                                 JsonNode child = CreateValueNode(isNull, isString, valueBuilder.ToString());
                                 child.InnerText = json.Substring(savedValueStart, x - savedValueStart);
