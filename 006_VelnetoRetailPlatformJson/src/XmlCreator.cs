@@ -46,12 +46,14 @@ namespace Velneto.RetailPlatform.Json
                         tempString = invalidStartCharPrefix + tempString;
                     }
                 }
+
+                tempString = XmlConvert.EncodeLocalName(tempString);
             }
 
             //Escape it using the XML writer
             StringBuilder sBuilder = new StringBuilder();
-            // XmlTextWriter.WriteString entity-encodes characters such as &, < and >, but does not
-            // make the name a valid XML identifier.
+            // XmlTextWriter.WriteString entity-encodes characters such as &, < and >; the name has
+            // already been made a valid XML identifier by EncodeLocalName above.
             using (System.Xml.XmlTextWriter writer = new XmlTextWriter(new System.IO.StringWriter(sBuilder)))
             {
                 writer.WriteString(tempString);
