@@ -690,6 +690,9 @@ namespace Velneto.DPS.Admin.RBMSetup
 			MyController.EnteringForm(); 
 			LoadOneTimeSettings();
       LoadSettings();
+      // _in_servername keeps the server name as shown on activation. PromptForVerify compares the
+      // box against it to decide whether HandleAction has to save at all.
+      _in_servername = _contactServer_Data.Text;
       // Clearing the change flag must follow LoadSettings, because writing the server text box
       // there fires TextChanged, which sets m_haveChanges and enables Save. Reversing these steps
       // would open the screen already marked as changed.
@@ -707,8 +710,8 @@ namespace Velneto.DPS.Admin.RBMSetup
 
   #region Do quick check if servername has changed to bypass a verify if unneeded
     /// <summary>
-    /// Returns false only when the server text is exactly equal, case included, to the value loaded
-    /// in LoadSettings. Any edit, even one that is later undone, counts as the same value again.
+    /// Returns false only when the server text is exactly equal, case included, to the value shown
+    /// on activation. Any edit, even one that is later undone, counts as the same value again.
     /// </summary>
     protected bool PromptForVerify()
     {
@@ -751,9 +754,7 @@ namespace Velneto.DPS.Admin.RBMSetup
 
       _registerKiosk_Button.Enabled 		= false;
 
-      // _in_servername keeps the server name as loaded. PromptForVerify compares the box against
-      // it to decide whether HandleAction has to save at all.
-      _in_servername = _contactServer_Data.Text = MyController.ContactServer;
+      _contactServer_Data.Text = MyController.ContactServer;
 
       _storeInfo_Data_Label.Text 		= MyController.StoreInformation;
 

@@ -175,7 +175,7 @@ namespace Velneto.Tests.Setup
         }
 
         [Fact]
-        public void NoLicenceRequestIsSentWithoutAKNumber()
+        public void NoLicenceRequestIsSentWithoutAKNumberAndTheTypedServerIsStillSaved()
         {
             int port;
             using (AdminSession admin = new AdminSession())
@@ -187,11 +187,16 @@ namespace Velneto.Tests.Setup
                 admin.Start();
                 admin.Login(AdminPassword);
                 admin.Press("FormAdminMain.RemoteManagementSetup");
+                AdminSession.Find<TextBox>(admin.View, "_contactServer_Data").Text = "localhost";
                 string[] box = AdminSession.AnswerNextBox(0);
                 AdminSession.Click(AdminSession.Find<Control>(admin.View, "_prelicense_Button"));
                 Assert.Equal("REMOTE_MANAGEMENT_NO_INPUT_DATA_MSG", box[0]);
                 Assert.False(AdminSession.Find<Control>(admin.View, "_registerKiosk_Button").Enabled);
                 Assert.Empty(server.Requests);
+
+                // The server typed before the failed check is still saved.
+                AdminSession.Click(AdminSession.Find<Control>(admin.View, "btnSave"));
+                Assert.Equal("localhost", Cfg.GetString(ServerKey, "RM Server Name"));
             }
         }
 
