@@ -112,8 +112,8 @@ namespace Velneto.RetailPlatform.Config
 						else
 						{
 							thisNode = doc.CreateElement("Value");
-							// A null entry throws here. A string starting with '<' must be
-							// well-formed XML, or setting InnerXml throws.
+							// A null entry throws here. A string starting with '<' that is not
+							// well-formed XML is stored as text.
 							string keyTypeValue = thiskey.ToString();
 							// if the string looks like XML, we want Xml markup.
 							// create text data or xml markup based on the string contents
@@ -121,7 +121,14 @@ namespace Velneto.RetailPlatform.Config
 							// way when we deserialize back out, stay fast and cheap and don't sacrifice anything
 							if ((keyTypeValue != null) && (keyTypeValue.Length > 0) && (keyTypeValue[0] == '<'))
 							{
-								thisNode.InnerXml = thiskey.ToString();
+								try
+								{
+									thisNode.InnerXml = thiskey.ToString();
+								}
+								catch (XmlException)
+								{
+									thisNode.InnerText = thiskey.ToString();
+								}
 							}
 							else
 							{
