@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Xml;
 using System.IO;
 
@@ -10,6 +12,8 @@ namespace Velneto.RetailPlatform.Config
     /// </summary>
     internal class IndirectLocationXmlDocConfigSet : XmlDocConfigSet
     {
+        private HashSet<string> m_visited;
+
         /// <summary>
         /// Loads the basic file first, then, if its root has "LocationOverride", switches to that
         /// folder with the same file name and loads again.
@@ -33,10 +37,24 @@ namespace Velneto.RetailPlatform.Config
                     string restoreFile = CreateFilename(cs);
                     if (File.Exists(restoreFile))
                     {
-                        m_filename = restoreFile;
-                        // This is a recursive call, so an override file that has its own override
-                        // is followed as well; one pointing back to itself would never end.
-                        LoadConfigSet(m_filename);	// try again with new name
+                        bool first = m_visited == null;
+                        if (first)
+                            m_visited = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { Path.GetFullPath(filename) };
+                        try
+                        {
+                            if (m_visited.Add(Path.GetFullPath(restoreFile)))
+                            {
+                                m_filename = restoreFile;
+                                // This is a recursive call, so an override file that has its own override
+                                // is followed as well; one pointing back to a file already loaded stops there.
+                                LoadConfigSet(m_filename);	// try again with new name
+                            }
+                        }
+                        finally
+                        {
+                            if (first)
+                                m_visited = null;
+                        }
                     }
                     else
                     {

@@ -138,5 +138,17 @@ namespace Velneto.Tests.Config
                 Assert.Equal(t.Dir, PathAccessor.GetPath("config"));
             }
         }
+
+        [Fact]
+        public void IndirectSetWhoseOverrideNamesItsOwnFolderLoadsIt()
+        {
+            using (TestConfig t = new TestConfig().Set("Moved", "IndirectLocationXmlDocConfigSet", @"{config}\Moved.xml"))
+            {
+                t.File("Moved.xml", "<Configuration LocationOverride=\"" + t.PathOf("other") + "\"/>")
+                 .File("other/Moved.xml", Doc.Replace("<Configuration>", "<Configuration LocationOverride=\"" + t.PathOf("other") + "\">")).Load();
+
+                Assert.Equal("30", Cfg.GetString(@"Moved\Screen", "Timeout"));
+            }
+        }
     }
 }
