@@ -126,8 +126,15 @@ namespace Velneto.RetailPlatform.Config
         {
             // perform the functionality...
             Initialize();
-            string ret = InternalGetValue(keypath, valuename, defaultval);
-            Uninitialize();
+            string ret;
+            try
+            {
+                ret = InternalGetValue(keypath, valuename, defaultval);
+            }
+            finally
+            {
+                Uninitialize();
+            }
             return ret;
         }
         private string InternalGetValue(string keypath, string valuename, string defaultval)
@@ -153,8 +160,18 @@ namespace Velneto.RetailPlatform.Config
         {
             // perform the functionality...
             Initialize();
-            bool ret = InternalSetValue(keypath, valuename, val);
-            Uninitialize();
+            bool ret;
+            try
+            {
+                lock (m_initCountLock)
+                {
+                    ret = InternalSetValue(keypath, valuename, val);
+                }
+            }
+            finally
+            {
+                Uninitialize();
+            }
             return ret;
         }
         // this does not call Initialize() and Uninitialize()
@@ -190,8 +207,18 @@ namespace Velneto.RetailPlatform.Config
         {
             // perform the functionality...
             Initialize();
-            bool ret = InternalDeleteValue(keypath, valuename);
-            Uninitialize();
+            bool ret;
+            try
+            {
+                lock (m_initCountLock)
+                {
+                    ret = InternalDeleteValue(keypath, valuename);
+                }
+            }
+            finally
+            {
+                Uninitialize();
+            }
             return ret;
         }
         /// <summary>
@@ -214,8 +241,18 @@ namespace Velneto.RetailPlatform.Config
         {
             // perform the functionality...
             Initialize();
-            bool ret = InternalCreateSubKey(keypath, subkeyname);
-            Uninitialize();
+            bool ret;
+            try
+            {
+                lock (m_initCountLock)
+                {
+                    ret = InternalCreateSubKey(keypath, subkeyname);
+                }
+            }
+            finally
+            {
+                Uninitialize();
+            }
             return ret;
         }
         private bool InternalCreateSubKey(string keypath, string subkeyname)
@@ -234,8 +271,18 @@ namespace Velneto.RetailPlatform.Config
         {
             // perform the functionality...
             Initialize();
-            bool ret = InternalDeleteKey(keypath);
-            Uninitialize();
+            bool ret;
+            try
+            {
+                lock (m_initCountLock)
+                {
+                    ret = InternalDeleteKey(keypath);
+                }
+            }
+            finally
+            {
+                Uninitialize();
+            }
             return ret;
         }
         // this function is 'public' to facillitate faster passwords cache...
