@@ -459,6 +459,19 @@ namespace Velneto.RetailPlatform.Config
         {
             LockConfigSet();
 
+            if (Preloaded)
+            {
+                lock (this)
+                {
+                    if (!m_initialized)
+                    {
+                        m_filename = CreateFilename(m_def.Location);				// filename includes path
+                        LoadConfigSet(m_filename);
+                        m_initialized = true;
+                    }
+                }
+            }
+
             if (m_initialized)
             {
                 if (SyncMultiProcess)
@@ -534,6 +547,15 @@ namespace Velneto.RetailPlatform.Config
                 {
                     m_EventLogger.LogEvent(EventSeverity.Warning,
                         "Configset has option 'SafeCopyLocation' could not be loaded. " + exc.ToString());
+                }
+
+                if (Preloaded && cfgdoc != null)
+                {
+                    m_PreloadedKeyExists = new Dictionary<string, bool>();
+                    m_PreloadedSubKeyNames = new Dictionary<string, string[]>();
+                    m_PreloadedValueNames = new Dictionary<string, string[]>();
+                    m_PreloadedValues = new Dictionary<string, string>();
+                    DoPreloadNode(m_store.SelectSingleNode("/Configuration"), "");
                 }
 
                 // On a later reload a previous m_store is still set, so the last good in-memory
