@@ -281,10 +281,12 @@ namespace Velneto.RetailPlatform.Config
             {
                 InitializeAndLock();
 
+                if (!Definition.Access.Equals("Full"))
+                {
+                    return false;
+                }
                 string newsubkeypath = ConfigUtil.PathCombine(keypath, subkeyname);
 
-                // Unlike SetValue, this does not check Access here; Save returns false on a
-                // non-Full set, leaving the new key in memory only.
                 ConfigUtil.FindKeyNode(m_store, newsubkeypath, true);
                 bool success = Save();
                 return success;

@@ -24,11 +24,19 @@ namespace Velneto.RetailPlatform.Config
 			get
 			{
 				StringBuilder sb = new StringBuilder();
-				using (XmlWriter writer = XmlWriter.Create(sb, m_xmlWriterSettings))
+				LockConfigSet();
+				try
 				{
-					m_store.Save(writer);
-					writer.Flush();
-					writer.Close();
+					using (XmlWriter writer = XmlWriter.Create(sb, m_xmlWriterSettings))
+					{
+						m_store.Save(writer);
+						writer.Flush();
+						writer.Close();
+					}
+				}
+				finally
+				{
+					UnlockConfigSet();
 				}
 				return sb.ToString();
 			}
@@ -363,8 +371,12 @@ namespace Velneto.RetailPlatform.Config
 			try
 			{
 				// FindKeyNode with createNew set builds any missing keys along the path, so an
-				// existing subkey still succeeds; no access check is made here.
+				// existing subkey still succeeds; Full access is required.
 				InitializeAndLock();
+				if( !Definition.Access.Equals("Full") )
+				{
+					return false;
+				}
 				// here's how to 'create a subkey'. Just find the node and it will be created for you.
 				string fullsubkeypath = ConfigUtil.PathCombine( keypath, subkeyname );
 				ConfigUtil.FindKeyNode(m_store, fullsubkeypath, /*createNew*/ true);
