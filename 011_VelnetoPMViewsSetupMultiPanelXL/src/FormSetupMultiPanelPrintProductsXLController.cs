@@ -133,8 +133,8 @@ namespace Velneto.PM.Views.Setup.MultiPanelXL
         }
 
         /// <summary>
-        /// A product ID that appears under both media matches only its first entry, so both media
-        /// take the flag at that position.
+        /// Poster products are looked up after the thermal entries, so a product ID that appears
+        /// under both media takes the flag from its own media's entry.
         /// </summary>
         private void SetProductSelectionList(ProductSelectionList productSelectionList, eMediaType media)
         {
@@ -149,11 +149,12 @@ namespace Velneto.PM.Views.Setup.MultiPanelXL
                 return;
 
             int index;
+            int startIndex = (media == eMediaType.ePoster && _isThermalEnabled && _thermalList != null) ? _thermalList.Count : 0;
             foreach (ProductSelectionItem psl in productSelectionList)
             {
                 // The flag is looked up by product ID rather than position because the shared
                 // lists hold both media.
-                index = printProductsSpecialProductList.IndexOf(psl.ProductID);
+                index = printProductsSpecialProductList.IndexOf(psl.ProductID, startIndex);
                 if (index >= 0 &&
                     index < printProductsSpecialProductSelectedList.Count)
                 {

@@ -173,6 +173,26 @@ namespace Velneto.Tests.OmSetup
         }
 
         [Fact]
+        public void AProductOfferedForBothMediaKeepsEachMediasOwnSelection()
+        {
+            using (AdminSession admin = new AdminSession())
+            {
+                Assert.Null(EnablerManager.EnableThis("MountedPhotoPanels"));
+                Cfg.SetString(@"ProductSupport\Slot0\eThermal\MountedPanel_16x20", "Category", "ProdCat_MountedPhotoPanelProducts");
+                Cfg.SetString(@"ProductSupport\Slot0\eThermal\MountedPanel_16x20", "BtcEnabled", "false");
+                admin.Start().Login(AdminPassword);
+                admin.Press("FormAdminMain.MountedPhotoPanels");
+                Assert.Equal(new[] { "MountedPanel_8x10", "MountedPanel_16x20", "MountedPanel_16x20" }, Products(admin));
+
+                AdminSession.Click(AdminSession.Find<Control>(admin.View, "product2"));
+                Save(admin);
+
+                Assert.True(Cfg.GetBool(@"ProductSupport\Slot0\ePoster\MountedPanel_16x20", "BtcEnabled", false));
+                Assert.False(Cfg.GetBool(@"ProductSupport\Slot0\eThermal\MountedPanel_16x20", "BtcEnabled", true));
+            }
+        }
+
+        [Fact]
         public void ServiceLevelAndEnabledPrintersChooseTheProducts()
         {
             using (AdminSession admin = new AdminSession())
