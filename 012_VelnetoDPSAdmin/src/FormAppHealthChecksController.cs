@@ -70,6 +70,10 @@ namespace Velneto.DPS.Admin
 
 			} catch (IOException io) {
 				_logger.LogWarn("Reading platform.txt file failed. " + io.ToString());
+			} catch (UnauthorizedAccessException ua) {
+				_logger.LogWarn("Reading platform.txt file failed. " + ua.ToString());
+			} catch (ArgumentException ae) {
+				_logger.LogWarn("Reading platform.txt file failed. " + ae.ToString());
 			}
 
 			listBox.Items.Add(STR_CUTUP);
@@ -105,6 +109,12 @@ namespace Velneto.DPS.Admin
 				sr.Close();
 			} catch (IOException io) {
 				_logger.LogWarn("Reading sysver.txt file failed. " + io.ToString());
+				sysData = "";
+			} catch (UnauthorizedAccessException ua) {
+				_logger.LogWarn("Reading sysver.txt file failed. " + ua.ToString());
+				sysData = "";
+			} catch (ArgumentException ae) {
+				_logger.LogWarn("Reading sysver.txt file failed. " + ae.ToString());
 				sysData = "";
 			}
 			
