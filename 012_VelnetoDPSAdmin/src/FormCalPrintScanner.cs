@@ -378,8 +378,8 @@ namespace Velneto.DPS.Admin
 
                 StopProgressAnimation();
 
-                // Passes a database key. The error path instead passes text that has already been
-                // resolved; both go into MessageDatabaseKey.
+                // Passes a database key. The error path passes its key too and shows the
+                // substituted text through MessageText.
                 KioskMessageBox dlg = GetMessageBox("FormCalPrintScanner.Ok");
 
                 if (dlg != null)
@@ -421,10 +421,11 @@ namespace Velneto.DPS.Admin
                 // The failure text gets one empty substitution, so any placeholder in the stored
                 // string is blanked out.
                 string msg = MediaSupport.Instance.GetTextStringSubst("FormCalPrintScanner.Failed", new string[1] { "" });
-                KioskMessageBox dlg = GetMessageBox(msg);
+                KioskMessageBox dlg = GetMessageBox("FormCalPrintScanner.Failed");
 
                 if (dlg != null)
                 {
+                    dlg.MessageText = msg;
                     dlg.ShowDialog();
                 }
 
