@@ -243,7 +243,7 @@ namespace Velneto.DPS.Admin
 		/// Runs on the background thread once the source folder is set. The disc checks go from
 		/// least to most specific. Each failure opens the drawer so the user can change the disc,
 		/// and the problem is then reported on the UI thread. Retrying the diagnostics mode starts
-		/// again here, not in DoBackup.
+		/// again here once the source folder is set, and otherwise in DoBackup.
 		/// </summary>
 		public virtual void DoFinishWork()
 		{
@@ -275,8 +275,9 @@ namespace Velneto.DPS.Admin
 			{
                 mDataHelper.ParentWindow = myHandle;
                 // The handlers are subscribed before the write starts, so a quick completion is
-                // not missed. They are removed again in HandleWriteSucceeded and
-                // HandleWriteProblem. A retry through DoBackup subscribes them again.
+                // not missed. They are removed again in HandleWriteSucceeded, in
+                // HandleWriteProblem and when starting the write throws. A retry through DoBackup
+                // subscribes them again.
                 mDataHelper.OnWriteCompletedSuccessfully += new EventHandler(HandleWriteSucceeded);
                 mDataHelper.OnWriteCompletedWithError += new EventHandler(HandleWriteFailure);
 				// A false result is only logged. No dialog is shown and no completion event is
@@ -289,6 +290,8 @@ namespace Velneto.DPS.Admin
 			catch(Exception e)
 			{
                 _logger.LogErr("DataCDHelper.AsyncWriteDisc threw an exception\n\n{0}",e.ToString());
+                mDataHelper.OnWriteCompletedSuccessfully -= new EventHandler(HandleWriteSucceeded);
+                mDataHelper.OnWriteCompletedWithError -= new EventHandler(HandleWriteFailure);
                 // Only an exception from starting the write leads to a retry dialog.
                 thisForm.Invoke(new DelegateErrorHandler(HandleLaunchFailureForAsyncWrite));
 			}
@@ -447,8 +450,8 @@ namespace Velneto.DPS.Admin
 
         #region DoPreWriteWork
         /// <summary>
-        /// Always returns true. A diagnostics failure is reported through HandleDiagsGenProblem
-        /// instead, and DoBackup still goes on to write the disc.
+        /// Returns false when the diagnostics fail or the tool cannot be run. The failure is
+        /// reported through HandleDiagsGenProblem on the UI thread, and DoBackup then stops.
         /// </summary>
         public virtual bool DoPreWriteWork()
 		{
@@ -459,13 +462,19 @@ namespace Velneto.DPS.Admin
 					if (GenerateDiags() == false)
 					{
 						_logger.LogErr("Problem preparing diagnostics files.");
-						HandleDiagsGenProblem();
+						thisForm.Invoke(new DelegateErrorHandler(HandleDiagsGenProblem));
+						return false;
 					}
 				}
 			}
 			catch(Exception e)
 			{
 				_logger.LogErr("An error occurred while preparing to write to CD. {0}",e.ToString());
+				if (myMode == copyDiagnostics)
+				{
+					thisForm.Invoke(new DelegateErrorHandler(HandleDiagsGenProblem));
+					return false;
+				}
 			}
 			return true;
 		} // DoPreWriteWork
@@ -533,6 +542,7 @@ namespace Velneto.DPS.Admin
 		private void DoBackup()
 		{
 			AttchDevStatusCode statusCode = new AttchDevStatusCode();
+			m_isSourceFolderSet = false;
 			try
 			{
 				thisForm.Invoke(new DelegateMessageHandler(HandlePreWriteMessage));
@@ -558,7 +568,10 @@ namespace Velneto.DPS.Admin
 
 				if (DoPreWriteWork() == false)
 				{
-					HandlePreWorkError();
+					if (myMode != copyDiagnostics)
+					{
+						thisForm.Invoke(new DelegateErrorHandler(HandlePreWorkError));
+					}
 					return;
 				}
 
@@ -572,16 +585,14 @@ namespace Velneto.DPS.Admin
 					return;
 				}
 				mDataHelper.SourceFolder = sourceFolder;
+				m_isSourceFolderSet = true;
 			}
 			catch
 			{
 				_logger.LogErr("Problem setting source folder for CD writing.");
-				if (myMode == activityLog || myMode == copyDiagnostics)
-				{
-					opendrawer = this.OpenWriterDrawer(); // opendrawer flag set here.
-					thisForm.Invoke(new DelegateErrorHandler(HandleGenericProblem));
-					return;
-				}
+				opendrawer = this.OpenWriterDrawer(); // opendrawer flag set here.
+				thisForm.Invoke(new DelegateErrorHandler(HandleGenericProblem));
+				return;
 			}
 
 			// all set, lets perform the writing.
@@ -815,8 +826,7 @@ namespace Velneto.DPS.Admin
 				_logger.LogErr("Problem loading folder for Load Settings.");
 			}
 
-			// CopyFilesFromCD always returns true. A copy failure shows up as an exception, and
-			// that exception is not caught in this method.
+			// CopyFilesFromCD returns false when a copy fails.
 			if (CopyFilesFromCD(loadSettingsFolder) == false)
 			{
 				thisForm.Invoke(new DelegateErrorHandler(HandleCopySettingsProblem));
@@ -870,13 +880,14 @@ namespace Velneto.DPS.Admin
 					this.CleanUpWriterDevice();
 
 					_logger.LogInfo("Successfully copied BRALAREN Settings to {0}. Calling Success()...", loadSettingsFolder);
-					this.Success();
+					thisForm.Invoke(new DelegateErrorHandler(this.Success));
 
 				}
 			}
 			catch
 			{
 				_logger.LogErr("Problem loading folder for Pricing Data.");
+				thisForm.Invoke(new DelegateErrorHandler(HandleCopySettingsProblem));
 			}
 		}
 
@@ -1014,7 +1025,15 @@ namespace Velneto.DPS.Admin
 
 		private bool CopyFilesFromCD(string dest)
 		{
-			CopyFilesFolders(m_cdDevice, dest);
+			try
+			{
+				CopyFilesFolders(m_cdDevice, dest);
+			}
+			catch (Exception e)
+			{
+				_logger.LogErr("Problem copying files from CD: {0}", e.ToString());
+				return false;
+			}
 
 			return true;
 		}
@@ -1419,7 +1438,8 @@ namespace Velneto.DPS.Admin
 				
 				// Retry restarts the step that failed, on a new thread. The save and activity
 				// modes start again from device attach, the load modes from disc verification, and
-				// diagnostics from the disc checks only, so the tool is not run a second time. A
+				// diagnostics from the disc checks once the device is attached and the source folder
+				// set, so the tool is not run a second time, and otherwise from device attach. A
 				// mode that is not listed, such as the safe-area modes when OK is pressed, just
 				// moves on.
 				if (dlg.ButtonPressed == 0)
@@ -1439,7 +1459,14 @@ namespace Velneto.DPS.Admin
 					else if (myMode == copyDiagnostics)
 					{
 						thisForm.ShowProgressAnimation();
-						mBackgroundThread = new Thread(new ThreadStart(this.DoFinishWork));
+						if (mDataHelper != null && mDataHelper.IsWriterDeviceAttached() && m_isSourceFolderSet)
+						{
+							mBackgroundThread = new Thread(new ThreadStart(this.DoFinishWork));
+						}
+						else
+						{
+							mBackgroundThread = new Thread(new ThreadStart(this.DoBackup));
+						}
 						mBackgroundThread.Start();
 					}
 					else if (myMode == loadBralarenSettings)
@@ -1538,6 +1565,7 @@ namespace Velneto.DPS.Admin
 
 		private string m_cdDevice = "";
 		private bool m_isPersonalityCD = false;
+		private bool m_isSourceFolderSet = false;
 
         #endregion
 

@@ -312,6 +312,29 @@ namespace Velneto.Tests.AdminScreens
         }
 
         [Fact]
+        public void CopyDiagnosticsWithoutTheToolsOutputReportsItAndBurnsNothing()
+        {
+            OnOwnThread(() =>
+            {
+                using (AdminSession admin = Menu())
+                {
+                    Directory.CreateDirectory(admin.Dir.PathOf("Tools"));
+                    File.Move(admin.Script("diags.sh", admin.Dir.PathOf("nothing.txt")), admin.Dir.PathOf("Tools/creatediags"));
+                    Directory.CreateDirectory(admin.Dir.PathOf("Media/Disc"));
+                    System.Collections.Generic.List<string> boxes = AnswerBoxes(1);
+                    admin.Press("FormAdminMain.CopyDiagnostics");
+                    Assert.True(AdminSession.WaitFor(() => boxes.Count == 1));
+                    Assert.Equal("FormDiagnostics.DiagsGenErrorMsg", boxes[0]);
+                    Assert.True(AdminSession.WaitFor(() => admin.View is FormSelectAdminFunction));
+                    Thread.Sleep(500);
+                    Application.DoEvents();
+                    Assert.Equal(1, boxes.Count);
+                    Assert.Empty(Directory.GetFileSystemEntries(admin.Dir.PathOf("Media/Disc")));
+                }
+            });
+        }
+
+        [Fact]
         public void CopyActivityLogBurnsTheDiagnosticsFolder()
         {
             OnOwnThread(() =>
