@@ -123,6 +123,7 @@ namespace Velneto.DPS.Admin
         public void postEnableDevice(object oDeviceName)
         {
             String deviceName = (String)oDeviceName;
+            try
             {
                 bool alternateSurfaceCapable = EnterOrderConfigHelper.IsDeviceAlternateSurfaceCapable(deviceName);
                 bool frontPrintCapable = EnterOrderConfigHelper.IsDeviceFrontPrintCapable(deviceName);
@@ -170,6 +171,10 @@ namespace Velneto.DPS.Admin
                     }
 
                 }
+            }
+            catch (Exception ex)
+            {
+                m_log.LogErr(ex.ToString());
             }
         }
 
