@@ -44,9 +44,9 @@ namespace Velneto.DPS.Admin
             box.MessageDatabaseKey = tag;
             box.BackgroundDatabaseKey = "Dialog.Background.Question";
             box.ShowDialog();
-            // Only button index 1 counts as no, so any other result, including a dialog closed
-            // without either button, reads as yes.
-            return (box.ButtonPressed != 1);
+            // Only button index 0 counts as yes, so any other result, including a dialog closed
+            // without either button, reads as no.
+            return (box.ButtonPressed == 0);
         }
     }
 }
