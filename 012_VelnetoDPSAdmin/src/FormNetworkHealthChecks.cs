@@ -111,8 +111,8 @@ namespace Velneto.DPS.Admin
             labelStatusText.Text = ims.GetTextString("FormNetworkHC.VerifyNetwork");
             LoadIPConfOutput();
 
-            // This sets isConnected only once, on activation. Later status changes update
-            // isNetworkOn instead, and FixButtons requires both flags to be true before it enables
+            // This sets isConnected on activation. Later status changes update both isNetworkOn
+            // and isConnected, and FixButtons requires both flags to be true before it enables
             // the test buttons.
             isConnected = IPHelper.GetConnected();
             if (isConnected)
@@ -436,12 +436,14 @@ namespace Velneto.DPS.Admin
             if (IPHelper.GetConnected())
             {
                 isNetworkOn = true;
+                isConnected = true;
                 labelStatusText.Text = ims.GetTextString("FormNetworkHC.ConnectionEstablished");
             }
             else
             {
                 labelStatusText.Text = ims.GetTextString("FormNetworkHC.NoConnection");
                 isNetworkOn = false;
+                isConnected = false;
             }
 
             LoadIPConfOutput();
