@@ -328,6 +328,7 @@ namespace Velneto.DPS.Admin
             string KeyName = e.KeyName;
 
             _logger.LogInfo("CHECKING " + KeyName);
+            int remaining = 1;
 
             // Check status
             try
@@ -338,9 +339,12 @@ namespace Velneto.DPS.Admin
                     // CurrentEnabler and CurrentKeyName are shared static state that select where
                     // Value is written, so each Enabler/KeyName/Value sequence must run without
                     // another thread changing the selection in between.
-                    NetworkHealthCheckHelper.CurrentKeyName = "Label";
-                    NetworkHealthCheckHelper.CurrentEnabler = KeyName;
-                    NetworkHealthCheckHelper.Value = KeyName;
+                    lock (WriteLock)
+                    {
+                        NetworkHealthCheckHelper.CurrentKeyName = "Label";
+                        NetworkHealthCheckHelper.CurrentEnabler = KeyName;
+                        NetworkHealthCheckHelper.Value = KeyName;
+                    }
                     _logger.LogInfo("Has Ping class " + KeyName);
 
                     INetWorkHCCommunication netWorkComm = NetworkHealthCheckHelper.CreateNetWorkHCComm(e);
@@ -398,9 +402,9 @@ namespace Velneto.DPS.Admin
                     }
                 }
 
-                // EnablersToCheck is decremented once per finished check on pool threads without a
-                // lock, and the done event fires only when it reaches zero or below.
-                EnablersToCheck--;
+                // EnablersToCheck is decremented atomically once per finished check, and only the
+                // check whose decrement reaches zero or below raises the done event.
+                remaining = Interlocked.Decrement(ref nEnablersToCheck);
             }
             catch (Exception er)
             {
@@ -416,13 +420,13 @@ namespace Velneto.DPS.Admin
                     NetworkHealthCheckHelper.Value = day.ToString();
                 }
 
-                EnablersToCheck--;
+                remaining = Interlocked.Decrement(ref nEnablersToCheck);
 
                 _logger.LogErr(er.ToString());
             }
 
             // Send We are done event
-            if (EnablersToCheck <= 0 && OnEnablerChecked != null)
+            if (remaining <= 0 && OnEnablerChecked != null)
             {
                 Delegate[] lDeleg = OnEnablerChecked.GetInvocationList();
                 foreach (EventHandler ev in lDeleg)
@@ -439,6 +443,7 @@ namespace Velneto.DPS.Admin
             string KeyName = e.KeyName;
 
             // Check status
+            int remaining = 1;
             try
             {
                 int slotNum = 0;
@@ -449,9 +454,12 @@ namespace Velneto.DPS.Admin
 
                 // The label written for a peer kiosk is its computer name in the slot broker, not
                 // the key name.
-                NetworkHealthCheckHelper.CurrentEnabler = KeyName;
-                NetworkHealthCheckHelper.CurrentKeyName = "Label";
-                NetworkHealthCheckHelper.Value = slotMachine;
+                lock (WriteLock)
+                {
+                    NetworkHealthCheckHelper.CurrentEnabler = KeyName;
+                    NetworkHealthCheckHelper.CurrentKeyName = "Label";
+                    NetworkHealthCheckHelper.Value = slotMachine;
+                }
                 
                 if (SlotBrokerHelper.Ping(slotMachine))
                 {
@@ -485,7 +493,7 @@ namespace Velneto.DPS.Admin
                 }
 
 
-                EnablersToCheck--;
+                remaining = Interlocked.Decrement(ref nEnablersToCheck);
 
                 
             }
@@ -504,11 +512,11 @@ namespace Velneto.DPS.Admin
                     NetworkHealthCheckHelper.Value = day.ToString();
                 }
 
-                EnablersToCheck--;
+                remaining = Interlocked.Decrement(ref nEnablersToCheck);
             }
 
             // Send We are done event
-            if (EnablersToCheck <= 0 && OnEnablerChecked != null)
+            if (remaining <= 0 && OnEnablerChecked != null)
             {
                 Delegate[] lDeleg = OnEnablerChecked.GetInvocationList();
                 foreach (EventHandler ev in lDeleg)
@@ -525,11 +533,15 @@ namespace Velneto.DPS.Admin
             string KeyName = e.KeyName;
 
             // Check status
+            int remaining = 1;
             try
             {
-                NetworkHealthCheckHelper.CurrentEnabler = KeyName;
-                NetworkHealthCheckHelper.CurrentKeyName = "Label";
-                NetworkHealthCheckHelper.Value = KeyName;
+                lock (WriteLock)
+                {
+                    NetworkHealthCheckHelper.CurrentEnabler = KeyName;
+                    NetworkHealthCheckHelper.CurrentKeyName = "Label";
+                    NetworkHealthCheckHelper.Value = KeyName;
+                }
 
                 bool success = false;
 
@@ -594,7 +606,7 @@ namespace Velneto.DPS.Admin
                 }
 
 
-                EnablersToCheck--;
+                remaining = Interlocked.Decrement(ref nEnablersToCheck);
 
             }
             catch 
@@ -612,12 +624,12 @@ namespace Velneto.DPS.Admin
                     NetworkHealthCheckHelper.Value = day.ToString();
                 }
 
-                EnablersToCheck--;
+                remaining = Interlocked.Decrement(ref nEnablersToCheck);
 
             }
 
             // Send We are done event
-            if (EnablersToCheck <= 0 && OnEnablerChecked != null)
+            if (remaining <= 0 && OnEnablerChecked != null)
             {
                 Delegate[] lDeleg = OnEnablerChecked.GetInvocationList();
                 foreach (EventHandler ev in lDeleg)
