@@ -23,15 +23,16 @@ namespace Velneto.DPS.Admin
             : base(navigator)
         {
             m_log = new LoggingHelper("FormPictureDVDSetupController");
-            // Construction failure is swallowed, leaving m_setupPictureDVD null, and DvdFormat
-            // then throws on access.
+            // Construction failure is logged and passed on to the caller.
             try
             {
                 m_setupPictureDVD = new SetupPictureDVD();
 
             }
-            catch
+            catch (Exception e)
             {
+                m_log.LogErr("FormPictureDVDSetupController: {0}", e.ToString());
+                throw;
             }
             Initialize();
         }
