@@ -193,9 +193,15 @@ namespace Velneto.DPS.Admin
             }
             catch (Exception ex)
             {
-                // Any failure is only logged; the flow still falls through to the Cancel below so
-                // the kiosk does not stay on this screen.
+                // Any failure is logged and the wait dialog is closed; the flow still falls through
+                // to the Cancel below so the kiosk does not stay on this screen.
                 _logger.LogErr("Exception occurred while restoring the system. {0}", ex.ToString());
+                if (_dlg != null)
+                {
+                    _dlg.Visible = false;
+                    _dlg.Dispose();
+                    _dlg = null;
+                }
             }
             // Queued once on every path, so navigation runs after this method has finished and
             // the dialogs are disposed.
