@@ -801,6 +801,9 @@ namespace Velneto.DPS.Admin
 			editNewSvcPassword.Text = "";
 			editConfirmSvcPassword.Text = "";
 
+			m_adminPwdChanged = false;
+			m_svcPwdChanged = false;
+
 			RefreshView();
 			editOldPassword.Focus();
 
