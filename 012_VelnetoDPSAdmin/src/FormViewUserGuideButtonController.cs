@@ -102,7 +102,15 @@ namespace Velneto.DPS.Admin
                         }
                         process = new Process();
                         process.StartInfo.FileName = fileName;
-                        process.Start();
+                        try
+                        {
+                            process.Start();
+                        }
+                        catch
+                        {
+                            MyPleaseWait = null;
+                            throw;
+                        }
                         if (fileInfo.PleaseWaitEnabled && fileInfo.PleaseWaitDuration > 0)
                         {
                             // PleaseWaitDuration is in seconds; 3 gives a 3000 ms sleep while the
@@ -111,6 +119,7 @@ namespace Velneto.DPS.Admin
                                 MyPleaseWait = null;
                             
                         }
+                        MyPleaseWait = null;
                         // Only wait for this action if the flag is set. This is needed for actions that must complete before continuing (like video).
                         if (fileInfo.WindowWaitForExit)
                         {                        
