@@ -535,6 +535,7 @@ namespace Velneto.DPS.Admin
                 tw.WriteLine("CD INPUT DETAILS:");
                 string[] validItems = getValidItemsFromCategory("RPT_CDINPUTTYPE");
                 // Unlike camera cards, CD types are listed even when their count is 0.
+                if (validItems != null)
                 foreach (string item in validItems)
                     tw.WriteLine(base.AssembleLine2Col(SPACER + base.translate(configHelper.GetLabelFor(item)), getInputTypeTotal("RPT_CDINPUTTYPE", item)));
             }
@@ -688,7 +689,7 @@ namespace Velneto.DPS.Admin
         {
             string[] validItems = getValidEditTypes();
 
-            for (int i = 0; i < validItems.Length; i++)
+            for (int i = 0; validItems != null && i < validItems.Length; i++)
             {
                 tw.WriteLine(base.AssembleLine2Col(base.getEditTitleString(validItems[i]), getEditTotal(validItems[i])));                
             }
