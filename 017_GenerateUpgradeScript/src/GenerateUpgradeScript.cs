@@ -409,6 +409,10 @@ namespace GenerateUpgradeScript
                     InfoHelper.LogUpdate("Table: " + table);
 
                     string tableScript = ProcessTable(InfoHelper.ApplicationName, InfoHelper.ExtractDatabase, InfoHelper.ApplicationSpecificTargetDatabase, table);
+                    if (tableScript == null)
+                    {
+                        return false;
+                    }
                     if (!string.IsNullOrWhiteSpace(tableScript))
                     {
                         sb.AppendLine(tableScript);
@@ -421,6 +425,10 @@ namespace GenerateUpgradeScript
             if (InfoHelper.DuplicateDeletes.Length > 0 || sb.Length > 0)
             {
                 WriteSQLScript(sb);
+            }
+            else
+            {
+                File.Delete(InfoHelper.UpgradeScriptName);
             }
 
             if (!InfoHelper.OnlyRemoveDuplicates)
@@ -565,18 +573,18 @@ namespace GenerateUpgradeScript
         /// <summary>
         /// Removes outgoingproductmapid from the key list and any leading or trailing comma left
         /// behind; for "id,outgoingproductmapid" the result is "id". Only one end comma is trimmed,
-        /// and an empty key list would fail on keys[0].
+        /// and an empty key list is returned empty.
         /// </summary>
         private static string RemoveUnwantedKeys(string uniqueId)
         {
             string keys = uniqueId.ToLower();
             keys = keys.Replace("outgoingproductmapid", "");
 
-            if (keys[0] == ',')
+            if (keys.Length > 0 && keys[0] == ',')
             {
                 keys = keys.Substring(1);
             }
-            if (keys[keys.Length - 1] == ',')
+            if (keys.Length > 0 && keys[keys.Length - 1] == ',')
             {
                 keys = keys.Substring(0, keys.Length - 1);
             }
@@ -602,6 +610,7 @@ namespace GenerateUpgradeScript
             catch (Exception ex)
             {
                 InfoHelper.Log(string.Format("Exception in MergeDBTable: {0}", ex.ToString()));
+                return null;
             }
 
             if (sb.Length > 0)
@@ -700,7 +709,7 @@ namespace GenerateUpgradeScript
 
         /// <summary>
         /// Values follow the same order as GetColumns; the Application column and the columns
-        /// before StartIndex are skipped. A type other than text, bool or number throws.
+        /// before StartIndex are skipped. A type other than text, bool, number or date throws.
         /// </summary>
         public static string GetValues(OleDbDataReader dbRdr, int startIndex)
         {
@@ -735,6 +744,9 @@ namespace GenerateUpgradeScript
                     case "DBTYPE_NUMERIC":
                     case "DBTYPE_R8":
                         s += dbRdr[i] + ",";
+                        break;
+                    case "DBTYPE_DATE":
+                        s += "'" + dbRdr.GetDateTime(i).ToString("s") + "',";
                         break;
                     default:
                         throw new Exception("Unknown data type: " + sType);
@@ -888,8 +900,8 @@ namespace GenerateUpgradeScript
                         {
                             // Is type different, change, old one is NULL
                             InfoHelper.LogUpdate(string.Format("     {0}: \"{1}\" to \"{2}\"", dbRdrNew.GetName(i), "NULL", dbRdrNew[i].ToString()));
-                            // Date values go in unquoted, in the reader's text form.
-                            s = s + dbRdrNew.GetName(i) + "=" + dbRdrNew[i] + ",";
+                            // Date values go in quoted, in ISO 8601 form.
+                            s = s + dbRdrNew.GetName(i) + "='" + dbRdrNew.GetDateTime(i).ToString("s") + "',";
                         }
                         else if (!dbRdrOld.IsDBNull(i) || !dbRdrNew.IsDBNull(i))
                         {
@@ -899,7 +911,7 @@ namespace GenerateUpgradeScript
                             if (DateTime.Compare(Convert.ToDateTime(dbRdrNew[i]), Convert.ToDateTime(dbRdrOld[i])) != 0)
                             {
                                 InfoHelper.LogUpdate(string.Format("     {0}: \"{1}\" to \"{2}\"", dbRdrNew.GetName(i), dbRdrOld[i].ToString(), dbRdrNew[i].ToString()));
-                                s = s + dbRdrNew.GetName(i) + "=" + dbRdrNew[i] + ",";
+                                s = s + dbRdrNew.GetName(i) + "='" + dbRdrNew.GetDateTime(i).ToString("s") + "',";
                             }
                         }
                         break;
@@ -963,6 +975,9 @@ namespace GenerateUpgradeScript
                                 break;
                             case "DBTYPE_R8":
                                 bChanged = dbRdrOld.GetDouble(i) != dbRdrNew.GetDouble(i);
+                                break;
+                            case "DBTYPE_DATE":
+                                bChanged = dbRdrOld.GetDateTime(i) != dbRdrNew.GetDateTime(i);
                                 break;
                             default:
                                 throw new Exception("Unknown data type: " + sType);
