@@ -38,6 +38,8 @@ namespace RpLinq2SqlRetailer
             public bool PricesIncludeTax { get; set; }
             public string Locale { get; set; }
             public bool InStore { get; set; }
+            [field: System.Runtime.Serialization.OptionalField]
+            public bool NoLocaleDefault { get; set; }
 
             // Constructors
             public CachedRetailer(Retailer r)
@@ -61,6 +63,7 @@ namespace RpLinq2SqlRetailer
                 PricesIncludeTax   = r.PricesIncludeTax;
                 Locale             = r.Locale;
                 InStore            = r.InStore;
+                NoLocaleDefault    = r.NoLocaleDefault;
             }
         }
 
@@ -188,6 +191,7 @@ namespace RpLinq2SqlRetailer
             PricesIncludeTax     = r.PricesIncludeTax;
             Locale               = r.Locale;
             InStore              = r.InStore;
+            NoLocaleDefault      = r.NoLocaleDefault;
         }
 
         // Get the Retailer and maybe get it into cache
@@ -212,8 +216,7 @@ namespace RpLinq2SqlRetailer
             if (cr != null)
             {
                 // Every cache hit builds a new Retailer, so callers never share one instance.
-                // NoLocaleDefault is not part of CachedRetailer and is always false on a cached
-                // copy.
+                // NoLocaleDefault is carried by CachedRetailer like the other columns.
                 return new Retailer(cr);
             }
             RetailerDbClassesDataContext retailerDB = null;
