@@ -269,8 +269,8 @@ namespace Velneto.PM.WPF.Views.MultiPanelProductCompositionXL
             ViewBusy = false;
             BeginGrouping(null);
 
-            // Scanner devices skip folder browsing: after 100 ms the tick selects the root folder
-            // automatically when nothing is selected yet. Deferring it lets the form finish
+            // Scanner devices skip folder browsing: from 100 ms on, the tick selects the root folder
+            // automatically once folders exist and nothing is selected yet. Deferring it lets the form finish
             // entering and grouping start first.
             if (FunctioningInBatchScannerMode)
             {
@@ -1239,12 +1239,11 @@ namespace Velneto.PM.WPF.Views.MultiPanelProductCompositionXL
                     }
 
                     TabContentItem tabItem = new TabContentItem();
-                    // TabIndex counts only the tabs created, so with a skipped grouper it no
-                    // longer matches the position in _groupers that BeginGrouping indexes.
-                    tabItem.TabIndex = index;
+                    // TabIndex is the grouper's position in _groupers, which BeginGrouping indexes.
+                    tabItem.TabIndex = Array.IndexOf(_groupers, grouper);
                     tabItem.TabButtonText = PhoneSpecificKeyIfTranslationExists("GroupNameXL." + grouper.Name);
                     tabItem.AutomationName = "GroupNameXL." + grouper.Name;
-                    tabItem.TabIndex = index;
+                    tabItem.TabIndex = Array.IndexOf(_groupers, grouper);
                     tabItem.TabSelected = index == 0;
                     tabItem.TabVisible = Visibility.Visible;
                     tabItem.Command = GroupTabSelectedCommand;
@@ -2244,6 +2243,14 @@ namespace Velneto.PM.WPF.Views.MultiPanelProductCompositionXL
             ConcurrentRenderQ = null;
 
             //make sure timers are stopped
+            if (_kickoff != null)
+            {
+                _kickoff.Stop();
+                _kickoff.Tick -= new EventHandler(_kickoff_Tick);
+                _kickoff.Dispose();
+                _kickoff = null;
+            }
+
             if (_folderCountTimer != null)
             {
                 _folderCountTimer.Stop();
@@ -2443,6 +2450,13 @@ namespace Velneto.PM.WPF.Views.MultiPanelProductCompositionXL
 
         private void _kickoff_Tick(object sender, EventArgs e)
         {
+            List<TnFolder> folders = FolderTabItems as List<TnFolder>;
+            if (folders == null)
+            {
+                // Grouping is still running; try again on the next tick.
+                return;
+            }
+
             if (_kickoff != null)
             {
                 _kickoff.Stop();
@@ -2451,7 +2465,7 @@ namespace Velneto.PM.WPF.Views.MultiPanelProductCompositionXL
                 _kickoff = null;
             }
 
-            if (SelectedThumbNailItem == null)
+            if (SelectedThumbNailItem == null && folders.Count > 0)
             {
                 SelectRootFolder();
             }
