@@ -628,7 +628,7 @@ namespace Velneto.PM.WPF.Views.MultiPanelProductCompositionXL
         {
             // Dispatch off the message box results so that the printing timer can continue
             // or complete the test.
-            { Dispatcher.CurrentDispatcher.BeginInvoke((Action<MessageBoxModel>)DisplayMessageBox, DispatcherPriority.Background, model); }
+            { MyFormDispatcher.BeginInvoke((Action<MessageBoxModel>)DisplayMessageBox, DispatcherPriority.Background, model); }
 
         }
 
