@@ -65,7 +65,8 @@ namespace NorveRex.Caching
    	            // Strips the surrounding quotes so the header splits into "id&date".
    	            ETagHdr = ETagHdr.TrimStart( "\"".ToCharArray() ).TrimEnd( "\"".ToCharArray() );
                 _entityId = ParseETagId( ETagHdr );
-                _lastModified = ParseETagDate( ETagHdr );
+                DateTime etagDate = ParseETagDate( ETagHdr );
+                _lastModified = etagDate == DateTime.MinValue ? etagDate : etagDate.ToUniversalTime();
                 // ParseETagDate never returns MinValue, so in practice this checks only that the
                 // id is present.
                 if (_entityId != null && _lastModified != DateTime.MinValue)
@@ -98,7 +99,7 @@ namespace NorveRex.Caching
             response.LastModified = LastModified; 
 
             // Hard coded cache control value.
-            response.Headers.Add( HttpResponseHeader.CacheControl, "max-age=0; must-revalidate" );
+            response.Headers.Add( HttpResponseHeader.CacheControl, "max-age=0, must-revalidate" );
 
         }
 
