@@ -201,6 +201,11 @@ namespace NorveRex.Caching
                 mRecordsById = null;
                 mRecordsByObj = null;
             }
+            if (mConnection != null)
+            {
+                mConnection.Dispose();
+                mConnection = null;
+            }
         }
 
         /// <summary>
@@ -478,8 +483,8 @@ namespace NorveRex.Caching
         }
 
         /// <summary>
-        /// A lazily opened connection shared by the dependency queries and kept open for the life
-        /// of the instance. The main row operations open their own short-lived connections instead.
+        /// A lazily opened connection shared by the dependency queries and kept open until Close.
+        /// The main row operations open their own short-lived connections instead.
         /// </summary>
         private SqlConnection Connection
         {
@@ -494,6 +499,7 @@ namespace NorveRex.Caching
                     }
                     catch (Exception e)
                     {
+                        mConnection = null;
                         throw new Exception("Could not connect to database using the configured connection string", e);
                     }
                 }
@@ -730,6 +736,11 @@ namespace NorveRex.Caching
                     if (!updatedInDB && !updatedInAppFabric)
                     {
                         throw new Exception(string.Format("ObjectStoreAppFabric failed to save existing object of type {0} under id \"{1}\"", record.Obj.GetType().Name, record.Id));
+                    }
+                    // Without a backup row the in-memory record carries the time of this save.
+                    if (!updatedInDB)
+                    {
+                        record.LastModified = DateTime.UtcNow;
                     }
                 }
                 if (persistent != null)
@@ -1127,11 +1138,15 @@ namespace NorveRex.Caching
                     Log.LogWarn("SQL UPDATE failed for object with id \"{0}\" ({1} bytes)", record.Id, bytes.Length);
                     return false;
                 }
+                record.LastModified = now;
                 // Old dependency rows are deleted before new ones are inserted, so the table
                 // reflects only the current list. Both steps key on RecordId, so a record whose
                 // RecordId is still 0 affects only rows with dependerId 0.
-                EraseOldDependencies(record);
                 IPersistentObject3 persistent3 = record.Obj as IPersistentObject3;
+                if (persistent3 == null || persistent3.DepedenciesCanChange)
+                {
+                    EraseOldDependencies(record);
+                }
                 List<string> dependencies = null;
                 if (persistent3 != null && persistent3.DepedenciesCanChange)
                 {

@@ -146,5 +146,23 @@ namespace Velneto.Tests.Caching
             Assert.Equal(14, db.Mapping.GetTables().Count());
             Assert.Contains(db.Mapping.GetTables(), t => t.TableName == "dbo.ClientApplicationVersion");
         }
+
+        [Fact]
+        public void SavingAChangedObjectMovesItsLastModifiedTime()
+        {
+            using (Settings())
+            {
+                ObjectStore store = new ObjectStore(false);
+                Album album = new Album { Title = "before" };
+                string id = store.Save("album", album, false).Id;
+                DateTime first = store.LastModified(id);
+                Thread.Sleep(50);
+
+                album.Title = "after";
+                store.Save("album", album, false);
+
+                Assert.True(store.LastModified(id) > first);
+            }
+        }
     }
 }
