@@ -355,6 +355,7 @@ namespace Velneto.RetailPlatform.ObjectServices
                     }
                     catch (Exception ex)
                     {
+                        mConnection = null;
                         throw new Exception(string.Format("Could not connect to database using connection string \"{0}\"", mConnectionString), ex);
                     }
                 }
@@ -544,6 +545,7 @@ namespace Velneto.RetailPlatform.ObjectServices
             }
             catch
             {
+                throw;
             }
             finally
             {
