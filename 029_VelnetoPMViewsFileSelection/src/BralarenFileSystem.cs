@@ -82,6 +82,9 @@ namespace Velneto.PM.Views.FileSelection
         private List<DirectoryInfo> _folders = new List<DirectoryInfo>();
         private List<FileInfo> _files = new List<FileInfo>();
         private List<FileInfo> _selectedFiles = new List<FileInfo>();
+
+        private readonly object _syncRoot = new object();
+        private int _folderRequest = 0;
         #endregion Fields (private)
 
 
@@ -241,20 +244,22 @@ namespace Velneto.PM.Views.FileSelection
             ThreadPool.QueueUserWorkItem(
                 (object notUsed) =>
                 {
-                    // Every root is scanned and cached before the roots become visible. The
-                    // FoldersChanged event comes only after that, and only if no folder is
-                    // selected yet.
-                    var roots = drives.Select(d => d.RootDirectory).ToList();
-                    foreach (DirectoryInfo root in roots)
+                    lock (_syncRoot)
                     {
-                        AddFoldersAndFiles(root);
-                    }
-                    // _rootFolders is shared with other thread-pool callbacks and Clear without
-                    // locking.
-                    _rootFolders.AddRange(roots);
-                    if (CurrentFolder == null)
-                    {
-                        ReplaceFolders(roots, CurrentFolder);
+                        // Every root is scanned and cached before the roots become visible. The
+                        // FoldersChanged event comes only after that, and only if no folder is
+                        // selected yet.
+                        var roots = drives.Select(d => d.RootDirectory).ToList();
+                        foreach (DirectoryInfo root in roots)
+                        {
+                            AddFoldersAndFiles(root);
+                        }
+                        // _rootFolders is shared with Clear without locking.
+                        _rootFolders.AddRange(roots);
+                        if (CurrentFolder == null)
+                        {
+                            ReplaceFolders(roots, CurrentFolder);
+                        }
                     }
                 }
             );
@@ -267,11 +272,19 @@ namespace Velneto.PM.Views.FileSelection
         /// </summary>
         public void BeginSetCurrentFolder(DirectoryInfo folder)
         {
-            // Each call is queued separately, so two quick calls can finish in either order.
+            // Each call is queued separately; only the most recent request is applied.
+            int request = Interlocked.Increment(ref _folderRequest);
             ThreadPool.QueueUserWorkItem(
                 (object notUsed) =>
                 {
-                    CurrentFolder = folder;
+                    lock (_syncRoot)
+                    {
+                        if (request != _folderRequest)
+                        {
+                            return;
+                        }
+                        CurrentFolder = folder;
+                    }
                 }
             );
         }
