@@ -487,8 +487,10 @@ namespace Velneto.PM.Views.FileSelection
                 // The check runs inside ChangeCollection so the queue cannot change while it is
                 // searched. It only sees tasks still pending, not files already in SelectedFiles.
                 Tasks.ChangeCollection(new Action<List<ITask>>(tasks =>
-                    exists = tasks.Any(t => t.Priority == _TASK_PRIORITY_UPDATE_SELECTED_FILES && t is ITask<IFile> && ((ITask<IFile>)t).TaskState == file)
-                ));
+                {
+                    ITask last = tasks.Where(t => t.Priority == _TASK_PRIORITY_UPDATE_SELECTED_FILES && t is ITask<IFile> && ((ITask<IFile>)t).TaskState == file).OrderBy(t => t.Sequence).LastOrDefault();
+                    exists = last != null && last.Name != "Remove Selected File";
+                }));
                 if (!exists)
                 {
                     Tasks.AddTask(CreateTaskAddToSelectedFiles(null, file));
@@ -507,12 +509,23 @@ namespace Velneto.PM.Views.FileSelection
 
         public void SelectAll()
         {
-            List<ITask> tasks = new List<ITask>();
-            foreach (IFile file in _files)
+            ITask selectAll = new Task(new Action<ITask>(arg =>
             {
-                tasks.Add(CreateTaskSelectFile(null, file));
-            }
-            Tasks.AddTasks(tasks);
+                if (_files == null)
+                {
+                    return;
+                }
+                List<ITask> tasks = new List<ITask>();
+                foreach (IFile file in _files)
+                {
+                    tasks.Add(CreateTaskSelectFile(null, file));
+                }
+                Tasks.AddTasks(tasks);
+            }), _TASK_PRIORITY_SELECT_FILE)
+            {
+                Name = "Select All"
+            };
+            Tasks.AddTask(selectAll);
         }
 
         public void RemoveAllSelected()
