@@ -250,8 +250,8 @@ namespace Velneto.PM.Views.FileSelection
 				{
 					foreach (var rootFolder in driveList)
 					{
-						var volumeLabel = DriveVolumeLabels?.FindAll(pair => pair.Value.StartsWith(rootFolder.Name.Substring(0, 1)))
-							.Select(pair => pair.Key)
+						var volumeLabel = DriveVolumeLabels?.FindAll(pair => pair.Key.StartsWith(rootFolder.Name.Substring(0, 1)))
+							.Select(pair => pair.Value)
 							.FirstOrDefault();
 
 						volumeLabel = volumeLabel ?? rootFolder.Name.Substring(0, 1);//If the volume label does not exists then show the label with the driver letter
