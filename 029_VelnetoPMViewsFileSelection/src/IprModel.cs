@@ -518,7 +518,7 @@ namespace Velneto.PM.Views.FileSelection
             {
                 album = _albums.FirstOrDefault(a => _PHOTOS_OF_ALBUM_IDS.Contains(a.ID));
 
-                ((FileContainer)fileContainer).ID = album.ID;
+                if (album != null) ((FileContainer)fileContainer).ID = album.ID;
             }
             else 
             {
