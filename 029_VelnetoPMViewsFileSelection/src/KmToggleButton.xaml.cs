@@ -75,8 +75,8 @@ namespace Velneto.PM.Views.FileSelection
                         }
                     }
                 }
-                // If only one side is known, the result below has a negative side.
-                if (longestSide < 0 && shortestSide < 0)
+                // If either side is unknown, no size can be given.
+                if (longestSide < 0 || shortestSide < 0)
                 {
                     return System.Windows.Size.Empty;
                 }
@@ -88,8 +88,8 @@ namespace Velneto.PM.Views.FileSelection
                     // roughly intact.
                     while (longestSide < 120 || shortestSide < 120)
                     {
-                        longestSide = Math.Floor(longestSide * 1.5);
-                        shortestSide = Math.Floor(shortestSide * 1.5);
+                        longestSide = Math.Max(longestSide + 1, Math.Floor(longestSide * 1.5));
+                        shortestSide = Math.Max(shortestSide + 1, Math.Floor(shortestSide * 1.5));
                     }
                 }
 
