@@ -14,7 +14,7 @@ namespace Velneto.PM.Views.FileSelection.Tasks
     public class TaskQueue
     {
         #region Private
-        private object _taskQueueSync;
+        private object _taskQueueSync = new object();
         private Thread _workThread;
         #region Methods
         private void LogCurrentState(ITask addedTask, string action)
@@ -140,8 +140,7 @@ namespace Velneto.PM.Views.FileSelection.Tasks
         {
             get
             {
-                // The lock object is created lazily. This is not thread-safe if the first access
-                // happens on two threads at once.
+                // The lock object is created with the queue, so every thread gets the same one.
                 if (_taskQueueSync == null)
                     _taskQueueSync = new object();
                 return _taskQueueSync;

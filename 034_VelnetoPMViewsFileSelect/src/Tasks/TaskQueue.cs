@@ -21,7 +21,7 @@ namespace Velneto.PM.Views.FileSelect.Tasks
         /// One shared instance is handed out by GetTaskQueue. Its creation is not under a lock.
         /// </summary>
         static TaskQueue _taskQueue = null;
-        object _taskQueueSync = null;
+        object _taskQueueSync = new object();
         Thread _workThread = null;
 
         List<ITask> _tasks = new List<ITask>();
