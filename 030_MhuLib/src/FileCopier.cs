@@ -65,9 +65,8 @@ namespace MhuLib
                             switch (mode)
                             {
                                 case OverwriteMode.OnlyIfNewer:
-                                    // Compares creation times, not last-write times, so an
-                                    // older-created source is skipped even if its contents changed
-                                    // later.
+                                    // Compares last-write times, so a source whose contents
+                                    // changed after the last copy is copied again.
                                     if (!isFileNewer(srcFile, dstFile))
                                     {
                                         MyLog().LogWarn(string.Format("Destination file [{0}] is newer than source file [{1}] and OverriteMode is [{2}]. Copy skipped for this file.", dstFile, srcFile, mode));
@@ -79,9 +78,10 @@ namespace MhuLib
                                     // and moves on.
                                     continue;
                             }
-                            // Any existing file that reaches this point is deleted first; a failed
-                            // delete is only logged, and File.Copy with overwrite still runs.
-                            deleteFile(dstFile);
+                            // Any existing file that reaches this point has its read-only attribute
+                            // cleared so File.Copy with overwrite can replace it.
+                            if ((File.GetAttributes(dstFile) & FileAttributes.ReadOnly) == FileAttributes.ReadOnly)
+                                File.SetAttributes(dstFile, File.GetAttributes(dstFile) & ~FileAttributes.ReadOnly);
                         }
                         // The first file that fails after all retries stops the loop, so later
                         // files and every subfolder are not copied.
@@ -150,9 +150,9 @@ namespace MhuLib
 
         private static bool isFileNewer(string file1, string file2)
         {
-            // True only when the source was created strictly later; equal times count as not
+            // True only when the source was last written strictly later; equal times count as not
             // newer.
-            return (File.GetCreationTime(file1) > File.GetCreationTime(file2));
+            return (File.GetLastWriteTime(file1) > File.GetLastWriteTime(file2));
         }
 
         private static bool copyFile(string src, string dst)

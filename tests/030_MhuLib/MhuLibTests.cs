@@ -92,5 +92,26 @@ namespace Velneto.Tests.MhuLib
             Assert.False(loaded.successfulRunOnce("unknown"));
             RunOnceSuccessTracker.Cleanup();
         }
+
+        [Fact]
+        public void CopyFilesKeepsTheDestinationWhenTheSourceCannotBeRead()
+        {
+            FieldInfo wait = typeof(FileCopier).GetField("RETRY_WAIT", BindingFlags.NonPublic | BindingFlags.Static);
+            object saved = wait.GetValue(null);
+            using (TestConfig t = new TestConfig().File("src/a.txt", "new").File("dst/a.txt", "old"))
+            using (new FileStream(t.PathOf("src/a.txt"), FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+            {
+                wait.SetValue(null, 1);
+                try
+                {
+                    Assert.False(FileCopier.CopyFiles(t.PathOf("src"), t.PathOf("dst")));
+                    Assert.Equal("old", File.ReadAllText(t.PathOf("dst/a.txt")));
+                }
+                finally
+                {
+                    wait.SetValue(null, saved);
+                }
+            }
+        }
     }
 }
