@@ -295,9 +295,9 @@ namespace MhuLib
                 data.Add(string.Format("\t<Key Name=\"SatelliteInstallResult\">"));
                 data.Add(string.Format("\t\t<Value Name=\"HostNameOfSatteliteUpgraded\">{0}</Value>", hostNameOfThisSystem));
                 data.Add(string.Format("\t\t<Value Name=\"InstallSuccess\">{0}</Value>", installResult));
-                // Values are inserted raw with no XML escaping, so an error message containing "<"
-                // or "&" makes the file invalid XML.
-                data.Add(string.Format("\t\t<Value Name=\"InstallErrorMessage\">{0}</Value>", installErrorMsg));
+                // The error message is XML-escaped, since it may contain "<" or "&"; the other
+                // values are inserted raw.
+                data.Add(string.Format("\t\t<Value Name=\"InstallErrorMessage\">{0}</Value>", System.Security.SecurityElement.Escape(installErrorMsg)));
                 data.Add(string.Format("\t\t<Value Name=\"DateInstallCompleted\">{0}</Value>", dateTimeInfo));
                 data.Add(string.Format("\t</Key>"));
                 data.Add(string.Format(@"</Configuration>"));
@@ -382,7 +382,7 @@ namespace MhuLib
             foreach (string E in includeFileForSuccess)
             {
                 file = Path.Combine(destination, E);
-                if (File.Exists(file))
+                if (File.Exists(file) && !string.Equals(Path.GetFullPath(file), Path.GetFullPath(Path.Combine(originDirectory, E)), StringComparison.OrdinalIgnoreCase))
                 {
                     // Runs outside the try, so a locked old file throws to the caller.
                     File.Delete(file);
