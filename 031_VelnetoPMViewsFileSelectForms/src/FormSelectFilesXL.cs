@@ -173,7 +173,7 @@ namespace Velneto.PM.Views.FileSelect.Forms
                 return;
 
             // Dont update shellevela if the current display value is larger. Not ideal !!!
-            if (value <= pd.ProgressValue)
+            if (value < pd.ProgressValue)
                 return;
 
             pd.SetProgressMaximum(maxValue);
