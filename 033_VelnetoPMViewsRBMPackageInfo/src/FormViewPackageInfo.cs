@@ -131,6 +131,7 @@ namespace Velneto.PM.Views.RBMPackageInfo
             // A new 15-second timer is created on each activation. It is switched off when the
             // view is removed or left through an action, previous or start over.
             timer = new System.Timers.Timer(15000);
+            timer.SynchronizingObject = this;
             timer.Elapsed += new ElapsedEventHandler(timer_Elapsed);
             timer.Enabled = true;
         }
@@ -149,9 +150,8 @@ namespace Velneto.PM.Views.RBMPackageInfo
         {
             if (isFormReady)
             {
-                // The flag is cleared before refreshing so that ticks arriving while this refresh
-                // is still pending are skipped. DisplayPage sets it back to true once the rows are
-                // drawn.
+                // The flag is cleared before refreshing. DisplayPage sets it back to true once the
+                // rows are drawn.
                 isFormReady = false; //otherwise multiple timer events could fire in consecutive order.
                 // The controller is re-entered before redrawing, so the refresh shows the current
                 // package list rather than a stale one.
@@ -224,7 +224,7 @@ namespace Velneto.PM.Views.RBMPackageInfo
 		{
 			if (this.InvokeRequired)
 			{
-				// The same marshalling applies here, so this can be called from the timer thread.
+				// The same marshalling applies here, so this can be called from another thread.
 				this.Invoke(new DatalessEventHandler(this.ClearPage));
 				return;
 			}
@@ -243,9 +243,8 @@ namespace Velneto.PM.Views.RBMPackageInfo
 		{
 			if (this.InvokeRequired)
 			{
-				// Timer ticks run on a thread-pool thread, so the call is marshalled onto the UI
-				// thread before any control is touched. Invoke blocks the timer thread until the
-				// page is drawn.
+				// A call from another thread is marshalled onto the UI thread before any control is
+				// touched. Invoke blocks the calling thread until the page is drawn.
 				this.Invoke(new DatalessEventHandler(this.DisplayPage));
 				return;
 			}
