@@ -27,6 +27,11 @@ namespace Velneto.PM.Views.FileSelect
 
         #region API
 
+        public ControlTouchHandler()
+        {
+            TouchSlop = TOUCH_SLOP_DEFAULT;
+        }
+
         public double TouchSlop
         {
             get;
