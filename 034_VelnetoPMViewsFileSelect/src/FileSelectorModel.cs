@@ -511,6 +511,11 @@ namespace Velneto.PM.Views.FileSelect
                                 return;
                             }
                             ITask activeTask = tasks.FirstOrDefault((task) => task.Status == Tasks.TaskStatus.Active);
+                            // No task is running, so there is nothing to pause.
+                            if (activeTask == null)
+                            {
+                                return;
+                            }
                             // The wanted task is already running, so no reordering is needed.
                             if (getTask == activeTask)
                             {
