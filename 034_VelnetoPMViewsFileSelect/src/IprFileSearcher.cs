@@ -201,9 +201,9 @@ namespace Velneto.PM.Views.FileSelect
 				return null;
 			}
 
-			// FileExtensions holds each allowed extension with and without a leading dot, so a
-			// dotless "jpeg" from the URL still matches.
-			if (!((SearcherData)this.Data).FileExtensions.Contains(fileExtension))
+			// FileExtensions holds each allowed extension lowercased with a leading dot, so a
+			// dotless "jpeg" from the URL is compared in that form.
+			if (!((SearcherData)this.Data).FileExtensions.Contains('.' + fileExtension.TrimStart('.').ToLower()))
 			{
 				return null;
 			}
@@ -273,7 +273,7 @@ namespace Velneto.PM.Views.FileSelect
 			}
 			// Finds the cover by the container's thumbnail file name, so a container searched
 			// before does not download its cover again.
-			var firstFile = _files.FirstOrDefault(f => f.ThumbnailFileName == fileContainer.ThumbnailFileName) as IprFile;
+			var firstFile = _files.FirstOrDefault(f => fileContainer.ThumbnailFileName != null && f.ThumbnailFileName == fileContainer.ThumbnailFileName) as IprFile;
 			if (firstFile == null)
 			{
 				firstFile = CreateIprFileAndDownloadThumbnail(album.ID, fileContainer.ID, firstPhoto, 0);
