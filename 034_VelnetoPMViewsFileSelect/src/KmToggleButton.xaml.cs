@@ -22,8 +22,8 @@ namespace Velneto.PM.Views.FileSelect
 
         /// <summary>
         /// Width and Height setters in the image style take precedence. Otherwise the rendered size
-        /// is used if both sides are at least 1. Size.Empty is returned only when neither width nor
-        /// height was found.
+        /// is used if both sides are at least 1. Size.Empty is returned when either width or
+        /// height was not found.
         /// </summary>
         protected override System.Windows.Size ButtonGraphicActualSize
         {
@@ -59,20 +59,20 @@ namespace Velneto.PM.Views.FileSelect
                         }
                     }
                 }
-                if ((width < 0) && (height < 0))
+                if ((width < 0) || (height < 0))
                 {
                     // give this one a rough guess as to its encompassing size
                     return System.Windows.Size.Empty;
                 }
-                // Both sides grow by 1.5 and are floored until each is at least 120. For example,
+                // Both sides grow by 1.5 (and by at least 1) and are floored until each is at least 120. For example,
                 // 50x40 becomes 75x60, then 112x90, then 168x135.
                 if ((0.0 < width) && (0.0 < height))
                 {
                     // make it larger because the buttons need to be really big to touch (bigger-than-a-bread-box)
                     while ((width < 120.0) || (height < 120.0))
                     {
-                        width = Math.Floor(width * 1.5);
-                        height = Math.Floor(height * 1.5);
+                        width = Math.Max(width + 1.0, Math.Floor(width * 1.5));
+                        height = Math.Max(height + 1.0, Math.Floor(height * 1.5));
                     }
                 }
 
