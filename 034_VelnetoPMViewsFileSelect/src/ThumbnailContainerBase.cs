@@ -178,9 +178,9 @@ namespace Velneto.PM.Views.FileSelect
 				ReadOnlyCollection<Thumbnail> thumbnails;
 				lock (_thumbnails)
 				{
-					// The wrapper is a live view of the list, not a copy, so reading it later is
-					// not covered by the lock.
-					thumbnails = new ReadOnlyCollection<Thumbnail>(_thumbnails);
+					// The wrapper is over a copy of the list taken under the lock, so reading it
+					// later does not touch the shared list.
+					thumbnails = new ReadOnlyCollection<Thumbnail>(new List<Thumbnail>(_thumbnails));
 				}
 				return thumbnails;
 			}
