@@ -77,6 +77,7 @@ namespace Velneto.PM.Views.FileSelect
                 if (firstThumbnail != null)
                 {
                     firstThumbnail.IsSelected = false;
+                    Remove(firstThumbnail);
                 }
             }
             else if (1 < MaxSelectedFiles && MaxSelectedFiles < ( ThumbnailsCount + newThumbnailsCount ))
