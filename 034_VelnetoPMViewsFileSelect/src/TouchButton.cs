@@ -42,15 +42,17 @@ namespace Velneto.PM.Views.FileSelect
 
         protected override void OnPreviewTouchUp(TouchEventArgs e)
         {
-            // This relies on a touch-down having come first. Without one, _touchHandler is still
+            // The handler only exists after a touch-down on this button. Without one, _touchHandler is still
             // null.
-            IsPressed = _touchHandler.OnPreviewTouchUp(e);
+            if (_touchHandler != null)
+                IsPressed = _touchHandler.OnPreviewTouchUp(e);
             base.OnPreviewTouchUp(e);
         }
 
         protected override void OnPreviewTouchMove(TouchEventArgs e)
         {
-            IsPressed = _touchHandler.OnPreviewTouchMove(e);
+            if (_touchHandler != null)
+                IsPressed = _touchHandler.OnPreviewTouchMove(e);
             base.OnPreviewTouchMove(e);
         }
         #endregion
