@@ -2466,9 +2466,10 @@ namespace Velneto.RetailPlatform.RenditionEditors
                 if ( boProd == null )
                 {
                     m_log.LogErr("Couldn't get the product BO. productid = {0}", productid);
-                    // Returns early, leaving the products after this one unsorted. CreateCOSData
-                    // then builds the order from the groups collected so far.
-                    return;
+                    // The product is still placed in the single product group, so CreateCOSData
+                    // fails when it cannot add it, and the remaining products are still sorted.
+                    AddProductToProductGroupMap(ref prodGroupMap, ref keyList, "None", productid, false);
+                    continue;
                 }
 
                 string factoryID = (string)boProd["factoryid"];
