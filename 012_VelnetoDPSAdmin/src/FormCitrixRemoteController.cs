@@ -287,10 +287,18 @@ namespace Velneto.DPS.Admin
                 System.Diagnostics.Process[] processes = System.Diagnostics.Process.GetProcesses();
                 foreach (System.Diagnostics.Process process in processes)
                 {
-                    if (namelist.Contains(process.ProcessName))
+                    try
                     {
-                        active = true;
-                        break;
+                        if (namelist.Contains(process.ProcessName))
+                        {
+                            active = true;
+                            break;
+                        }
+                    }
+                    catch (InvalidOperationException)
+                    {
+                        // Mono reads the name when asked, so a process that exited since the
+                        // list was taken has none.
                     }
                 }
                 return active;
