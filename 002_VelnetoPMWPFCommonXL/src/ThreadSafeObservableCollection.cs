@@ -24,7 +24,7 @@ namespace Velneto.PM.WPF.CommonXL
             {
                 NotifyCollectionChangedEventHandler original;
                 NotifyCollectionChangedEventHandler compared;
-                NotifyCollectionChangedEventHandler value2;
+                NotifyCollectionChangedEventHandler combined;
 
                 // Lock-free subscribe: retries until no other thread replaced the handler list
                 // between the read and the swap, so concurrent adds are never lost.
@@ -32,8 +32,8 @@ namespace Velneto.PM.WPF.CommonXL
                 do
                 {
                     compared = original;
-                    value2 = (NotifyCollectionChangedEventHandler)System.Delegate.Combine(compared, value);
-                    original = System.Threading.Interlocked.CompareExchange(ref this.collectionChangedEvent, value2, compared);
+                    combined = (NotifyCollectionChangedEventHandler)System.Delegate.Combine(compared, value);
+                    original = System.Threading.Interlocked.CompareExchange(ref this.collectionChangedEvent, combined, compared);
                 }
                 while (original != compared);
             }
@@ -42,7 +42,7 @@ namespace Velneto.PM.WPF.CommonXL
             {
                 NotifyCollectionChangedEventHandler original;
                 NotifyCollectionChangedEventHandler compared;
-                NotifyCollectionChangedEventHandler value2;
+                NotifyCollectionChangedEventHandler remaining;
 
                 // Same compare-and-swap loop as add; removing a handler that is not subscribed
                 // leaves the list unchanged.
@@ -50,8 +50,8 @@ namespace Velneto.PM.WPF.CommonXL
                 do
                 {
                     compared = original;
-                    value2 = (NotifyCollectionChangedEventHandler)System.Delegate.Remove(compared, value);
-                    original = System.Threading.Interlocked.CompareExchange(ref this.collectionChangedEvent, value2, compared);
+                    remaining = (NotifyCollectionChangedEventHandler)System.Delegate.Remove(compared, value);
+                    original = System.Threading.Interlocked.CompareExchange(ref this.collectionChangedEvent, remaining, compared);
                 }
                 while (original != compared);
             }

@@ -881,13 +881,13 @@ private void SettingChanged()
         MyPleaseWait = "Common.PleaseWait";
        try
        {
-           String str=RBMHelper.AutoLicenseJobID;
-           _logger.LogInfo( "Cancel JobScheduler JobId = [{0}]", str );
+           String jobId=RBMHelper.AutoLicenseJobID;
+           _logger.LogInfo( "Cancel JobScheduler JobId = [{0}]", jobId );
            JobScheduler jobSched = JobScheduler.Instance;
            // new Guid throws FormatException on an empty or malformed job ID. The catch below then
            // skips the rest of the block, so the job ID, the status post and the enabler are left
            // as they were.
-           jobSched.CancelJob( new System.Guid( str ) );
+           jobSched.CancelJob( new System.Guid( jobId ) );
            
            // The stored job ID is cleared only after CancelJob returns without throwing.
            // SetCurrentStatus then shows the unlicensed text and hides this button.

@@ -219,50 +219,50 @@ namespace Velneto.DPS.Admin
         public void LaminatePatternStatus(string printer, DownloadStatus dls, string pattern, string type)
         {
             _logger.LogInfo("LaminatePatternStatus " + dls);
-            string sm = "";
+            string statusMessage = "";
 
             switch (dls)
             {
                 case DownloadStatus.Status:
-                    sm = type + " " + m_Ims.GetTextStringSubst("FormLaminateDownload.Downloading",
+                    statusMessage = type + " " + m_Ims.GetTextStringSubst("FormLaminateDownload.Downloading",
                         new string[] { printer });
-                    this.RaiseStatus(sm);
+                    this.RaiseStatus(statusMessage);
                     break;
                 case DownloadStatus.Complete:
-                    sm = type + " " + m_Ims.GetTextStringSubst("FormLaminateDownload.Complete",
+                    statusMessage = type + " " + m_Ims.GetTextStringSubst("FormLaminateDownload.Complete",
                         new string[] { printer });
-                    this.RaiseStatus(sm);
+                    this.RaiseStatus(statusMessage);
                     break;
                 case DownloadStatus.Error:
-                    sm = type + " " + m_Ims.GetTextStringSubst("FormLaminateDownload.Error",
+                    statusMessage = type + " " + m_Ims.GetTextStringSubst("FormLaminateDownload.Error",
                         new string[] { printer });
-                    this.RaiseStatus(sm);
+                    this.RaiseStatus(statusMessage);
                     break;
                 case DownloadStatus.Retry:
-                    sm = type + " " + m_Ims.GetTextStringSubst("FormLaminateDownload.Retry",
+                    statusMessage = type + " " + m_Ims.GetTextStringSubst("FormLaminateDownload.Retry",
                         new string[] { printer });
-                    this.RaiseStatus(sm);
+                    this.RaiseStatus(statusMessage);
                     break;
                 case DownloadStatus.Failed:
-                    sm = type + " " + m_Ims.GetTextStringSubst("FormLaminateDownload.Failed",
+                    statusMessage = type + " " + m_Ims.GetTextStringSubst("FormLaminateDownload.Failed",
                         new string[] { printer });
-                    this.RaiseStatus(sm);
+                    this.RaiseStatus(statusMessage);
                     break;
                 case DownloadStatus.Done:
-                    sm = m_Ims.GetTextString("FormLaminateDownload.AllDone");
-                    this.RaiseStatus(sm);
+                    statusMessage = m_Ims.GetTextString("FormLaminateDownload.AllDone");
+                    this.RaiseStatus(statusMessage);
                     m_Loading = false;
                     this.RaiseUIEvent("TEXTPIPEOFF");
                     this.RaiseUIEvent("ENABLE");
                     break;
                 // Shows a plain wait message; the printer and type are not used.
                 case DownloadStatus.WaitingForSFPS:
-                    sm = m_Ims.GetTextString("FormLaminateDownload.SatinDownloadPleaseWait");
-                    this.RaiseStatus(sm);
+                    statusMessage = m_Ims.GetTextString("FormLaminateDownload.SatinDownloadPleaseWait");
+                    this.RaiseStatus(statusMessage);
                     break;
                 case DownloadStatus.Cancel:
-                    sm = m_Ims.GetTextString("FormLaminateDownload.Cancelled");
-                    this.RaiseStatus(sm);
+                    statusMessage = m_Ims.GetTextString("FormLaminateDownload.Cancelled");
+                    this.RaiseStatus(statusMessage);
                     m_Loading = false;
                     this.RaiseUIEvent("TEXTPIPEOFF");
                     this.RaiseUIEvent("ENABLE");

@@ -548,14 +548,14 @@ namespace Velneto.DPS.Admin
                 // The key path is "NetworkOrderHC.source" for a single source (2 parts) or
                 // "NetworkOrderHC.source.osp" for an online source provider (3 parts), as built in
                 // AddNOSComponents.
-                string[] nno = e.KeyPath.Split(new char[1] { '.' });
-                // nno[1] is read before the length test, so a path with no dot throws here and
+                string[] keyPathParts = e.KeyPath.Split(new char[1] { '.' });
+                // keyPathParts[1] is read before the length test, so a path with no dot throws here and
                 // lands in the catch, recorded as Unused.
-                OIAHelper defaultOIA = new OIAHelper(nno[1]);
+                OIAHelper defaultOIA = new OIAHelper(keyPathParts[1]);
 
                 // A single source is only tested once registered, unless it can be tested before
                 // registration; otherwise success stays false and the result is Fail.
-                if (nno.Length == 2)
+                if (keyPathParts.Length == 2)
                 {
                     // single source test connection
                     if (defaultOIA.IsRegistered || defaultOIA.CanTestConnectionBeforeRegistration)
@@ -563,10 +563,10 @@ namespace Velneto.DPS.Admin
                         success = defaultOIA.TestConnection();
                     }
                 }
-                else if (nno.Length == 3)
+                else if (keyPathParts.Length == 3)
                 {
                     // multi source test connection
-                    success = defaultOIA.OspTestConnection(nno[2]);
+                    success = defaultOIA.OspTestConnection(keyPathParts[2]);
                 }
                 else
                 {

@@ -53,8 +53,8 @@ namespace Velneto.DPS.Admin
         private System.ComponentModel.IContainer components;
         private TextField txtTextField;
 
-        PleaseWaitDialog _dlg;
-        KioskMessageBox _dlg2;
+        PleaseWaitDialog _pleaseWaitDialog;
+        KioskMessageBox _restorePointQuestion;
 
 		#region Dispose
 		/// <summary>
@@ -118,45 +118,45 @@ namespace Velneto.DPS.Admin
 
                 // The wait dialog is shown and forced to paint before the blocking check, since
                 // the UI thread cannot repaint while RestorePointAvailable runs.
-                _dlg = new PleaseWaitDialog();
-                _dlg.Owner = Form.ActiveForm;
-                _dlg.Visible = true;
-                _dlg.BringToFront();
-                _dlg.SetLabelText("FormHealthChecks.Message");
-                _dlg.Update();
+                _pleaseWaitDialog = new PleaseWaitDialog();
+                _pleaseWaitDialog.Owner = Form.ActiveForm;
+                _pleaseWaitDialog.Visible = true;
+                _pleaseWaitDialog.BringToFront();
+                _pleaseWaitDialog.SetLabelText("FormHealthChecks.Message");
+                _pleaseWaitDialog.Update();
 
                 // Blocks the UI thread until the controller answers.
                 retVal = MyController.RestorePointAvailable();
 
-                _dlg.Visible = false;
-                _dlg.Dispose();
-                _dlg = null;
+                _pleaseWaitDialog.Visible = false;
+                _pleaseWaitDialog.Dispose();
+                _pleaseWaitDialog = null;
 
-                _dlg2 = new KioskMessageBox();               
+                _restorePointQuestion = new KioskMessageBox();               
                
                 if (retVal)
                 {
-                    _dlg2.BackgroundDatabaseKey = "Dialog.Background.Question";
-                    _dlg2.MessageDatabaseKey = "FormSetupRapidRestore.RestorePointFound";
-                    _dlg2.LabelDatabaseKeys = "Common.Continue,Common.Cancel";
-                    _dlg2.ButtonDatabaseKeys = "Common.SmallDone,Common.SmallRedCancel";
-                    _dlg2.ShowDialog();
+                    _restorePointQuestion.BackgroundDatabaseKey = "Dialog.Background.Question";
+                    _restorePointQuestion.MessageDatabaseKey = "FormSetupRapidRestore.RestorePointFound";
+                    _restorePointQuestion.LabelDatabaseKeys = "Common.Continue,Common.Cancel";
+                    _restorePointQuestion.ButtonDatabaseKeys = "Common.SmallDone,Common.SmallRedCancel";
+                    _restorePointQuestion.ShowDialog();
                     // Button 0 is the first entry in the button key list (Continue); button 1 is
                     // Cancel.
-                    if (_dlg2.ButtonPressed == 0)
+                    if (_restorePointQuestion.ButtonPressed == 0)
                     {
                         // The question box is disposed before the wait dialog is created so that
                         // only one dialog is on screen during the restore.
-                        _dlg2.Visible = false;
-                        _dlg2.Dispose();
-                        _dlg2 = null;
+                        _restorePointQuestion.Visible = false;
+                        _restorePointQuestion.Dispose();
+                        _restorePointQuestion = null;
 
-                        _dlg = new PleaseWaitDialog();
-                        _dlg.Owner = Form.ActiveForm;
-                        _dlg.Visible = true;
-                        _dlg.BringToFront();
-                        _dlg.SetLabelText("Dialog.PleaseWait");
-                        _dlg.Update();
+                        _pleaseWaitDialog = new PleaseWaitDialog();
+                        _pleaseWaitDialog.Owner = Form.ActiveForm;
+                        _pleaseWaitDialog.Visible = true;
+                        _pleaseWaitDialog.BringToFront();
+                        _pleaseWaitDialog.SetLabelText("Dialog.PleaseWait");
+                        _pleaseWaitDialog.Update();
                     
                         // Blocks the UI thread for the restore call; the wait dialog stays up for
                         // the 10 seconds below as well.
@@ -166,29 +166,29 @@ namespace Velneto.DPS.Admin
                         // RestoreToLastPoint returns.
                         System.Threading.Thread.Sleep(10 * 1000);
 
-                        _dlg.Visible = false;
-                        _dlg.Dispose();
-                        _dlg = null;
+                        _pleaseWaitDialog.Visible = false;
+                        _pleaseWaitDialog.Dispose();
+                        _pleaseWaitDialog = null;
                     }
-                    else if (_dlg2.ButtonPressed == 1)
+                    else if (_restorePointQuestion.ButtonPressed == 1)
                     {
-                        _dlg2.Visible = false;
-                        _dlg2.Dispose();
-                        _dlg2 = null;
+                        _restorePointQuestion.Visible = false;
+                        _restorePointQuestion.Dispose();
+                        _restorePointQuestion = null;
                     }
                 }
                 else
                 {
-                    _dlg2.BackgroundDatabaseKey = "Dialog.Background.Question";
-                    _dlg2.MessageDatabaseKey = "FormSetupRapidRestore.RestorePointNotFound";
-                    _dlg2.LabelDatabaseKeys = "Common.Cancel";
-                    _dlg2.ButtonDatabaseKeys = "Common.SmallRedCancel";
-                    _dlg2.ShowDialog();
+                    _restorePointQuestion.BackgroundDatabaseKey = "Dialog.Background.Question";
+                    _restorePointQuestion.MessageDatabaseKey = "FormSetupRapidRestore.RestorePointNotFound";
+                    _restorePointQuestion.LabelDatabaseKeys = "Common.Cancel";
+                    _restorePointQuestion.ButtonDatabaseKeys = "Common.SmallRedCancel";
+                    _restorePointQuestion.ShowDialog();
                     // With no restore point the only option is to leave, whatever button closed
                     // the box.
-                    _dlg2.Visible = false;
-                    _dlg2.Dispose();
-                    _dlg2 = null;
+                    _restorePointQuestion.Visible = false;
+                    _restorePointQuestion.Dispose();
+                    _restorePointQuestion = null;
                 }
             }
             catch (Exception ex)
@@ -196,11 +196,11 @@ namespace Velneto.DPS.Admin
                 // Any failure is logged and the wait dialog is closed; the flow still falls through
                 // to the Cancel below so the kiosk does not stay on this screen.
                 _logger.LogErr("Exception occurred while restoring the system. {0}", ex.ToString());
-                if (_dlg != null)
+                if (_pleaseWaitDialog != null)
                 {
-                    _dlg.Visible = false;
-                    _dlg.Dispose();
-                    _dlg = null;
+                    _pleaseWaitDialog.Visible = false;
+                    _pleaseWaitDialog.Dispose();
+                    _pleaseWaitDialog = null;
                 }
             }
             // Queued once on every path, so navigation runs after this method has finished and

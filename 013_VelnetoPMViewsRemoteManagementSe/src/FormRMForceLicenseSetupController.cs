@@ -87,9 +87,9 @@ namespace Velneto.PM.Views.RemoteManagementSetup
 
         public String getRetailerAddress()
         {
-            String rSST = "";
-            String rSSC = "";
-            String rSSS = "";
+            String storeStreet = "";
+            String storeCity = "";
+            String storeState = "";
 
             // If a key appears more than once, the last value wins. A missing key leaves an empty
             // part, so a store with none of the three keys gives ",,".
@@ -97,19 +97,19 @@ namespace Velneto.PM.Views.RemoteManagementSetup
             {
                 if (setting.KeyName == "StoreAddr1")
                 {
-                    rSST = setting.KeyValue;
+                    storeStreet = setting.KeyValue;
                 }
                 if (setting.KeyName == "StoreCity")
                 {
-                    rSSC = setting.KeyValue;
+                    storeCity = setting.KeyValue;
                 }
                 if (setting.KeyName == "StoreState")
                 {
-                    rSSS = setting.KeyValue;
+                    storeState = setting.KeyValue;
                 }
             }
 
-            return rSST + "," + rSSC + "," + rSSS;
+            return storeStreet + "," + storeCity + "," + storeState;
         
         }
 

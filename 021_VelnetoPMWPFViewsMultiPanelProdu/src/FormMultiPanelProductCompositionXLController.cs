@@ -1355,8 +1355,8 @@ namespace Velneto.PM.WPF.Views.MultiPanelProductCompositionXL
 
             if (sessionState != null && sessionState.ContainsKey("current-input-source-collection") && FunctioningInBatchScannerMode)
             {
-                string sic = sessionState["current-input-source-collection"].ToString();
-                _currentBatch = CreateBatchInformation(sic);
+                string inputSourceCollection = sessionState["current-input-source-collection"].ToString();
+                _currentBatch = CreateBatchInformation(inputSourceCollection);
                 if (_largeImageSetBatch.ContainsGroup(0,0))
                 {
                     _largeImageSetBatch.ClearGroupInformation(0,0);

@@ -182,8 +182,8 @@ namespace TorvaDor
                                     };
                     var anon = anonQuery.FirstOrDefault();
        
-                        string xxx = anon.aspnet_Profile.PropertyValuesString;
-                        StringReader stringReader = new StringReader(xxx);
+                        string profileXml = anon.aspnet_Profile.PropertyValuesString;
+                        StringReader stringReader = new StringReader(profileXml);
                         XmlSerializer ser = new XmlSerializer(typeof(MemberProfile));
                         myProfile = (MemberProfile)ser.Deserialize(stringReader);
          }

@@ -2530,75 +2530,75 @@ namespace Velneto.RetailPlatform.RenditionEditors
             else
             {
                 // populate consumer information
-                object msgR;
+                object fieldValue;
 
-                msgR = boCust["customerid"];
-                if (msgR != null)
+                fieldValue = boCust["customerid"];
+                if (fieldValue != null)
                 {
-                    cCOSConsumerInfo.ConsumerID = (string)msgR;
+                    cCOSConsumerInfo.ConsumerID = (string)fieldValue;
                 }
 
                 COSAddressInfo cCOSAddressInfo = cCOSConsumerInfo.AddressInfo;
 
-                msgR = boCust["phone1"];
-                if (msgR != null)
+                fieldValue = boCust["phone1"];
+                if (fieldValue != null)
                 {
-                    cCOSAddressInfo.DayPhone = (string)msgR;
+                    cCOSAddressInfo.DayPhone = (string)fieldValue;
                 }
 
-                msgR = boCust["phone2"];
-                if (msgR != null)
+                fieldValue = boCust["phone2"];
+                if (fieldValue != null)
                 {
-                    cCOSAddressInfo.NightPhone = (string)msgR;
+                    cCOSAddressInfo.NightPhone = (string)fieldValue;
                 }
 
-                msgR = boCust["email"];
-                if (msgR != null)
+                fieldValue = boCust["email"];
+                if (fieldValue != null)
                 {
-                    cCOSAddressInfo.EmailAddress = (string)msgR;
+                    cCOSAddressInfo.EmailAddress = (string)fieldValue;
                 }
 
-                msgR = boCust["address1"];
-                if (msgR != null)
+                fieldValue = boCust["address1"];
+                if (fieldValue != null)
                 {
                     // Address and name slots are indexed from 0.
-                    cCOSAddressInfo.SetAddressLine(0, (string)msgR);
+                    cCOSAddressInfo.SetAddressLine(0, (string)fieldValue);
                 }
 
-                msgR = boCust["address2"];
-                if (msgR != null)
+                fieldValue = boCust["address2"];
+                if (fieldValue != null)
                 {
-                    cCOSAddressInfo.SetAddressLine(1, (string)msgR);
+                    cCOSAddressInfo.SetAddressLine(1, (string)fieldValue);
                 }
 
-                msgR = boCust["firstName"];
-                if (msgR != null)
+                fieldValue = boCust["firstName"];
+                if (fieldValue != null)
                 {
-                    cCOSAddressInfo.SetName(0, (string)msgR);      // kDEVTypePFDFirstName
+                    cCOSAddressInfo.SetName(0, (string)fieldValue);      // kDEVTypePFDFirstName
                 }
 
-                msgR = boCust["lastName"];
-                if (msgR != null)
+                fieldValue = boCust["lastName"];
+                if (fieldValue != null)
                 {
-                    cCOSAddressInfo.SetName(1, (string)msgR);      // kDEVTypePFDLastName
+                    cCOSAddressInfo.SetName(1, (string)fieldValue);      // kDEVTypePFDLastName
                 }
 
-                msgR = boCust["postalCode"];
-                if (msgR != null)
+                fieldValue = boCust["postalCode"];
+                if (fieldValue != null)
                 {
-                    cCOSAddressInfo.PostalCode = (string)msgR;
+                    cCOSAddressInfo.PostalCode = (string)fieldValue;
                 }
 
-                msgR = boCust["city"];
-                if (msgR != null)
+                fieldValue = boCust["city"];
+                if (fieldValue != null)
                 {
-                    cCOSAddressInfo.CityName = (string)msgR;
+                    cCOSAddressInfo.CityName = (string)fieldValue;
                 }
 
-                msgR = boCust["stateProvince"];
-                if (msgR != null)
+                fieldValue = boCust["stateProvince"];
+                if (fieldValue != null)
                 {
-                    cCOSAddressInfo.StateName = (string)msgR;
+                    cCOSAddressInfo.StateName = (string)fieldValue;
                 }
             }
 

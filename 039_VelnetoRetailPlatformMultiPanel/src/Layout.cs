@@ -428,8 +428,8 @@ namespace Velneto.RetailPlatform.MultiPanel
             if (input.ProductInputWidth == 0d || input.ProductInputHeight == 0d)
                 return;
 
-            int crp = 0; 
-            bool rot = true;
+            int crop = 0; 
+            bool rotate = true;
             double outX = 0d, outY = 0d, outWidth = 1d, outHeight = 1d;
 
             // The crop value 0 and the rotate flag true are passed unchanged on every call; the
@@ -438,8 +438,8 @@ namespace Velneto.RetailPlatform.MultiPanel
                                             input.ProductInputHeight,
                                             this.GetWidth(false),
                                             this.GetHeight(false),
-                                            crp,
-                                            rot,
+                                            crop,
+                                            rotate,
                                             ref outX,
                                             ref outY,
                                             ref outWidth,

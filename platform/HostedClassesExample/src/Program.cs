@@ -37,7 +37,7 @@ namespace HostedClassesExample
         {
             public void OutputServiceBegin(string cookie) { Console.WriteLine("  host: begin " + cookie); }
             public void OutputServiceDone(string cookie) { Console.WriteLine("  host: done " + cookie); }
-            public void OutputServiceError(string cookie, string type, string a, string b, string c, int job, object info, EKCOutputServiceSeverity severity)
+            public void OutputServiceError(string cookie, string type, string uploadId, string systemId, string orderId, int job, object info, EKCOutputServiceSeverity severity)
             {
                 Console.WriteLine("  host: error " + severity + " " + ((CreateErrorInfoWrapperLib.ErrorInfo)info).Description);
             }
