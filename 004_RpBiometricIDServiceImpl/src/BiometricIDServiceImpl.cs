@@ -316,7 +316,7 @@ namespace RpBiometricIDServiceImpl
                     BiometricIDImplError.INVALID_BIOMETRICIDIMAGE_ID,
                     "null or empty BiometricIDImage id");
             }
-            BiometricIDServiceSchema.BiometricIDImage result = (BiometricIDServiceSchema.BiometricIDImage)null;
+            BiometricIDServiceSchema.BiometricIDImage result = null;
             try
             {
                 IBiometricIDImage bio =   GetRpBiometricIDImage(store, biometricIDImageId);
@@ -345,7 +345,7 @@ namespace RpBiometricIDServiceImpl
                     "error retrieving BiometricIDImage");
             }
             // Reached only if BiometricIDImplFault.Throw returns without throwing.
-            return (BiometricIDServiceSchema.BiometricIDImage)null;
+            return null;
         }
 
         private BiometricIDServiceSchema.BiometricIDImage ConvertIBiometricIDImage(IBiometricIDImage bio,string bioImageResourceId)
@@ -464,7 +464,7 @@ namespace RpBiometricIDServiceImpl
                     BiometricIDImplError.INTERNAL_ERROR,
                     "error retrieving image");
             }
-            return (string)null;
+            return null;
 
         }
        
@@ -576,7 +576,7 @@ namespace RpBiometricIDServiceImpl
             string resourceId, IObjectStore store)
         {
             IBiometricIDImage  bio = null;
-            BiometricIDServiceSchema.BiometricIDImage retval = (BiometricIDServiceSchema.BiometricIDImage)null;
+            BiometricIDServiceSchema.BiometricIDImage retval = null;
 
             // make sure the filename exists
             string filePath = GetImageFileName(store, resourceId);
@@ -679,7 +679,7 @@ namespace RpBiometricIDServiceImpl
             string id, string documentType, string countryCode, int ageBracketIndex, string resourceId, IObjectStore store)
         {
             IBiometricIDImage bio = null;
-            BiometricIDServiceSchema.BiometricIDImage retval = (BiometricIDServiceSchema.BiometricIDImage)null;
+            BiometricIDServiceSchema.BiometricIDImage retval = null;
             // verify inputs
             if(string.IsNullOrEmpty(id))
             {
@@ -861,7 +861,7 @@ namespace RpBiometricIDServiceImpl
                         "Unexpected error while processing page preview, msg={0}.",
                         ex.Message);
             }
-            return (byte[])null;
+            return null;
         }
 
         #endregion
@@ -1006,7 +1006,7 @@ namespace RpBiometricIDServiceImpl
                     BiometricIDImplError.INTERNAL_ERROR,
                     "error retrieving BiometricIDImage");
             }
-            return (IBiometricIDImage)null;
+            return null;
         }
         #endregion
     }

@@ -194,7 +194,7 @@ namespace Velneto.RetailPlatform.Config
 
                 // The value name is pasted into the XPath, so a name containing a single quote
                 // makes the query fail and the call returns false.
-                XmlNode valnode = (XmlNode)keynode.SelectSingleNode("Value[@Name='" + valuename + "']");
+                XmlNode valnode = keynode.SelectSingleNode("Value[@Name='" + valuename + "']");
                 XmlNode newNode = null;
                 string oldval = null;
 
@@ -885,7 +885,7 @@ namespace Velneto.RetailPlatform.Config
 
             if (keynode == null) { return null; }
 
-            XmlNode valnode = (XmlNode)keynode.SelectSingleNode("Value[@Name='" + valuename + "']");
+            XmlNode valnode = keynode.SelectSingleNode("Value[@Name='" + valuename + "']");
 
             if (valnode == null) { return null; }
 

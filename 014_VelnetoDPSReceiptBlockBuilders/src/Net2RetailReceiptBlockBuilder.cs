@@ -1543,7 +1543,7 @@ namespace Velneto.DPS.ReceiptBlockBuilders
                             // any remainder. For example, 250 copies gives DivRem 2 remainder 52,
                             // so 3 barcodes.
                             int nRemainder = 0;
-                            int nend = (int)Math.DivRem(quantity, 99, out nRemainder);
+                            int nend = Math.DivRem(quantity, 99, out nRemainder);
                             if (nRemainder != 0)
                             {
                                 // need an extra last barcode
@@ -1560,7 +1560,7 @@ namespace Velneto.DPS.ReceiptBlockBuilders
                             }
                             else
                             {
-                                nQtyPerBarcode = (int)quantity;
+                                nQtyPerBarcode = quantity;
                             }
 
                             // Emit one barcode per chunk of at most 99 copies and stop once the
@@ -1588,7 +1588,7 @@ namespace Velneto.DPS.ReceiptBlockBuilders
                                 }
                                 else if (quantity < 99)
                                 {
-                                    nQtyPerBarcode = (int)quantity;
+                                    nQtyPerBarcode = quantity;
                                 }
                             }
                         }

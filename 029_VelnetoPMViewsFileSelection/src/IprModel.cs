@@ -190,7 +190,7 @@ namespace Velneto.PM.Views.FileSelection
                         IPhotoAlbum album = _albums.FirstOrDefault(a => a.ID.Equals(t.TaskState.OwnerID));
                         if (album == null) return;
 
-                        IPhoto photo = album.FirstOrDefault(p => p.ID.Equals(t.TaskState.ID)) as IPhoto;
+                        IPhoto photo = album.FirstOrDefault(p => p.ID.Equals(t.TaskState.ID));
                         if (photo == null) return;
 
                         photoResource = GetHighResolution(photo);
@@ -547,7 +547,7 @@ namespace Velneto.PM.Views.FileSelection
             WebRequest.GetSystemWebProxy();
 
             // This gets the last photo in the album.
-            IPhoto lastPhoto = album.ElementAtOrDefault(album.MediaCount - 1) as IPhoto;
+            IPhoto lastPhoto = album.ElementAtOrDefault(album.MediaCount - 1);
 
             // Thumbnail tasks are queued together under the parent, and each one adds its file to
             // the shared list when it finishes.
@@ -555,7 +555,7 @@ namespace Velneto.PM.Views.FileSelection
 
             for (int i = 0; i < album.MediaCount; i++)
             {
-                IPhoto photo = album.ElementAtOrDefault(i) as IPhoto;
+                IPhoto photo = album.ElementAtOrDefault(i);
                 if (photo == null) continue;
 
                 ITask task = CreateTaskDownloadThumbnail(fileReadyCallback, files, fileContainer, album, photo, lastPhoto);

@@ -266,7 +266,7 @@ namespace Velneto.PM.Views.FileSelect
 			{
 				return;
 			}
-			var firstPhoto = album.FirstOrDefault() as IPhoto;
+			var firstPhoto = album.FirstOrDefault();
 			if (firstPhoto == null)
 			{
 				return;
@@ -328,7 +328,7 @@ namespace Velneto.PM.Views.FileSelect
 						return;
 					}
 
-					photo = photos.ElementAt(count) as IPhoto;
+					photo = photos.ElementAt(count);
 					if (photo != null)
 					{
 						// Photos already turned into files, for example by a task that was paused
