@@ -16,8 +16,7 @@ namespace Velneto.PM.WPF.Resources
 				if (SharedResourceManager._sharedResources.ContainsKey(key) && SharedResourceManager._sharedResources[key].IsAlive)
 				{
 					object target = SharedResourceManager._sharedResources[key].Target;
-					object result = target;
-					return result;
+					return target;
 				}
 			}
 			object obj = null;
@@ -28,14 +27,12 @@ namespace Velneto.PM.WPF.Resources
 				obj = Activator.CreateInstance(key.TypeInTargetAssembly);
 				if (obj == null)
 				{
-					object result = null;
-					return result;
+					return null;
 				}
 			}
 			catch
 			{
-				object result = null;
-				return result;
+				return null;
 			}
 			IResourceDictionary resourceDictionary = obj as IResourceDictionary;
 			if (resourceDictionary == null)

@@ -288,8 +288,7 @@ namespace Velneto.RetailPlatform.Config
                 string newsubkeypath = ConfigUtil.PathCombine(keypath, subkeyname);
 
                 ConfigUtil.FindKeyNode(m_store, newsubkeypath, true);
-                bool success = Save();
-                return success;
+                return Save();
             }
             catch (Exception e)
             {

@@ -348,8 +348,7 @@ namespace Velneto.RetailPlatform.Config
 				InitializeAndLock();
 				if (ValueExists(keypath, valuename))
 				{
-					bool ret = RemoveValue(keypath, valuename);
-					return ret;
+					return RemoveValue(keypath, valuename);
 				}
 				return true;// This means that value does not exist
 			}
@@ -410,14 +409,12 @@ namespace Velneto.RetailPlatform.Config
 				if ((null == keypath)|| keypath.Equals(""))
 				{
 					// the user wishes to delete all keys and values.
-					bool ret = DeleteAll();
-					return ret;
+					return DeleteAll();
 				}
 				if (KeyExists(keypath))
 				{
 					// the user wishes to delete a specific subkey.
-					bool ret = RemoveKey(keypath);
-					return ret;
+					return RemoveKey(keypath);
 				}
 				// Deleting a key that does not exist counts as success.
 				return true; // nonexistance translates to successful deletion

@@ -298,8 +298,7 @@ namespace RESTUploadService
 
         private System.Net.HttpStatusCode GetStatusCode(ErrorClass errClass)
         {
-            ErrorClass ec = errClass;
-            switch (ec)
+            switch (errClass)
             {
                 case ErrorClass.CLIENT_FAULT: 
                     return System.Net.HttpStatusCode.BadRequest;

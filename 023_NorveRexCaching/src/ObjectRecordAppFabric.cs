@@ -15,9 +15,7 @@ namespace NorveRex.Caching
         /// </summary>
         public static string ToId(string name, long recid)
         {
-            long compoundId = recid;
-            string id = compoundId.ToString();
-            return id;
+            return recid.ToString();
         }
 
         public ObjectRecordAppFabric(string id, Object obj, ObjectStoreAppFabric.SerializationType serializationType,

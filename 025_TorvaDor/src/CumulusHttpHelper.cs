@@ -42,8 +42,7 @@ namespace TorvaDor
         public static string GetAuthorizationHeader(HttpRequestMessageProperty httpRequest)
         {
             // The Headers indexer gives null when the header is absent.
-            string authHeader = httpRequest.Headers[AuthorizationKey];
-            return authHeader;
+            return httpRequest.Headers[AuthorizationKey];
         }
 
         /// <summary>
@@ -92,8 +91,7 @@ namespace TorvaDor
         public static string GetServiceName()
         {
             // This is the service host's description name, not the endpoint address.
-            string serviceName = OperationContext.Current.Host.Description.Name;
-            return serviceName;
+            return OperationContext.Current.Host.Description.Name;
         }
 
         /// <summary>

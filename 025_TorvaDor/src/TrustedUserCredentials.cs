@@ -174,9 +174,8 @@ namespace TorvaDor
                 string[] appIDs = Cfg.GetSubKeyNames(@"TrustSettings\TrustedUsers");
                 foreach (string appID in appIDs)
                 {
-                    string user = appID;
                     string pass = Cfg.GetString(@"TrustSettings\TrustedUsers\" + appID, "credentials");
-                    allUCreds.Add(new TrustedUserCredentials(user, pass));
+                    allUCreds.Add(new TrustedUserCredentials(appID, pass));
                 }
                 return allUCreds;
             }
@@ -196,9 +195,8 @@ namespace TorvaDor
             {
                 foreach (string appID in appIDs)
                 {
-                    string user = appID;
                     string pass = Cfg.GetString(@"TrustSettings\TrustedUsers\" + appID, "credentials");
-                    TrustedUserCredentials TUcreds = new TrustedUserCredentials(user, pass);
+                    TrustedUserCredentials TUcreds = new TrustedUserCredentials(appID, pass);
                     // The first subkey whose name and credentials equal the caller's is returned.
                     if (TUcreds.Equals(creds))
                     {
