@@ -398,7 +398,6 @@ namespace Velneto.DPS.Admin
 
         protected virtual void btnSave_EnabledChanged(object sender, System.EventArgs e)
         {
-            //Bug fix 4446
             //If this is locked setup and enabler is down the lock is still in place so we
             //need to disable save if its enabled.
             if (!ActionEnabled)
