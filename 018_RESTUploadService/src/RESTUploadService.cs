@@ -189,14 +189,16 @@ namespace RESTUploadService
 
             RpUploadServiceImplRef.Types.UploadServiceImplClient impl = null;
             UploadServiceResponse response = new UploadServiceResponse();
+            System.Net.HttpWebResponse httpWebResponse = null;
 
             try
             {
+                CheckUrlToCopy(urlToCopy, summary);
                 impl = new RpUploadServiceImplRef.Types.UploadServiceImplClient();
                 System.IO.Stream iStream = null;
 
                 System.Net.HttpWebRequest httpWebRequest = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(urlToCopy);
-                System.Net.HttpWebResponse httpWebResponse = (System.Net.HttpWebResponse)httpWebRequest.GetResponse();      
+                httpWebResponse = (System.Net.HttpWebResponse)httpWebRequest.GetResponse();      
 
                 iStream = httpWebResponse.GetResponseStream();
 
@@ -228,10 +230,38 @@ namespace RESTUploadService
             finally
             {
                 Close(impl);
+                if (httpWebResponse != null)
+                    httpWebResponse.Close();
             }
 
             Log.LogDebug("Leaving {0} (id = {1}) (base uri = {2})", summary, response.Resource.Id, response.Resource.BaseURI);
             return response;
+        }
+
+        // ---
+
+        /// <summary>
+        /// Only http and https URLs are copied, and none whose host is this machine or lies in a
+        /// private or link-local network, unless the app setting WebCopyInternalHosts names it.
+        /// </summary>
+        private void CheckUrlToCopy(string urlToCopy, string summary)
+        {
+            Uri uri;
+            string internalHosts = (";" + System.Configuration.ConfigurationManager.AppSettings["WebCopyInternalHosts"] + ";").ToLower();
+            if (Uri.TryCreate(urlToCopy, UriKind.Absolute, out uri) && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps)
+                && (internalHosts.Contains(";" + uri.Host.ToLower() + ";") || !Dns.GetHostAddresses(uri.DnsSafeHost).Any(IsInternalAddress)))
+                return;
+            ThrowErrorResponse("INVALID_URL", "the URL is not one that this service may copy", HttpStatusCode.BadRequest, summary);
+        }
+
+        private static bool IsInternalAddress(IPAddress address)
+        {
+            if (address.IsIPv4MappedToIPv6)
+                address = address.MapToIPv4();
+            byte[] b = address.GetAddressBytes();
+            if (b.Length == 16)
+                return IPAddress.IsLoopback(address) || address.IsIPv6LinkLocal || address.IsIPv6SiteLocal || (b[0] & 0xfe) == 0xfc || address.Equals(IPAddress.IPv6Any);
+            return b[0] == 127 || b[0] == 10 || b[0] == 0 || (b[0] == 172 && (b[1] & 0xf0) == 16) || (b[0] == 192 && b[1] == 168) || (b[0] == 169 && b[1] == 254);
         }
 
         // ---

@@ -60,6 +60,7 @@ namespace Velneto.Tests.RESTUpload
         public void AppSettings(bool validateClient = false)
         {
             SetAppSetting("AuthorizedClients", "kioskapp");
+            SetAppSetting("WebCopyInternalHosts", "127.0.0.1");
             SetAppSetting("UploadServiceImplAddress", m_uploadAddress);
             SetAppSetting("ShouldValidateClient", validateClient ? "true" : "false");
         }
@@ -174,6 +175,36 @@ namespace Velneto.Tests.RESTUpload
                 string id = body.Substring(body.IndexOf("<a:Id>") + 6).Split('<')[0];
                 ProductEdits resource = (ProductEdits)new ObjectStore(false).Get(id);
                 Assert.Equal(new byte[] { 7, 8, 9 }, File.ReadAllBytes(((FileImageSource)resource.Source.Source).OriginalFileName));
+            }
+        }
+
+        [Fact]
+        public void AWebCopyFromAnInternalHostThatIsNotNamedIsRefusedWith400AndNothingIsStored()
+        {
+            using (HttpListener source = new HttpListener())
+            {
+                source.Prefixes.Add("http://localhost:18393/");
+                source.Start();
+                System.Threading.ThreadPool.QueueUserWorkItem(_ =>
+                {
+                    try
+                    {
+                        HttpListenerContext ctx = source.GetContext();
+                        ctx.Response.OutputStream.Write(new byte[] { 7 }, 0, 1);
+                        ctx.Response.Close();
+                    }
+                    catch (Exception) { }
+                });
+                m_services.AppSettings();
+                int stored = Directory.GetFiles(m_services.Config.PathOf("Uploads")).Length;
+                WebClient client = new WebClient();
+                client.Headers[HttpRequestHeader.Authorization] = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes("kioskapp:kiosk-secret"));
+                client.Headers[HttpRequestHeader.ContentType] = "text/plain";
+                WebException refused = Assert.Throws<WebException>(() => client.UploadString(m_services.BaseAddress +
+                    "RESTUploadService/webcopy?replace=&urlToCopy=" + Uri.EscapeDataString("http://localhost:18393/photo.png"), ""));
+
+                Assert.Equal(HttpStatusCode.BadRequest, ((HttpWebResponse)refused.Response).StatusCode);
+                Assert.Equal(stored, Directory.GetFiles(m_services.Config.PathOf("Uploads")).Length);
             }
         }
 
