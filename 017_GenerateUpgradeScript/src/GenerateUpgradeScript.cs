@@ -62,7 +62,7 @@ namespace GenerateUpgradeScript
             InfoHelper.Log("Running Upgrade Script");
             InfoHelper.Log("");
 
-            const string sqlPassword = "<password>";
+            string sqlPassword = System.Configuration.ConfigurationManager.AppSettings["SqlAdminPassword"];
 
             using (Process p = new Process())
             {
@@ -71,14 +71,14 @@ namespace GenerateUpgradeScript
                 p.StartInfo.RedirectStandardOutput = true;
                 p.StartInfo.RedirectStandardError = true;
                 p.StartInfo.FileName = "sqlcmd";
-                p.StartInfo.Arguments = string.Format(@"/U sa /P {0} /d {1} /i ""{2}""",
-                                                      sqlPassword,
+                // sqlcmd takes the password from its environment, so it is not on the command line.
+                p.StartInfo.EnvironmentVariables["SQLCMDPASSWORD"] = sqlPassword;
+                p.StartInfo.Arguments = string.Format(@"/U sa /d {0} /i ""{1}""",
                                                       InfoHelper.SQLDatabaseName,
                                                       InfoHelper.UpgradeScriptName);
 
                 InfoHelper.Log("");
-                // The password is masked before the command line is logged.
-                InfoHelper.Log(string.Format("{0} {1}", p.StartInfo.FileName, p.StartInfo.Arguments.Replace(sqlPassword, "****")));
+                InfoHelper.Log(string.Format("{0} {1}", p.StartInfo.FileName, p.StartInfo.Arguments));
                 InfoHelper.Log("");
 
                 p.Start();
