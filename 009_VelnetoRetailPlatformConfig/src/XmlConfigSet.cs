@@ -190,8 +190,8 @@ namespace Velneto.RetailPlatform.Config
 				string filename = PathAccessor.Qualify(m_def.Location);
 				XmlDocument doc = new XmlDocument();
 				// When the file is missing or fails to load, m_initialized stays false, so every
-				// later call retries the load; a write made in the meantime is replaced by the
-				// file contents on the next retry.
+				// later call retries the load. A write is saved only while the file is missing, and
+				// the next retry then loads it back.
 				if (File.Exists(filename))
 				{
 					try
@@ -222,6 +222,11 @@ namespace Velneto.RetailPlatform.Config
 		{
 			//-- Return false if config set not writable
 			if (!Definition.Access.Equals("Full"))
+				return false;
+
+			//-- Return false if the file exists but did not load: saving would replace it with the
+			//-- little that is in memory
+			if (!m_initialized && File.Exists(PathAccessor.Qualify(m_def.Location)))
 				return false;
 
 			//-- Convert config store to XML document
@@ -353,9 +358,10 @@ namespace Velneto.RetailPlatform.Config
 					{
 						m_EventLogger.LogEvent(EventSeverity.Warning, EventCategory.ControlFlow, ex.Message);
 						// On a failed load the store is emptied but m_lastTimestamp keeps its old
-						// value, so the same unreadable file is tried again on every call.
+						// value, so the same unreadable file is tried again on every call; until it
+						// loads, Save refuses to replace it.
 						m_store = new Hashtable();
-						m_initialized = true;
+						m_initialized = false;
 						return;
 					}
 					m_store = ConfigTableSerializer.Serialize(doc);

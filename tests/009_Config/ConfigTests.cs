@@ -150,5 +150,21 @@ namespace Velneto.Tests.Config
                 Assert.Equal("30", Cfg.GetString(@"Moved\Screen", "Timeout"));
             }
         }
+
+        [Fact]
+        public void AFileThatDoesNotLoadIsNotReplacedByAWrite()
+        {
+            const string unreadable = "<Configuration><Key Name=\"Screen\">";
+            using (TestConfig t = new TestConfig()
+                .Set("Plain", "XmlConfigSet", @"{config}\Plain.xml").File("Plain.xml", unreadable)
+                .Set("Stamped", "TimestampXmlConfigSet", @"{config}\Stamped.xml").File("Stamped.xml", unreadable).Load())
+            {
+                Assert.False(Cfg.SetString(@"Plain\Screen", "Timeout", "5"));
+                Assert.False(Cfg.SetString(@"Stamped\Screen", "Timeout", "5"));
+
+                Assert.Equal(unreadable, File.ReadAllText(t.PathOf("Plain.xml")));
+                Assert.Equal(unreadable, File.ReadAllText(t.PathOf("Stamped.xml")));
+            }
+        }
     }
 }
