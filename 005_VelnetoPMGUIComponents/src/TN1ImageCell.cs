@@ -1093,10 +1093,10 @@ namespace Velneto.PM.GUIComponents
                 _videoMode = value;
                 imageBoxSelectionBox.Visible = !_videoMode;
                 imageButtonEdits.Visible = !_videoMode && _editsVisible;
-                imageButtonRotate.Visible = !_videoMode;
+                imageButtonRotate.Visible = !_videoMode && _toggleMode && !_minimizedSelection;
                 transparentLabelEdits.Visible = !_videoMode && _editsVisible;
                 transparentLabelProduct.Visible = !_videoMode;
-                transparentLabelRotate.Visible = !_videoMode;
+                transparentLabelRotate.Visible = !_videoMode && _toggleMode && !_minimizedSelection;
                 imageButtonQuantityUp.Visible = !_videoMode;
                 imageButtonQuantityDown.Visible = !_videoMode;
                 textFieldQuantity.Visible = !_videoMode;

@@ -29,6 +29,23 @@ namespace Velneto.Tests.Gui
         }
 
         [Fact]
+        public void LeavingVideoModeOutsideToggleModeKeepsTheRotateButtonHidden()
+        {
+            using (Form form = new Form())
+            {
+                TN1ImageCell cell = new TN1ImageCell();
+                form.Controls.Add(cell);
+                form.Show();
+
+                cell.VideoMode = true;
+                cell.VideoMode = false;
+
+                Assert.False(Child(cell, "imageButtonRotate").Visible);
+                Assert.False(Child(cell, "transparentLabelRotate").Visible);
+            }
+        }
+
+        [Fact]
         public void QuantityCannotBeRaisedOnACellThatIsNotSelectable()
         {
             using (Form form = new Form())
