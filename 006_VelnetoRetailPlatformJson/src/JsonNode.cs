@@ -25,6 +25,7 @@ namespace Velneto.RetailPlatform.Json
 		protected const string _REGEX_DOUBLE_QUOTE_PATTERN = @"\\""";
 		protected const string _REGEX_UNESCAPE_U4_PATTERN = @"\\u[0-9a-fA-F]{4}";
 		protected const string _REGEX_UNESCAPE_U8_PATTERN = @"\\U[0-9a-fA-F]{8}";
+		protected const string _REGEX_UNESCAPE_CONTROL_PATTERN = @"\\([\\bfnrt])";
 		protected const string _REGEX_ESCAPE_CONTROL_PATTERN = @"(?<!\\)\\(?![\\/bfnrtu""])";
 		protected const string _REGEX_SOLIDUS_ESCAPE_PATTERN = @"(?<!\\)/";
 		protected const string _REGEX_DOUBLE_QUOTE_ESCAPE_PATTERN = @"(?<!\\)""";
@@ -100,9 +101,9 @@ namespace Velneto.RetailPlatform.Json
             }
             else //Integers
             {
-                // Any other object is written through ToString unquoted, so only numbers or
-                // literal-like values give valid JSON here.
-                Value = new JsonLiteral(value.ToString());
+                // Any other object is written unquoted in the invariant culture, so only numbers
+                // or literal-like values give valid JSON here.
+                Value = new JsonLiteral(Convert.ToString(value, CultureInfo.InvariantCulture));
             }
         }
 
@@ -252,6 +253,11 @@ namespace Velneto.RetailPlatform.Json
 				}
 			}
 
+			// Escaped backslashes and control characters, in one pass so that "\\n" stays a
+			// backslash followed by n.
+			Regex control = new Regex(_REGEX_UNESCAPE_CONTROL_PATTERN);
+			unescaped = control.Replace(unescaped, m => "\\\b\f\n\r\t"["\\bfnrt".IndexOf(m.Groups[1].Value)].ToString());
+
 			return unescaped;
 		}
 
@@ -379,9 +385,8 @@ namespace Velneto.RetailPlatform.Json
                 return null;
             }
 
-            // Recurses on the untrimmed path, but nextTokenIndex was found in the trimmed one, so
-            // the two strings line up only when the path has no leading slash.
-            return child.SelectNode(path.Substring(nextTokenIndex + 1));
+            // Recurses on the rest of the trimmed path, in which nextTokenIndex was found.
+            return child.SelectNode(normalizedPath.Substring(nextTokenIndex + 1));
         }
 
         public virtual string ToXml()

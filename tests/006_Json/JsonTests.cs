@@ -17,6 +17,7 @@ namespace Velneto.Tests.Json
             Assert.True(((IJsonDictionary)root.GetChild("error")).ContainsKey("code"));
             Assert.Equal("b", root.SelectNode("items/1/n").ToString());
             Assert.Equal("a", root.SelectNode("items/[0]/n").ToString());
+            Assert.Equal("b", root.SelectNode("//items/1/n").ToString());
             Assert.Null(root.SelectNode("items/5/n"));
             Assert.Null(JsonNode.Load("no brackets"));
         }
@@ -28,6 +29,16 @@ namespace Velneto.Tests.Json
             root.AddChild("name", new JsonNode("kiosk"));
             root.AddChild("count", new JsonNode((object)3));
             root.AddChild("on", new JsonNode((object)true));
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                root.AddChild("price", new JsonNode((object)1.5));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
             root.PrettyPrint = false;
 
             string text = root.ToJsonEscapedString();
@@ -36,6 +47,7 @@ namespace Velneto.Tests.Json
             Assert.Equal("kiosk", back.GetChild("name").ToString());
             Assert.Equal("3", back.GetChild("count").ToString());
             Assert.Equal("true", back.GetChild("on").ToString());
+            Assert.Equal("1.5", back.GetChild("price").ToString());
         }
 
         [Fact]
@@ -62,6 +74,8 @@ namespace Velneto.Tests.Json
             Assert.Contains(@"C:\\Temp\\", text);
             Assert.Equal("x", back.GetChild("name").ToString());
             Assert.Equal(text, back.ToJsonEscapedString());
+            Assert.Equal(@"C:\Temp\", back.GetChild("path").ToString());
+            Assert.Equal("a\nb\tc", ((JsonDictionary)JsonNode.Load("{\"t\":\"a\\nb\\tc\"}")).GetChild("t").ToString());
         }
 
         [Fact]
