@@ -254,9 +254,12 @@ namespace Velneto.PM.Views.FileSelection
 
                 _fileProviderData = data;
 
-                // Even if the provider instance is unchanged, the assignment still raises
-                // DataContextChanged only when the value differs.
-                DataContext = FileProvider;
+                // The assignment raises DataContextChanged only when the value differs, so an
+                // unchanged provider is restarted directly.
+                if (DataContext == FileProvider)
+                    Restart();
+                else
+                    DataContext = FileProvider;
             }), System.Windows.Threading.DispatcherPriority.ApplicationIdle, fileProviderData);
         }
 
@@ -398,6 +401,10 @@ namespace Velneto.PM.Views.FileSelection
 
         void SetCurrentFileContainer(IFileContainer container, bool stopFileProvider, bool raiseUpdateStart)
         {
+            // A button whose data context is not a container leads nowhere.
+            if (container == null)
+                return;
+
             IsSelectAllEnabled = false;
 
             if (raiseUpdateStart)
@@ -409,7 +416,6 @@ namespace Velneto.PM.Views.FileSelection
 
             _currentFileContainer = container;
 
-            // The parent is read before the null test below, so a null container fails here.
             _parentFileContainer = container.Parent;
 
             // Loading is asynchronous. Completion comes back through EndSetSelectedFileContainer,
