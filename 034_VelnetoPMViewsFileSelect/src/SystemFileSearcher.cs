@@ -92,11 +92,17 @@ namespace Velneto.PM.Views.FileSelect
             if (fileContainer.IsSearched) return;
 
             FileInfo info = null;
+            int firstIndex = 0;
             try
             {
-                // get the first supported file
-                info = (fileContainer as FileContainer).Info.EnumerateFiles().
-                    FirstOrDefault((fi) => (Data as SearcherData).FileExtensions.Contains(fi.Extension.ToLower()));
+                // get the first supported file and its index
+                var first = (fileContainer as FileContainer).Info.EnumerateFiles().Select((fi, i) => new { Info = fi, Index = i }).
+                    FirstOrDefault((f) => (Data as SearcherData).FileExtensions.Contains(f.Info.Extension.ToLower()));
+                if (first != null)
+                {
+                    info = first.Info;
+                    firstIndex = first.Index;
+                }
             }
             catch (Exception ex)
             {
@@ -108,15 +114,15 @@ namespace Velneto.PM.Views.FileSelect
             if (info == null) return;
 
             // create new file, it will create the thumbnail
-            File file = new File(info, fileContainer.ID, 0);
-            // Index 0 matches the File created above, so the first file's high-resolution name
-            // lines up with what a full search from index 0 would build.
+            File file = new File(info, fileContainer.ID, firstIndex);
+            // The file's own index, so the first file's high-resolution name lines up with what a
+            // full search from index 0 would build.
             var highResFileName = Path.Combine(TempDirectory,
                 FileSearcher.CreateFileName(
                 "high",
-                fileContainer.ID,
+                fileContainer.ID + firstIndex,
                 fileContainer.ID.ToString(),
-                "0",
+                firstIndex.ToString(),
                 info.Extension.TrimStart('.')));
             file.SetHighResolutionFileName(highResFileName);
             fileContainer.ThumbnailFileName = file.ThumbnailFileName;
@@ -124,8 +130,8 @@ namespace Velneto.PM.Views.FileSelect
             // supported files never appear, though their subfolders are still searched.
             AddFileContainer(fileContainer);
             AddFile(file);
-            // FileCount starts at 1 for the file added here; SearchForFiles from index 1 adds the
-            // rest on top of it.
+            // FileCount starts at 1 for the file added here; SearchForFiles from the next index
+            // adds the rest on top of it.
             fileContainer.FileCount = 1;
 
             // queue the task to search for the rest of the files
@@ -134,7 +140,7 @@ namespace Velneto.PM.Views.FileSelect
                     new Action<ITask>((task) =>
                     {
                         IFileContainer fc = ((ITask<IFileContainer>)task).TaskState;
-                        if (fc != null) SearchForFiles(fc, 1);
+                        if (fc != null) SearchForFiles(fc, firstIndex + 1);
                     }),
                     (int)Priority.GetFiles,
                     fileContainer
@@ -168,8 +174,7 @@ namespace Velneto.PM.Views.FileSelect
                 File f = null;
                 // The enumerable is re-enumerated on every Count() and ElementAt() call, so each
                 // pass walks the directory again; a file added or removed mid-loop shifts the
-                // indexes. Starting at 1 after the first file assumes the first supported file sat
-                // at position 0, otherwise some file before index 1 may be added twice or skipped.
+                // indexes.
                 for (; index < details.Count(); index++)
                 {
                     try
@@ -434,10 +439,10 @@ namespace Velneto.PM.Views.FileSelect
             for (int i = 0; i < values.Length; ++i)
                 switch (i)
                 {
-                    // The cast throws if the bound value is unset or not a bool, for example
-                    // DependencyProperty.UnsetValue before the binding resolves.
-                    case 0: isPressed = (bool)values[i]; break;
-                    case 1: isEnabled = (bool)values[i]; break;
+                    // A bound value that is unset or not a bool, for example
+                    // DependencyProperty.UnsetValue before the binding resolves, counts as unknown.
+                    case 0: isPressed = values[i] as bool? ?? false; break;
+                    case 1: isEnabled = values[i] as bool?; break;
                 }
 
             return Convert(tag, isPressed, isEnabled);
@@ -569,8 +574,8 @@ namespace Velneto.PM.Views.FileSelect
                 catch (Exception ex)
                 {
                     string file2Log = file.ThumbnailFileName;
-                    // On failure thumbnail may hold a partly built BitmapImage that was never
-                    // cached, and it is still returned below.
+                    // A partly built BitmapImage is never cached nor returned.
+                    thumbnail = null;
                     LogError("GetImage - exception creating the thumbnail BitmapImage from file '" + (file2Log ?? "NULL") + "'." + Environment.NewLine + ex.ToString());
                 }
             }

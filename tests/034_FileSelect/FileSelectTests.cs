@@ -161,6 +161,41 @@ namespace Velneto.Tests.FileSelect
             }
         }
 
+        private class FolderSearcher : SystemFileSearcher
+        {
+            public void SearchFolder(IFileContainer folder)
+            {
+                SearchForFirstAndQueueSearchForFiles(folder);
+            }
+        }
+
+        [Fact]
+        public void AFolderWhosePictureFollowsOtherFilesListsItOnce()
+        {
+            using (TestConfig t = new TestConfig())
+            {
+                Picture(t.PathOf("card/photo.jpg"), 40, 30, ImageFormat.Jpeg);
+                for (int i = 0; new DirectoryInfo(t.PathOf("card")).EnumerateFiles().First().Extension != ".txt"; i++)
+                    System.IO.File.WriteAllText(t.PathOf("card/note" + i + ".txt"), "not a picture");
+                FolderSearcher searcher = new FolderSearcher
+                {
+                    Data = new SystemFileSearcher.SearcherData(new DriveInfo(Path.GetPathRoot(t.Dir)), new[] { "jpg" }),
+                    TempDirectory = t.PathOf("scratch")
+                };
+                List<IFile> files = new List<IFile>();
+                searcher.PropertyCollectionChanged += (s, e) => { if (e.Item is IFile) lock (files) files.Add((IFile)e.Item); };
+                searcher.Init();
+                FileContainer card = new FileContainer(new DirectoryInfo(t.PathOf("card")));
+
+                searcher.SearchFolder(card);
+
+                Assert.True(WaitFor(() => card.IsSearched));
+                Assert.Single(files);
+                Assert.Equal(1, card.FileCount);
+                searcher.Delete();
+            }
+        }
+
         [Fact]
         public void ClearCancelsTheQueuedTasksWithoutWaiting()
         {
