@@ -85,6 +85,8 @@ namespace MhuLib
             bool rc = false;
             try
             {
+                // Nothing of an earlier load is kept, so parts that this line lacks read 0.
+                verMajor = verMinor = verRevision = verSp = verIter = 0;
                 verEntireLine = line;
                 // split into              1/ version head           / 2/ version          / 3/ version SP/iter        / 4/ iter(sometimes is a SP/iter)
                 string[] verHunks = verEntireLine.Split(' ');

@@ -66,6 +66,10 @@ namespace Velneto.Tests.MhuLib
             Assert.False(media.IsUpgradable(installed, false, true));
             Assert.False(installed.IsUpgradable(installed, false, true));
             Assert.True(installed.IsUpgradable(installed, true, true));
+
+            Assert.True(installed.Load("core v3.6"));
+            Assert.Equal(0, installed.Revision);
+            Assert.Equal(0, installed.SP);
         }
 
         [Fact]
