@@ -62,5 +62,23 @@ namespace Velneto.Tests.SymeRiaUpload
                 Assert.Equal("first image", File.ReadAllText(Path.Combine(server.StoreFolder, "upload_1_a.jpg")));
             }
         }
+
+        [Fact]
+        public void AFormatListWithoutTheMobileFormatIsReportedToTheHostAsAFatalError()
+        {
+            using (TestConfig t = new TestConfig().Load())
+            {
+                EKCGenericInfoClass gi = new EKCGenericInfoClass();
+                gi.SetValue("VideoPhotobookFormats", "hd");
+                gi.SetValue("VideoPhotobookTemplateID", "T42");
+                Host host = new Host();
+                bool succeeded;
+
+                Assert.False(new SymeRia.SymeRia().UploadRequestEx("c3", gi, "a.jpg", host, "", out succeeded));
+
+                Assert.False(succeeded);
+                Assert.Equal(new[] { "Begin c3", "Error c3 EKC_OS_SEVERITY_FATAL_ERROR", "Done c3" }, host.Events.ToArray());
+            }
+        }
     }
 }

@@ -215,8 +215,8 @@ namespace SymeRia
             // Reloaded so each request uses the current configuration.
             ReadConfigData();
             _bBadRequest = false;
-            // From here on the host has been told the request began. The returns below do not call
-            // ReportError, so those failures are only logged.
+            // From here on the host has been told the request began. Apart from the missing formats
+            // and template and an exception, the failures below are only logged.
             _cbOutputServiceEvent.OutputServiceBegin(bstrRequestCookie);
 
                 // Start of upload request
@@ -228,7 +228,7 @@ namespace SymeRia
                     {
                         string productFormatsAsCSVs = VideoFormats.ToString();
                         // Expects at least "product,format". With a single value, reading index 1
-                        // throws, and the catch below turns that into a false return.
+                        // throws, and the catch below reports the error and returns false.
                         string[] productFormats = productFormatsAsCSVs.Split(',');
                         // The first value is used for the desktop render.
                         product = productFormats[0];
@@ -382,6 +382,7 @@ namespace SymeRia
                 catch (Exception ex)
                 {
                     m_EventLogger.LogErr("Video Photobook - UploadRequestEx(): {0}", ex.Message);
+                    ReportError(nErrorCode, "Video Photobook - UploadRequestEx(): " + ex.Message);
                     return false;
                 }
 
